@@ -1,0 +1,20 @@
+using CoreGame.Data.Abilities.Hero;
+using CoreGame.Data.Ability.Effects;
+using CoreGame.Data.Enumerations;
+using CoreGame.Data.Game.Tactic;
+
+namespace Assets.Scripts.CoreGame.Data.Ability.Effects
+{
+    public class EnemyStatusEffectDamage : Effect
+    {
+        public StatusEffectType StatusEffect;
+        public float AttackModifier;
+        public float BaseCritChance;
+        public bool CanCrit;
+        public int Multistrike;
+        public int DamagePlayedBuff;
+        public bool ReduceStatusEffect;
+
+        public override InstantEffectType EffectType => InstantEffectType.EnemyStatusEffectDmg;
+    }    
+}

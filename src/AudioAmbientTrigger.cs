@@ -1,0 +1,96 @@
+using UnityEngine;
+using CompoundAudio;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Using a button is an example, it can works with any components that allowsactions when pointing
+/// </summary>
+public class AudioAmbientTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+{   
+    [SerializeField]
+    private BaseAudioEvent _audioEvent;
+
+    [SerializeField]
+    private AudioClip _audioClip;
+
+    [SerializeField]
+    private bool _assignNullClip;
+
+    /// <summary>
+    /// This field only carries the inspector note about the volume checkboxes below.
+    /// </summary>
+    [SerializeField]
+    [ChangeIntoNote( "The last of the following 3 checkboxes checked supersedes any of the previous ones.", useHelpBox: false )]
+    private byte _noteField;
+
+    [SerializeField]
+    private bool _setGlobalQuietAmbientVolume;
+    [SerializeField]
+    private bool _setGlobalNormalAmbientVolume;
+    [SerializeField]
+    private bool _setCustomAmbientVolume;
+
+    /// <summary>
+    /// Shown in the inspector only while _setCustomAmbientVolume is checked.
+    /// </summary>
+    [ShowConditional( "_setCustomAmbientVolume", true )]
+    [SerializeField]
+    private float _newCustomAmbientVolume = 1f;
+
+    [SerializeField]
+    private AudioEventTriggerType _triggerType;
+
+    public static GeneralAudioSettings GeneralAudioSettings { get { return GameSettings.GeneralAudioSettings; } }
+
+    #region Hooked actions for Editor
+    private void Awake()
+    {
+        var button = GetComponent<Button>();
+        // The click listener is added only if a Button is on the same GameObject when Awake runs.
+        if(_triggerType == AudioEventTriggerType.OnButtonClick && button != null)
+        {
+            button.onClick.AddListener( () => SwitchToAssignedAmbient() );
+        }
+
+        _newCustomAmbientVolume *= 1f;
+    }
+
+    private void OnEnable()
+    {
+        // Fires on each enable, not only the first.
+        if(_triggerType == AudioEventTriggerType.OnEnable)
+        {
+            SwitchToAssignedAmbient();
+        }
+    }
+
+    private void OnDisable()
+    {
+        if(_triggerType == AudioEventTriggerType.OnDisable)
+        {
+            SwitchToAssignedAmbient();
+        }
+    }
+
+    public void OnPointerEnter( PointerEventData eventData )
+    {
+        if(_triggerType == AudioEventTriggerType.OnPointerEnter)
+        {
+            SwitchToAssignedAmbient();
+        }
+    }
+
+    public void OnPointerExit( PointerEventData eventData )
+    {
+        if(_triggerType == AudioEventTriggerType.OnPointerExit)
+        {
+            SwitchToAssignedAmbient();
+        }
+    }
+    #endregion
+
+    public void SwitchToAssignedAmbient()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Every battle starts in InitBattleState.
+/// </summary>
+public class BattleStateMachine : GameStateMachine
+{
+    void Start()
+    {
+        GotoState<InitBattleState>();
+    }
+}

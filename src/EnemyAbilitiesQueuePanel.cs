@@ -1,0 +1,111 @@
+using System.Collections;
+using System.Collections.Generic;
+using CoreGame.Abilities;
+using CoreGame.Abilities.Data;
+using CoreGame.Data.Ability;
+using CoreGame.Data.Characters;
+using CoreGame.Data.Skin;
+using DG.Tweening;
+using Tools.Pooling;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class EnemyAbilitiesQueuePanel : SingletonMonoBehaviour<EnemyAbilitiesQueuePanel>
+{
+    #region Properties
+
+    [SerializeField] EnemySkillListItem _listItemPref;
+
+    [SerializeField] EnemyAbilityQueueLi _iconPref;
+
+    [SerializeField] Image _spacerPref;
+
+    [SerializeField] Transform _container;
+
+    [SerializeField] Material _dissolveMat;
+
+    [SerializeField] float _dissolveSpeed;
+
+    Material _dissolveMatInstance;
+
+    float _fade = 0f;
+
+    ObjectPool<EnemySkillListItem> _listItemObjectPool;
+
+    ObjectPool<EnemyAbilityQueueLi> _iconsPool;
+
+    ObjectPool<Image> _spacersPool;
+
+    EnemyAbilityQueueLi _lastQueueItem;
+    #endregion
+
+    #region Unity
+
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+
+    #endregion
+
+    #region Private
+    void InstantiateAbilityListItems()
+    {
+    }
+
+    #endregion
+
+    #region Public
+
+    public void RefreshQueue()
+    {
+    }
+
+    public void RefreshQueueAnimated()
+    {
+    }
+
+    /// <summary>
+    /// Dissolves the given item over about 1/_dissolveSpeed seconds, hides it, then disables every
+    /// pooled list item, icon and spacer before rebuilding the list.
+    /// </summary>
+    public IEnumerator HideAbilityLI(GameObject li)
+    {
+
+        // A null item ends at once, so the pools are not reset.
+        if (li == null) yield break;
+  
+        var images = li.GetComponentsInChildren<Image>();
+        float t = 0f;
+
+        if (images != null && images.Length > 0)
+
+            foreach (var image in images)
+                image.material = _dissolveMatInstance;
+
+        // _dissolveMatInstance is never created here, unlike in Card, so SetFloat on a null
+        // material will throw unless it is assigned elsewhere.
+        while (t < 1)
+        {
+            _fade = Mathf.Lerp(1.5f, 0f, t);
+            t += Time.deltaTime * _dissolveSpeed;
+            _dissolveMatInstance.SetFloat("_fade", _fade);
+            yield return null;
+        }
+
+        if (images != null && images.Length > 0)
+
+            foreach (var image in images)
+                image.material = null;
+
+        li.SetActive(false);
+
+        // All three pools must exist by this point, but nothing shown creates them.
+        _listItemObjectPool.DisableAll();
+        _iconsPool.DisableAll();
+        _spacersPool.DisableAll();
+
+        InstantiateAbilityListItems();
+    }
+    #endregion
+}

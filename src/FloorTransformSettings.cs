@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class FloorTransformSettings
+{
+    public float YOffset;
+    public float ScaleMultiplier = 1;
+}

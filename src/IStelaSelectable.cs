@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public interface IStelaSelectable
+{
+    /// <summary>
+    /// Transform that gamepad navigation uses as this element's position.
+    /// </summary>
+    Transform GamepadTarget { get; }
+}

@@ -1,0 +1,11 @@
+using Extensions.Visuals;
+using TMPro;
+using UnityEngine.UI;
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no members.
+/// </summary>
+public class ShopButton : MonoBehaviour
+{
+}
