@@ -307,15 +307,15 @@ public static class AIHelper
     }
 
     /// <summary>
-    /// Enemy-side abilities target the enemy; Party_Member and Enemy target the hero.
+    /// Caster and Enemy_group abilities target the enemy; Caster_group and Enemy target the hero.
     /// </summary>
     public static Character GetPossibleTarget(Ability ability)
     {
         switch (ability.PossibleTarget)
         {
-            case TargetType.Enemy_Self:
+            case TargetType.Caster:
             case TargetType.Enemy_group: return BattleData.CurrentEnemy;
-            case TargetType.Party_Member:
+            case TargetType.Caster_group:
             case TargetType.Enemy: return BattleData.Hero;
             default: return null;
         }

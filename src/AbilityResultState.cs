@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.CoreGame.Data.Souls;
-using Assets.Scripts.Visuals.Characters;
+using Visuals.Characters;
 using CoreGame.Abilities;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Characters;

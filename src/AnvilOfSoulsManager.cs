@@ -74,7 +74,7 @@ public class AnvilOfSoulsManager : MonoBehaviour
         // instance. It needs at least one option button.
         if (_inputContext == null)
         {
-            _inputContext = new UiInputContext(startButton: _optionButtons[0].gameObject, inputPriority:9);
+            _inputContext = new UiInputContext(firstToSelect: _optionButtons[0].gameObject, priority: 9);
             _inputContext.RegisterInputAction(InputActions.AnvilSkipChoice, null);
             _inputContext.RegisterInputAction(InputActions.PauseGamepad, null);
         }
@@ -96,7 +96,7 @@ public class AnvilOfSoulsManager : MonoBehaviour
         // Clearing the selection and rebuilding looped horizontal navigation each time returns
         // focus to the option buttons.
         _optionSelected = null;
-        _optionButtons.SetupControlsHorizontalNavigation(explicitSelect: true, loop:true, select: true);
+        _optionButtons.SetupControlsHorizontalNavigation(wrap: true);
     }
 
     public void Hide()

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
-using Assets.Scripts.CoreGame.Data.Characters;
-using DataPersistenceService;
+using CoreGame.Data.Characters;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -37,7 +36,7 @@ public abstract class BaseAnvilOfSoulsDamnedManager : DamnedScreenManager
 
     protected virtual void Start()
     {
-        _anvilPanelDamnedCardSlotsManager.Initialize();
+        _anvilPanelDamnedCardSlotsManager.Initialize(true, false);
         _anvilPanelDamnedCardSlotsManager.OnDamnedCardBehaviourDetached +=
             LeftPanelDamnedCardSlotsManagerOnDamnedCardBehaviourDetached;
         _anvilPanelDamnedCardSlotsManager.OnDamnedCardBehaviourAttached +=
@@ -184,7 +183,7 @@ public abstract class BaseAnvilOfSoulsDamnedManager : DamnedScreenManager
                      damnedCardSlotBehaviour => damnedCardSlotBehaviour.AttachedDamnedCardBehaviour != null))
         {
             DamnedHelper.AddDefaultCharactersActiveDamnedIfPossible(slot.AttachedDamnedCardBehaviour.DamnedData.SoulId);
-            _anvilPanelDamnedCardSlotsManager.AttachDamnedCardBehaviourToSlot(slot);
+            _anvilPanelDamnedCardSlotsManager.AttachDamnedCardBehaviourToSlot(slot, null);
         }
         base.BackButtonOnClicked();
     }

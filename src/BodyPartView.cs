@@ -71,7 +71,7 @@ public class BodyPartView : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
         
         transform.SetParent(characterView.transform);
 
-        EventSystem.Register<EnteredAbilityResultStateEventInfo>(OnEnteredAbilityResultState);
+        EventCallbacks.EventSystem.Register<EnteredAbilityResultStateEventInfo>(OnEnteredAbilityResultState);
         
         Sprite sprite = AbilityIconsDatabase.GetIcon(_bodyPart.IconId);
         if (sprite != null)
@@ -93,7 +93,7 @@ public class BodyPartView : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     
     private void OnDestroy()
     {
-        EventSystem.Unregister<EnteredAbilityResultStateEventInfo>(OnEnteredAbilityResultState);
+        EventCallbacks.EventSystem.Unregister<EnteredAbilityResultStateEventInfo>(OnEnteredAbilityResultState);
 
         if (BodyPartHovered == this)
         {

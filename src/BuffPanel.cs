@@ -4,14 +4,12 @@ using I2.Loc;
 using UnityEngine;
 using TMPro;
 using DG.Tweening;
-using CoreGame.Data.Battle;
 using CoreGame.Data.Ability;
 using Visuals.Characters;
 using CoreGame.BodyParts;
 using Spine.Unity;
 using EventCallbacks;
 using CoreGame.Abilities;
-using CoreGame.Data.Buff;
 
 
 /// <summary>

@@ -63,7 +63,7 @@ public class BuildingsViewManager : MonoBehaviour
     private void PlayerMetaProgressionDataOnBuildingConstructed(BuildingData buildingData)
     {
         _constructionMenuManager.HideMenu();
-        _nadirBuildingViewManager.ShowBuildingDetails(buildingData, isAlreadyBuilt: true);
+        _nadirBuildingViewManager.ShowBuildingDetails(buildingData, ignoreCostAndRequirements: true);
     }
 
     private void ConstructionMenuManagerOnBuildingSelected(BuildingNodeBehaviour buildingNodeBehaviour)

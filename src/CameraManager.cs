@@ -1,4 +1,3 @@
-using Ludiq;
 using UnityEngine;
 
 public class CameraManager : MonoBehaviour {
@@ -14,7 +13,7 @@ public class CameraManager : MonoBehaviour {
 				Camera camera = cameraAsObject as Camera;
 
 				if(camera.GetComponent<CameraResolution>() == null) {
-					camera.AddComponent<CameraResolution>();
+					camera.gameObject.AddComponent<CameraResolution>();
 				}
 			}
 		}

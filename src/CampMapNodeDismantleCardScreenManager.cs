@@ -187,7 +187,7 @@ public class CampMapNodeDismantleCardScreenManager : MonoBehaviour
 
     private void SetupDoubleCardsNavigation()
     {
-        ControlsNavigationHelper.SetupExplicitNavigationForSelectables(_doubleCardListItems.Select(li => li.RemoveButton).ToList());
+        ControlsNavigationHelper.SetupExplicitNavigationForSelectables(_doubleCardListItems.Select(li => li.RemoveButton).ToList<Selectable>());
 
         if (_doubleCardListItems.Count > 0)
         {

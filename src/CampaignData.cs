@@ -142,7 +142,7 @@ public class CampaignData
 
         // Picks the configured number of starting damned at random; entries that are null are
         // skipped.
-        SoulDataHolder[] soulsDataToProcess = damnedDataHolders.GetRandomElements(GameSettings.MainGameSettings.StartingRandomDamneds);
+        List<SoulDataHolder> soulsDataToProcess = damnedDataHolders.GetRandomElements(GameSettings.MainGameSettings.StartingRandomDamneds);
 
         foreach (SoulDataHolder soulDataHolder in soulsDataToProcess)
         {

@@ -3,8 +3,6 @@ using System.Linq;
 using Buildings;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Game.Tactic;
-using CoreGame.Data.Maps;
-using CoreGame.Data.Maps.Buildings;
 using Extensions;
 using UnityEngine;
 
@@ -172,7 +170,7 @@ public static class CampaignHelper
         SingletonMonoBehaviour<SceneLoader>.Instance.LoadScene
         (
             "MainBase",
-            addSceneLoadingScreen: false
+            showLoadingMask: false
         );
     }
 

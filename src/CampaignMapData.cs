@@ -1,5 +1,4 @@
 using System.Linq;
-using CoreGame.Data.Maps;
 using UnityEngine;
 
 [System.Serializable]

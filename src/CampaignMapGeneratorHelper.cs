@@ -8,12 +8,12 @@ public static class CampaignMapGeneratorHelper
     public static CampaignMapGeneratorSettings CampaignMapGeneratorSettings => GameSettings.CampaignMapGeneratorSettings;
 
     /// <summary>
-    /// Lazily yields every node type except Start that is not locked. Lock state is checked again
+    /// Lazily yields every node type except Unspecified that is not locked. Lock state is checked again
     /// on each enumeration, so later construction changes the result.
     /// </summary>
     public static IEnumerable<CampaignMapNodeTypeSettings> GetUnlockedCampaignMapNodeTypesSettings()
     {
-        foreach (var nodeTypeSettings in CampaignMapGeneratorSettings.NodeTypesSettings.Where(nodeTypeSettings => nodeTypeSettings.NodeType != CampaignMapNodeType.Start))
+        foreach (var nodeTypeSettings in CampaignMapGeneratorSettings.NodeTypesSettings.Where(nodeTypeSettings => nodeTypeSettings.NodeType != CampaignMapNodeType.Unspecified))
         {
             if (!IsCampaignMapNodeTypeLocked(nodeTypeSettings.NodeType))
                 yield return nodeTypeSettings;

@@ -7,7 +7,6 @@ using DG.Tweening;
 using Extensions;
 using I2.Loc;
 using Tools.Pooling;
-using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -297,7 +296,7 @@ public class CardLI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, 
     {
         // Profanum maps to the red half; every other mana type maps to blue, matching the mana
         // sprite choice in Setup.
-        if (abilityManaType == AbilityManaType.Profanum)
+        if (abilityManaType == AbilityManaType.Red)
         {
             _redCard.ShowHighlightAndOutline();
         }
@@ -351,11 +350,11 @@ public class CardLI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, 
         _description.text = ability.GetBaseInfo(owner, ability.PossibleTarget, null);
         _abilityName.text = LocalizationManager.GetTranslation(ability.Name);
 
-        _manaTypeImage.sprite = _ability.AbilityManaType == AbilityManaType.Profanum ? _redManaSprite : _blueManaSprite;
+        _manaTypeImage.sprite = _ability.AbilityManaType == AbilityManaType.Red ? _redManaSprite : _blueManaSprite;
 
         if (_manaTypeVinette != null && _redManaVinetteSprite != null && _blueManaVinetteSprite != null)
         {
-            _manaTypeVinette.sprite = _ability.AbilityManaType == AbilityManaType.Profanum ? _redManaVinetteSprite : _blueManaVinetteSprite;
+            _manaTypeVinette.sprite = _ability.AbilityManaType == AbilityManaType.Red ? _redManaVinetteSprite : _blueManaVinetteSprite;
         }
 
         if (_avatar != null)
@@ -371,7 +370,7 @@ public class CardLI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, 
             this.transform.position = transform.position;
         }
 
-        _interactableIndicator.color = _ability.AbilityManaType == AbilityManaType.Profanum ? _interactableIndicatorProfanumColor : _interactableIndicatorSacrumColor;
+        _interactableIndicator.color = _ability.AbilityManaType == AbilityManaType.Red ? _interactableIndicatorProfanumColor : _interactableIndicatorSacrumColor;
 
         // Must run last: for an unplayable card it overwrites the base and mana vignette sprites
         // set above.

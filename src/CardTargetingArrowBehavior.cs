@@ -1,9 +1,9 @@
 using Extensions;
 using UnityEngine;
 using CoreGame.Data.Characters;
+using CoreGame.Data.Ability;
 using CoreGame.Data.Skin;
 using UnityEngine.UI;
-using Visuals.Widgets;
 
 /// <summary>
 /// Draws a curved arrow of body segments plus a head from a mounted card to the mouse or the
@@ -89,7 +89,7 @@ public class CardTargetingArrowBehavior : SingletonMonoBehaviour<CardTargetingAr
         Color newColor;
         if (potentialTarget)
         {
-            if (targetStele.SelectAbility.AbilityManaType == ManaType.Profanum)
+            if (targetStele.SelectAbility.AbilityManaType == AbilityManaType.Red)
                 newColor = _activeColorTintProfanum;
             else
                 newColor = _activeColorTintSacrum;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Characters;
-using DragAndDrop;
 
 public class CardTooltip : SingletonMonoBehaviour<CardTooltip>
 {

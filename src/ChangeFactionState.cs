@@ -1,4 +1,3 @@
-using CoreGame.Characters.AI;
 using CoreGame.Data.Enumerations;
 using CoreGame.Data.Game.Tactic;
 using UnityEngine;

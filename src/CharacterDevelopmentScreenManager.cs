@@ -1,12 +1,11 @@
 using System;
-using CoreGame.Abilities.Perks;
 using CoreGame.Characters;
 using CoreGame.Data;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
+using Extensions;
 using I2.Loc;
 using Tools.Pooling;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Visuals.Icons;
@@ -109,7 +108,7 @@ public class CharacterDevelopmentScreenManager : SingletonMonoBehaviour<Characte
         // skill web on the first Show only.
         if (_inputContext == null)
         {
-            _inputContext = new UiInputContext(beSelective: true, firstSelectedObject: _skillWeb.FirstToSelect.PerkNodeButton.gameObject);
+            _inputContext = new UiInputContext(hideCursor: true, firstToSelect: _skillWeb.FirstToSelect.PerkNodeButton.gameObject);
             // Cancel goes through the button's onClick so gamepad back follows the same handler
             // path as a click.
             _inputContext.RegisterInputAction(InputActions.Cancel, _backButton.onClick.Invoke);

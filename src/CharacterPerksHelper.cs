@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using CoreGame.Data.Buffs;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
 using I2.Loc;

@@ -4,9 +4,6 @@ using CoreGame.Characters;
 using Extensions;
 using Tools;
 using Tools.uGUI;
-using UI.uGUI;
-using UI.uGUI.Common;
-using UI.uGUI.Inventory;
 using UnityEngine;
 using UnityEngine.UI;
 using Visuals.Icons;
@@ -180,8 +177,8 @@ public class CharacterSelectionPanelManager : MonoBehaviour
     {
         if (_inputContext == null)
         {
-            _inputContext = new UiInputContext(isModal: true, contextsToBlock: InputContextsExtension.AllContexts);
-            _inputContext.RegisterAction(RewiredConsts.Action.UICancel, _backButton.onClick.Invoke);
+            _inputContext = new UiInputContext(true, null);
+            _inputContext.RegisterAction(RewiredConsts.Action.Escape, _backButton.onClick.Invoke);
             _inputContext.RegisterInputAction(InputActions.UISelectCharacter, null);
             _inputContext.RegisterInputAction(InputActions.PauseGamepad, null);
             _inputContext.RegisterInputAction(InputActions.CharacterSelectDeckPreview, _deckPreviewButton.onClick.Invoke);

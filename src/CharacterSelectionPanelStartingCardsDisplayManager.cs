@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CoreGame.Controllers.Inputs;
 using CoreGame.Data.Characters;
 using DG.Tweening;
 using Extensions;
@@ -141,7 +140,7 @@ public class CharacterSelectionPanelStartingCardsDisplayManager : MonoBehaviour
         // button and the gamepad pause action is given no handler.
         if (_inputContext == null)
         {
-            _inputContext = new UiInputContext(true, null, UiInputContext.NavigationTypeEnum.Vertical);
+            _inputContext = new UiInputContext(true, null);
 
             _inputContext.RegisterInputAction(InputActions.Cancel, _backBtn.onClick.Invoke);
             _inputContext.RegisterInputAction(InputActions.PauseGamepad, null);

@@ -1,5 +1,4 @@
 using System.Text;
-using CoreGame.Data.Buffs;
 using CoreGame.Data.Enumerations;
 using I2.Loc;
 using UnityEngine;

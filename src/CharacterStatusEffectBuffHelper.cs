@@ -1,4 +1,3 @@
-using CoreGame.Data.Buffs;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
 

@@ -7,11 +7,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Tools;
 using Tools.Analytics;
-using Tools.AudioSystem;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
 
 /// <summary>
 /// Builds the floor stack from campaign map data, keeps node states and reachability in step with

@@ -5,7 +5,6 @@ using Extensions;
 using Tools.Analytics;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI.Extensions;
 
 [Serializable]
 public class CircleMapNode : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler

@@ -338,7 +338,7 @@ public class ConsoleController
     {
         // Only enemies with a battle type other than None are listed.
         sb.AppendLine("Monster names: " + CharacterDatabase.AllEnemiesData
-                          .Where(enemyData => enemyData.BattleType != EnemyBattleType.None)
+                          .Where(enemyData => enemyData.BattleType != BattleType.Undefined)
                           .ContentsToString(",\t"));
 
         return sb.ToString();
@@ -860,9 +860,9 @@ public class ConsoleController
     {
         if (args.Length == 3)
         {
-            // Resource names parse case-insensitively. None and Unspecified are rejected because
+            // Resource names parse case-insensitively. Undefined and Unspecified are rejected because
             // they are not real resources.
-            if (!Enum.TryParse(args[1], true, out ResourceType currency) || currency == ResourceType.None ||
+            if (!Enum.TryParse(args[1], true, out ResourceType currency) || currency == ResourceType.Undefined ||
                 currency == ResourceType.Unspecified)
             {
                 return "Cannot parse resource type of: " + args[1] + ", available resource types: " +
@@ -1170,12 +1170,12 @@ public class ConsoleController
 
     private string TurnStele(string[] args)
     {
-        var stelaManager = Object.FindObjectOfType<StelePeekManager>();
+        var stelaManager = SingletonMonoBehaviour<SacrumProfanumActionPanel>.Instance;
         if (args.Length == 1)
         {
-            stelaManager.TurnLeftStela();
-            stelaManager.TurnRightStela();
-            stelaManager.TurnCenterStela();
+            stelaManager.RotateSlab(0);
+            stelaManager.RotateSlab(2);
+            stelaManager.RotateSlab(1);
             AIHelper.DebugSwitchAbilityWithIndex(0);
             AIHelper.DebugSwitchAbilityWithIndex(1);
             AIHelper.DebugSwitchAbilityWithIndex(2);
@@ -1190,21 +1190,21 @@ public class ConsoleController
                 // In the single-stele forms the AI ability is switched before the stele turns. In
                 // the all-stele form all three steles turn first and the switches follow.
                 AIHelper.DebugSwitchAbilityWithIndex(0);
-                stelaManager.TurnLeftStela();
+                stelaManager.RotateSlab(0);
                 UpdateCardVisuals();
                 return "Turning left stela";
             }
             else if (direction == "right")
             {
                 AIHelper.DebugSwitchAbilityWithIndex(2);
-                stelaManager.TurnRightStela();
+                stelaManager.RotateSlab(2);
                 UpdateCardVisuals();
                 return "Turning right stela";
             }
             else if (direction == "center")
             {
                 AIHelper.DebugSwitchAbilityWithIndex(1);
-                stelaManager.TurnCenterStela();
+                stelaManager.RotateSlab(1);
                 UpdateCardVisuals();
                 return "Turning center stela";
             }

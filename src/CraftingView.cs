@@ -10,7 +10,6 @@ using I2.Loc;
 using Tools;
 using Tools.Pooling;
 using Tools.uGUI;
-using Tools.uGUI.TweenAnimations;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System;
 using Assets.Scripts.CoreGame.Data.Souls;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Skin;
-using CoreGame.Events;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

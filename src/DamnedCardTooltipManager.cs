@@ -1,5 +1,3 @@
-using Tools.uGUI.Animations;
-using Tools.uGUI.Animations.Visibility;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -1,9 +1,5 @@
 using System.Linq;
-using Assets.Scripts.CoreGame.Campaign;
-using Assets.Scripts.CoreGame.Common;
-using Assets.Scripts.CoreGame.Common.Extensions.Tools;
 using Assets.Scripts.CoreGame.Data.Souls;
-using DataPersistenceService;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -56,7 +52,7 @@ public class DamnedChoicePopupManager : PopupBase
             _inputContext = new UiInputContext();
             // Cancel is mapped to confirm, so backing out also confirms. It does nothing until a
             // soul is selected.
-            _inputContext.RegisterAction(InputActionKeys.Cancel, _confirmButton.onClick.Invoke);
+            _inputContext.RegisterAction(RewiredConsts.Action.Escape, _confirmButton.onClick.Invoke);
             _inputContext.RegisterInputAction(InputActions.PauseGamepad, null);
         }
 

@@ -49,7 +49,7 @@ public class DamnedCollectionDisplayManager : MonoBehaviour
     private DamnedCardBehaviour CreateDamnedCard(SoulDataHolder damnedDataHolder)
     {
         DamnedCardBehaviour damnedCardBehaviour = _damnedCardsPool.GetPooledObject();
-        damnedCardBehaviour.Initialize(damnedDataHolder);
+        damnedCardBehaviour.Initialize(damnedDataHolder, false);
 
         // Pooled cards may come back at another scale, so the scale is reset to one each time.
         damnedCardBehaviour.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);

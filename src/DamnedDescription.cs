@@ -1,7 +1,6 @@
 using Assets.Scripts.CoreGame.Enumerations;
 using System.Collections.Generic;
 using System.Linq;
-using CoreGame.Data.BattleLog;
 using I2.Loc;
 using UnityEngine;
 

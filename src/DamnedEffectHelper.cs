@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.CoreGame.Data.Souls;
-using Assets.Scripts.CoreGame.Data.Souls.EffectValue;
 using Assets.Scripts.CoreGame.Enumerations;
 using CoreGame.Abilities;
 using CoreGame.Characters;

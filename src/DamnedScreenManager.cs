@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.CoreGame.Characters;
 using Assets.Scripts.CoreGame.Data;
 using Assets.Scripts.CoreGame.Data.Souls;
 using CoreGame.Characters;
@@ -13,7 +12,6 @@ using Rewired;
 using TMPro;
 using Tools.Pooling;
 using Tools.uGUI;
-using Tools.uGUI.Layout;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -325,7 +323,7 @@ public class DamnedScreenManager : MonoBehaviour {
 		// computed from them.
 		yield return new WaitForEndOfFrame();
 		
-		var selectables = GetAllSlots().Select(b => b.Button).Where(selectable => selectable != null).ToList();
+		var selectables = GetAllSlots().Select(b => b.Button).Where(selectable => selectable != null).ToList<Selectable>();
 
 		ControlsNavigationHelper.SetupExplicitNavigationForSelectables(selectables);
 
@@ -470,9 +468,9 @@ public class DamnedScreenManager : MonoBehaviour {
 		{
 			// Built once and reused, so later Show calls register the same context again.
 			_inputContext = new UiInputContext(
-				blocksLowerContexts: true,
+				hideCursor: true,
 				null,
-				(int) PriorityGroups.Paused
+				7
 			);
 
 			_inputContext.RegisterInputAction(InputActions.Cancel, _backButton.onClick.Invoke);

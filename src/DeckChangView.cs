@@ -9,7 +9,6 @@ using Extensions;
 using I2.Loc;
 using Tools;
 using Tools.Pooling;
-using Tools.UI.Views;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -96,7 +95,7 @@ public class DeckChangView : MonoBehaviour
 
     private void InitializeCards()
     {
-        string[] abilityIds = Hero.EquippedAbilities;
+        List<string> abilityIds = Hero.EquippedAbilities;
         foreach (string abilityId in abilityIds)
         {
             // Empty slots in the equipped array are skipped rather than turned into cards.
@@ -204,7 +203,7 @@ public class DeckChangView : MonoBehaviour
     private void ConfirmButtonOnClicked()
     {
         // Option 0 is Yes, matching the order of the button types given here.
-        PopupManager.ShowGenericPopup(title: null, _deckChangeConfirmKey.Translate(), ConfirmPopupOnOptionSelected, PopupGenericButtonType.Yes, PopupGenericButtonType.No);
+        PopupManager.ShowGenericPopup(popupTitle: null, _deckChangeConfirmKey.Translate(), ConfirmPopupOnOptionSelected, PopupGenericButtonType.Yes, PopupGenericButtonType.No);
     }
 
     private void ConfirmPopupOnOptionSelected(int optionIndex)

@@ -2,7 +2,6 @@ using System;
 using CoreGame.Data;
 using CoreGame.Data.Characters;
 using Extensions;
-using Tools.uGUI.TweenAnimations;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using UnityEngine.EventSystems;
-using Tools.UI;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Characters;
 using I2.Loc;

@@ -1,5 +1,4 @@
 using System.Collections;
-using CoreGame.Characters.AI;
 using UnityEngine;
 
 using CoreGame.Data.Ability.Effects;

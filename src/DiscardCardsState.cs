@@ -4,7 +4,6 @@ using UnityEngine;
 
 using CoreGame.Data.Ability;
 using CoreGame.Data.Game.Tactic;
-using CoreGame.Redraw;
 
 /// <summary>
 /// Clears the hand and pool after a turn, drops ethereal cards and resets charges before the

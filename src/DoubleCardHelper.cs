@@ -23,7 +23,7 @@ public static class DoubleCardHelper
         return abilityId;
     }
 
-    public static string GetAbility(string card, AbilityManaType stelaColor)
+    public static string GetAbility(this string card, AbilityManaType stelaColor)
     {
         var doubleCard = DoubleCardDatabase.GetDoubleCard(card);
         return GetAbility(doubleCard, stelaColor);

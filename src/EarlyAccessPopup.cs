@@ -21,7 +21,7 @@ public class EarlyAccessPopup : MonoBehaviour
         // Built once so the same instance is registered and unregistered on every enable/disable
         // cycle.
         if (_context == null)
-            _context = new UiInputContext(true, _entries[0].gameObject, InputActions.Submit);
+            _context = new UiInputContext(true, _entries[0].gameObject, 7);
 
         UiInputListener.RegisterContext(_context);
     }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Visuals.UI;
 using CoreGame.Constans;
-using CoreGame.Data.Ability.StatusEffects;
 using CoreGame.Data.Enumerations;
 using Extensions;
 using I2.Loc;

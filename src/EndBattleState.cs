@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Achievements;
 using CoreGame.Abilities;
-using CoreGame.Api;
 using CoreGame.Characters;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Characters;
-using CoreGame.Data.Game.Campaign;
 using CoreGame.Data.Game.Tactic;
-using CoreGame.Redraw;
-using DigitalOpus.MB.Core;
 using Tools.Analytics;
 using UnityEngine;
 
@@ -240,7 +236,7 @@ public class EndBattleState : GameState
 
         foreach (var battleReward in GameData.Current.BattleData.CurrentEnemy.BattleRewardData.Resources)
         {
-            ResourcesHelper.AddCampaignResource(battleReward);
+            ResourcesHelper.AddCampaignResource(battleReward, true);
 
             // A resource achievement is given only for an amount above zero.
             if (battleReward.Type == ResourceType.Filth && battleReward.Amount > 0)

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using CoreGame.Abilities;
-using CoreGame.Abilities.Data;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Skin;

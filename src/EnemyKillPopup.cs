@@ -1,6 +1,5 @@
 using Extensions;
 using TMPro;
-using UI.Game.Popup;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -65,7 +64,7 @@ public class EnemyKillPopup : PopupBase
     private void RegisterInput()
     {
         if (_inputContext == null)
-            _inputContext = new UiInputContext(true, _ascendToCityButton.gameObject, InputActions.Cancel);
+            _inputContext = new UiInputContext(true, _ascendToCityButton.gameObject, 7);
 
         // Reset on every show so focus does not stay on a button from a previous opening.
         _inputContext.FirstToSelect = _ascendToCityButton.gameObject;

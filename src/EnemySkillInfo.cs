@@ -5,7 +5,6 @@ using TMPro;
 using Tools.Pooling;
 using UnityEngine;
 using UnityEngine.UI;
-using Visuals.Text;
 using System.Collections.Generic;
 
 public class EnemySkillInfo : MonoBehaviour

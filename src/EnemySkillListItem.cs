@@ -6,7 +6,6 @@ using Tools.Pooling;
 using UnityEngine;
 using UnityEngine.UI;
 using Visuals.Icons;
-using Visuals.Text;
 using System.Collections.Generic;
 
 public class EnemySkillListItem : MonoBehaviour

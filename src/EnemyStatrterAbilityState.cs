@@ -32,7 +32,7 @@ public class EnemyStatrterAbilityState : GameState
 
         var ability = AbilityDatabase.GetAbilityById(abilityid);
 
-        var target = _battleData.Hero;
+        CoreGame.Data.Characters.Character target = _battleData.Hero;
 
         if (ability == null)
         {

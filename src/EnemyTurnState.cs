@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using CoreGame.Data.Ability;
+using CoreGame.Data.Characters;
 using UnityEngine;
 using CoreGame.Data.Enumerations;
 using CoreGame.Data.Game.Tactic;
-using CoreGame.Data.Gameplay;
-using Assets.Scripts.CoreGame.Abilities;
 using CoreGame.Abilities;
 using System.Collections;
-using Events.SpineAcctions;
 
 public class EnemyTurnState : GameState
 {

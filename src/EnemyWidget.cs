@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using CoreGame.Data.Game.Tactic;
 using CoreGame.Abilities;
 using EventCallbacks;
-using Visuals.Widgets;
 
 public class EnemyWidget : MonoBehaviour
 {

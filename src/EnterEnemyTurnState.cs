@@ -1,6 +1,5 @@
 using CoreGame.Data.Enumerations;
 using CoreGame.Data.Game.Tactic;
-using CoreGame.Data.Gameplay;
 using UnityEngine;
 using Visuals.Characters;
 using static AIHelper;

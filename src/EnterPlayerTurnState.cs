@@ -1,5 +1,3 @@
-using CoreGame.Data.Gameplay;
-using Events.SpineAcctions;
 using System.Collections;
 using UnityEngine;
 

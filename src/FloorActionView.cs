@@ -2,11 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CoreGame.Data.Circle;
 using Assets.Scripts.CoreGame.Data.Souls;
 using Extensions;
-using Tutorial;
-using CoreGame.Data.Campaign;
 
 /// <summary>
 /// This is used to control which things to do, when player has reached some type of a node

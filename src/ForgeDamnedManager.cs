@@ -66,7 +66,7 @@ public class ForgeDamnedManager : BaseAnvilOfSoulsDamnedManager
     {
         if (_inputContext == null)
         {
-            _inputContext = new UiInputContext(true, deactivationPriority: 9);
+            _inputContext = new UiInputContext(true, priority: 9);
             _inputContext.RegisterInputAction(InputActions.Cancel, _backButton.onClick.Invoke);
             _inputContext.RegisterInputAction(InputActions.AnvilHoldAction, null);
             _inputContext.RegisterInputAction(InputActions.AnvilIncrease, () => {
@@ -120,7 +120,7 @@ public class ForgeDamnedManager : BaseAnvilOfSoulsDamnedManager
         }
         else
         {
-            PopupManager.ShowGenericPopup(_noDamnedForgedHeaderKey.Translate(), _noDamnedForgedDescriptionKey.Translate());
+            PopupManager.ShowGenericPopup(_noDamnedForgedHeaderKey.Translate(), _noDamnedForgedDescriptionKey.Translate(), null);
             var damnedToReturn = _anvilPanelDamnedCardSlotsManager.GetDamnedCardSlotBehaviours().Where(damnedCardSlotBehaviour => damnedCardSlotBehaviour.AttachedDamnedCardBehaviour != null);
             foreach (var damnedCardSlot in damnedToReturn)
             {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Achievements;
 
 /// <summary>
 /// Serializable state of the current game. BattleData and the initialization flag are not saved.

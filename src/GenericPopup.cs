@@ -1,7 +1,6 @@
 using System.Linq;
 using Extensions;
 using TMPro;
-using UI.Game.Popup;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -99,7 +98,7 @@ public class GenericPopup : PopupBase
         Tools.uGUI.ControlsNavigationHelper.SetupControlsHorizontalNavigation(selectables);
 
         if (_inputContext == null)
-            _inputContext = new UiInputContext(true, selectables[0].gameObject, InputActions.Cancel);
+            _inputContext = new UiInputContext(true, selectables[0].gameObject, 7);
 
         // The context is reused across calls, so old actions are cleared and focus moves to the
         // first button.

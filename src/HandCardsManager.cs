@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using CoreGame.Abilities;
-using CoreGame.Logic;
 using DG.Tweening;
 using DG.Tweening.Plugins.Core.PathCore;
 using DG.Tweening.Plugins.Options;
@@ -545,7 +544,7 @@ public class HandCardsManager : SingletonMonoBehaviour<HandCardsManager>
         // selected on the slab. Without a selected slab, the play is canceled instead.
         if (selectedSlab != null)
         {
-            AbilityData abilityData = CoreGame.Data.Ability.AbilityDatabase.GetAbilityById(selectedSlab.SelectedAbility);
+            Ability abilityData = CoreGame.Data.Ability.AbilityDatabase.GetAbilityById(selectedSlab.SelectedAbility);
 
             if (abilityData.AbilityManaType == AbilityManaType.Red)
             {

@@ -6,7 +6,6 @@ using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using Extensions;
-using CoreGame.Data.Traits;
 using CoreGame.Data.Skin;
 
 /// <summary>

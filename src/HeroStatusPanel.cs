@@ -5,7 +5,6 @@ using EventCallbacks;
 using I2.Loc;
 using Rewired.Utils;
 using Tools;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

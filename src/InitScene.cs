@@ -1,13 +1,9 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.Video;
 using Tools.Analytics;
 using Extensions;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using CoreGame.Requirements;
-using Requirements;
-using Assets.Scripts.CoreGame.Common;
 
 public class InitScene : MonoBehaviour
 {

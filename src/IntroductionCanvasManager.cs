@@ -1,5 +1,6 @@
 using System.Collections;
 using DG.Tweening;
+using Extensions;
 using TMPro;
 using Tools;
 using UnityEngine;

@@ -28,9 +28,9 @@ public static class LogToFile
 		_stringBuilder.Clear();
 		
 		var campaignData = CampaignHelper.CampaignData;
-		// None and Unspecified are skipped.
+		// Undefined and Unspecified are skipped.
 		var resources = ((ResourceType[]) Enum.GetValues(typeof(ResourceType)))
-			.Where(resourceType => resourceType != ResourceType.None && resourceType != ResourceType.Unspecified);
+			.Where(resourceType => resourceType != ResourceType.Undefined && resourceType != ResourceType.Unspecified);
 
 		_stringBuilder.AppendLine(logHeader);
 		

@@ -1,5 +1,4 @@
 using Buildings;
-using CoreGame.Controllers.Inputs;
 using CoreGame.Data;
 using JetBrains.Annotations;
 using Tools.Analytics;

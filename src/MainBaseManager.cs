@@ -3,8 +3,6 @@ using System.Linq;
 using Buildings;
 using Cinemachine;
 using CoreGame;
-using CoreGame.Area.Generation;
-using CoreGame.Controllers.Inputs;
 using CoreGame.Data;
 using CoreGame.Data.Characters;
 using Extensions;
@@ -181,7 +179,7 @@ public class MainBaseManager : MonoBehaviour
                      .SelectMany(buildingModuleDataHolder => buildingModuleDataHolder.Abilities)
                      .Where(abilityCardDataHolder => abilityCardDataHolder != null))
         {
-            if (additionalStartingRandomCard.Ability.AbilityManaType == Abilities.AbilityManaType.Red)
+            if (additionalStartingRandomCard.Ability.AbilityManaType == CoreGame.Data.Ability.AbilityManaType.Red)
             {
                 potentialAbilityRed.Add(additionalStartingRandomCard.Ability.Id);
             }

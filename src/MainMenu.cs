@@ -5,7 +5,6 @@ using Rewired.Integration.UnityUI;
 using Tools;
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
 
 public class MainMenu : MonoBehaviour
 {
@@ -238,7 +237,7 @@ public class MainMenu : MonoBehaviour
             GameObject firstSelectedObject = ContinueButton.gameObject.activeSelf ? ContinueButton.gameObject : NewRunBt.gameObject;
             // Created once and reused, so the first selected object is fixed at the first
             // registration.
-            _inputContext = new UiInputContext(submitEnabled: true, firstSelectedObject: firstSelectedObject, priority: 9); // everything else trumps this, which is a low priority anyway
+            _inputContext = new UiInputContext(hideCursor: true, firstToSelect: firstSelectedObject, priority: 9); // everything else trumps this, which is a low priority anyway
         }
         UiInputListener.RegisterContext(_inputContext);
     }

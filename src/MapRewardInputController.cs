@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ludiq;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Rewired;

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using CoreGame.Data.Enumerations;
-using CoreGame.Data.Infrastructure;
-using CoreGame.Data.Rewards;
 using UnityEngine;
 using TMPro;
 using CoreGame.Data.Skin;
 using Spine.Unity;
 using System.Collections;
-using CoreGame.Data.Skill;
 using Assets.Scripts.CoreGame.Data.Souls;
 using I2.Loc;
 

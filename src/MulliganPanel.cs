@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Abilities.ActiveAbilities;
 using CoreGame.Abilities;
 using CoreGame.Data.Characters;
 using DG.Tweening;
@@ -50,8 +49,7 @@ public class MulliganPanel : MonoBehaviour
     /// Registered while a swap coroutine runs, so input is held off until the replacement card is
     /// in place.
     /// </summary>
-    private UiInputContext _pauseContext = new(firstToSelect: null,
-        flags: InputContextFlags.DisableInactiveControllersInput);
+    private UiInputContext _pauseContext = new(firstToSelect: null);
 
     private void Awake()
     {
@@ -60,7 +58,7 @@ public class MulliganPanel : MonoBehaviour
 
         _confirmButton.onClick.AddListener(HidePanel);
 
-        _player = ReInput.players.GetPlayer(RewiredConsts.Player.Default);
+        _player = ReInput.players.GetPlayer(RewiredConsts.Player.Player0);
     }
 
     public void OnDisable()
@@ -108,8 +106,7 @@ public class MulliganPanel : MonoBehaviour
         {
             // The first card only applies when the context is created. SetupNavigation refreshes
             // it on later openings.
-            _inputContext = new UiInputContext(firstToSelect: _listItems[0].gameObject,
-                flags: InputContextFlags.DisableInactiveControllersInput);
+            _inputContext = new UiInputContext(firstToSelect: _listItems[0].gameObject);
             _inputContext.RegisterInputAction(InputActions.MulliganConfirm);
         }
 

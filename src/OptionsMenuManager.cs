@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CoreGame.Settings;
 using I2.Loc;
 using System.Linq;
 using Tools;
@@ -547,7 +546,7 @@ public class OptionsMenuManager : MonoBehaviour
             if (_uiInputContext == null)
             {
                 _uiInputContext = new UiInputContext(true, _optionsEntries[0].gameObject);
-                _uiInputContext.RegisterAction(UiInputActionType.BACK, OnBackButtonClicked);
+                _uiInputContext.RegisterAction(RewiredConsts.Action.Escape, OnBackButtonClicked);
             }
             // First() throws if no options entry is active itself.
             _uiInputContext.FirstToSelect = _optionsEntries.Where(o => o.gameObject.activeSelf).First().gameObject;

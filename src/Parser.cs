@@ -4,6 +4,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Globalization;
 using CoreGame.Data.Ability;
+using CoreGame.Data.Ability.Effects;
 
 public class Parser
 {

@@ -156,9 +156,9 @@ public class PauseMenuManager : MonoBehaviour
         if (_inputContext == null)
         {
             _inputContext = new UiInputContext(
-                isDynamic: true,
-                frontMostWindow: _allButtons[0].gameObject,
-                contextPriority: (int)UiContextPriority.Mid);
+                hideCursor: true,
+                firstToSelect: _allButtons[0].gameObject,
+                priority: 7);
             
             _inputContext.RegisterInputAction(InputActions.Cancel, _closePanelBtn.onClick.Invoke);
         }

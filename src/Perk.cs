@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum PerkType
-{
-    StatPerk,
-    CardReward,
-    RemoveCard,
-    UpgradeCard
-}
-
 /// <summary>
 /// A single effect of a skill-web node. A PerksDataHolder bundles several of them under one id and
 /// cost.

@@ -1,3 +1,4 @@
+using CoreGame.Data.Ability;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

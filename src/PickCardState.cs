@@ -1,4 +1,3 @@
-using Assets.Scripts.CoreGame.Data.Abilities;
 using CoreGame.Abilities;
 using CoreGame.Data.Game.Tactic;
 using System.Collections;

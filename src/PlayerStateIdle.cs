@@ -3,11 +3,10 @@ using System.Collections;
 using System.Linq;
 using CoreGame.Abilities;
 using CoreGame.Data.Ability;
+using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
 using I2.Loc;
-using Lean.Localization;
 using TMPro;
-using UI.TopBar;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Serialization;
@@ -48,7 +47,7 @@ public class PlayerStateIdle : GameState
         _battleData.Turn++;
 
         // Redraw stays disabled during tutorial parts 1 and 2.
-        _redrawButton.interactable = _battleData.TutorialData.CurrentTutorial != Tutorial.Part1 && _battleData.TutorialData.CurrentTutorial != Tutorial.Part2;
+        _redrawButton.interactable = _battleData.TutorialData.CurrentTutorial != 0 && _battleData.TutorialData.CurrentTutorial != 1;
 
         if (GameData.CurrentNodeType == CampaignMapNodeType.TutorialFight && !_battleData.TutorialData.IsTutorialFinished && _inputBlocker != null)
         {

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Assets.Scripts.Tools;
 using UnityEngine;
-using UI.Enums;
-using UI.Game.Popup;
 
 /// <summary>
 /// Tracks opened popups in display order (last is top), serves unique windows by type, spawns

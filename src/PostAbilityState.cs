@@ -5,11 +5,8 @@ using CoreGame.Data;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Ability.Effects;
 using CoreGame.Data.Characters;
-using CoreGame.Data.Damned;
 using CoreGame.Data.Enumerations;
-using CoreGame.Data.Game.Tactic.TacticHero;
 using I2.Loc;
-using Lean.Localization;
 using TMPro;
 using UnityEngine.Serialization;
 

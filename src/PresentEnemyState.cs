@@ -1,11 +1,8 @@
 using System.Collections;
 using Cinemachine;
-using Com.LuisPedroFonseca.ProCamera2D;
 using CoreGame.Data.Enumerations;
-using CoreGame.Data.Game.Tactic.TacticEnemy;
 using DG.Tweening;
 using I2.Loc;
-using Lean.Localization;
 using TMPro;
 using Visuals.Characters;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using System.Text;
 using CoreGame.Data.Characters;
+using CoreGame.Data.Ability.Effects;
 using CoreGame.Data.Enumerations;
 using TMPro;
 using UnityEngine;

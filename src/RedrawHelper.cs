@@ -4,9 +4,7 @@ using Tools;
 using CoreGame.Abilities;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
-using CoreGame.Localization;
 using DG.Tweening;
-using Assets.Scripts.Visuals.Abilities;
 
 /// <summary>
 /// Builds the enemy's redraw preview from the current enemy's redraw ability and writes it into the

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using CoreGame.Abilities;
-using CoreGame.UI.Abilities;
 using Visuals.Characters;
 
 public class RedrawPanel : SingletonMonoBehaviour<RedrawPanel> {

@@ -3,7 +3,6 @@ using CoreGame.Abilities;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
-using CoreGame.Helpers;
 using Tools;
 using System.Linq;
 

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Extensions;
 using Tools;
-using UI;
-using UI.Gameplay;
 using UnityEngine;
 using Visuals;
 
@@ -94,7 +92,7 @@ public class ResourcesAmountIndicatorsChangeManager : SingletonMonoBehaviour<Res
         var resourceType = GetResourceTypeFromBehaviour(resourceAmountIndicatorChangeBehaviour);
         // Unspecified is what the lookup returns for a behaviour that has no mapping; in that case
         // no queue is advanced.
-        if (resourceType == ResourceType.None || resourceType == ResourceType.Unspecified)
+        if (resourceType == ResourceType.Undefined || resourceType == ResourceType.Unspecified)
             return;
 
         SheduleActionForEndOfFrame(() => ShowNextResourceChangeFromTheQueue(resourceType));

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Buildings;
+using Extensions;
 using System;
 
 /// <summary>

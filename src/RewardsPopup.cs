@@ -30,7 +30,7 @@ public class RewardsPopup : MonoBehaviour
     /// One shared context with no front window; the first element to select is set each time
     /// navigation is rebuilt.
     /// </summary>
-    private UiInputContext _inputContext = new UiInputContext(true, null, (int)UiContextPriority.Mid);
+    private UiInputContext _inputContext = new UiInputContext(true, null, 7);
     
     private void Awake()
     {

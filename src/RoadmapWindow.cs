@@ -12,7 +12,7 @@ public class RoadmapWindow : MonoBehaviour
         if (_inputContext == null)
         {
             // No default focus; Cancel presses the back button.
-            _inputContext = new UiInputContext(true, null, InputActions.Cancel);
+            _inputContext = new UiInputContext(true, null, 7);
             _inputContext.RegisterInputAction(InputActions.Cancel, _backBtn.onClick.Invoke);
         }
 

@@ -7,17 +7,11 @@ using CoreGame.BodyParts;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Ability.Effects;
 using CoreGame.Data.Enumerations;
-using CoreGame.Data.Game.Map;
-using CoreGame.Data.Game.Perks;
 using CoreGame.Data.Game.Tactic;
 using DG.Tweening;
 using I2.Loc;
-using Sirenix.Utilities;
-using Tactical.Stars;
 using TMPro;
-using Tools.Localization;
 using Tools.Pooling;
-using UI.Tactical;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -439,7 +433,7 @@ public class SacrumProfanumLI : MonoBehaviour, IPointerEnterHandler, IPointerExi
             _chainVfxRight.gameObject.SetActive(false);
             return;
         }
-        if (((ChainCardEffect)chainEffect).Slab == Slab.Left)
+        if (((ChainCardEffect)chainEffect).Slab == Assets.Scripts.CoreGame.Enumerations.Side.Left)
         {
             _chainVfxLeft.gameObject.SetActive(true);
             _chainVfxRight.gameObject.SetActive(false);
@@ -458,7 +452,7 @@ public class SacrumProfanumLI : MonoBehaviour, IPointerEnterHandler, IPointerExi
         {
             return;
         }
-        if (((ChainCardEffect)chainEffect).Slab == Slab.Left)
+        if (((ChainCardEffect)chainEffect).Slab == Assets.Scripts.CoreGame.Enumerations.Side.Left)
         {
             _chainVfxLeft.SetTrigger("activated");
         }
@@ -784,7 +778,7 @@ public class SacrumProfanumLI : MonoBehaviour, IPointerEnterHandler, IPointerExi
     public void SelectStele()
     {
         var currentAbility = AbilityDatabase.GetAbilityById(_battleData.SelectedDoubleCard.GetAbility(SelectAbility.AbilityManaType));
-        if(!currentAbility.HasEnoughManaToBePlayed())
+        if(!AbilityHelper.HasEnoughManaToBePlayed(currentAbility))
         {
             if (SelectAbility.AbilityManaType == AbilityManaType.Red)
             {
@@ -848,7 +842,7 @@ public class SacrumProfanumLI : MonoBehaviour, IPointerEnterHandler, IPointerExi
             SingletonMonoBehaviour<SacrumProfanumActionPanel>.Instance.ShowPlayableSlabsForAbility(currentAbility, SlabIndexPosition);
             SingletonMonoBehaviour<SacrumProfanumActionPanel>.Instance.ShowPotentialAbilityCharges(currentAbility, SlabIndexPosition);
 
-            bool canPotentialCardBePlayed = currentAbility.HasEnoughManaToBePlayed();
+            bool canPotentialCardBePlayed = AbilityHelper.HasEnoughManaToBePlayed(currentAbility);
             if (canPotentialCardBePlayed)
             {
                 Enlarge();

@@ -3,10 +3,8 @@ using UnityEngine;
 using DG.Tweening;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Ability;
-using Sirenix.Utilities;
 using CoreGame.Data.Ability.Effects;
 using Tools;
-using Tools.Localization;
 
 /// <summary>
 /// Card preview with a skill panel and a tooltip reference. Init currently leaves every argument

@@ -3,9 +3,6 @@ using CoreGame.Data.Ability;
 using CoreGame.Data.Ability.Effects;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
-using CoreGame.Data.Items;
-using CoreGame.Data.Perks;
-using VisualsHeroArsenal = Visuals.Arsenal;
 
 /// <summary>
 /// Effect class representing the SelfStatusEffectDmg effect with the properties that are needed for playing it.

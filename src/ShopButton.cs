@@ -1,4 +1,3 @@
-using Extensions.Visuals;
 using TMPro;
 using UnityEngine.UI;
 using UnityEngine;

@@ -71,7 +71,7 @@ public class ShopView : MonoBehaviour
 	/// <summary>
 	/// Registered only while a bought card dissolves, so input is held until the animation ends.
 	/// </summary>
-	private UiInputContext _pauseContext = new UiInputContext(blocker: true, null, 7);
+	private UiInputContext _pauseContext = new UiInputContext(hideCursor: true, null, 7);
 
 	private void Awake()
 	{
@@ -111,7 +111,7 @@ public class ShopView : MonoBehaviour
 		// registration.
 		if (_inputContext == null)
 		{
-			_inputContext = new UiInputContext(blocker: true, null, 9);
+			_inputContext = new UiInputContext(hideCursor: true, null, 9);
 			_inputContext.RegisterInputAction(InputActions.Cancel, _backButton.onClick.Invoke);
 			_inputContext.RegisterInputAction(InputActions.PauseGamepad, null);
 			_inputContext.RegisterInputAction(InputActions.UIOpenDeck, CircleMapManager.Instance.FloorInputController.ShowDeckPreviewScreen);
@@ -208,7 +208,7 @@ public class ShopView : MonoBehaviour
 				image.material = _dissolveMatInstance;
 			}
 		}
-		shopCard.SetInterctable(isInteractable: false);
+		shopCard.SetInterctable(state: false);
 		AudioManager.Instance.PlaySfx(_usedAbilityAudio);
 		// Removed from the list at once, so refreshes and navigation during the fade skip this
 		// card.

@@ -237,11 +237,10 @@ public class SinTypeSelectionPanelManager : MonoBehaviour
         {
             // Built once and reused, so the actions below are registered a single time across
             // repeated Show calls.
-            _inputContext = new UiInputContext(firstToSelect: null,
-                flags: InputContextFlags.DisableInactiveControllersInput);
+            _inputContext = new UiInputContext(firstToSelect: null);
 
             _inputContext.RegisterInputAction(InputActions.UIConfirmSinSelection);
-            _inputContext.RegisterAction(RewiredConsts.Action.Cancel, _backButton.onClick.Invoke);
+            _inputContext.RegisterAction(RewiredConsts.Action.Escape, _backButton.onClick.Invoke);
             // Registered without a handler so the gamepad pause button is used up here.
             _inputContext.RegisterInputAction(InputActions.PauseGamepad); // Blocked so pause menu is not opening.
         }

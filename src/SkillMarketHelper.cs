@@ -1,7 +1,6 @@
 using Achievements;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Characters;
-using Progression.Skilltree;
 using UnityEngine;
 
 public static class SkillMarketHelper
@@ -19,7 +18,7 @@ public static class SkillMarketHelper
 			return false;
 		}
 		GameData.Current.CampaignData.AddObols(-skillCostForLevel);
-		hero.AddUnlockedAbility(ability, isSkilltreeAbility: true);
+		hero.AddUnlockedAbility(ability, addToEquipped: true);
 		HandleShopCardBoughtAchievements();
 		return true;
 	}

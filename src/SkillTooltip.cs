@@ -2,19 +2,20 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Assets.Scripts.CoreGame;
-using Assets.Scripts.CoreGame.Abilities;
-using Assets.Scripts.CoreGame.Characters;
-using Assets.Scripts.CoreGame.Constans;
+using CoreGame.Abilities;
+using CoreGame.Characters;
+using CoreGame.Data.Ability;
+using CoreGame.Data.Ability.Effects;
+using CoreGame.Constans;
 using Assets.Scripts.CoreGame.Data;
 using Assets.Scripts.CoreGame.Data.Ability;
 using Assets.Scripts.CoreGame.Data.Ability.Effects;
-using Assets.Scripts.CoreGame.Data.Characters;
-using Assets.Scripts.CoreGame.Data.Enumerations;
+using CoreGame.Data.Characters;
+using CoreGame.Data.Enumerations;
 using Assets.Scripts.CoreGame.Data.Souls;
 using Assets.Scripts.CoreGame.Enumerations;
-using Assets.Scripts.Extensions;
-using Assets.Scripts.Singletons;
-using Assets.Scripts.Tools.Pooling;
+using Extensions;
+using Tools.Pooling;
 using Assets.Scripts.Visuals.UI;
 using JetBrains.Annotations;
 using UnityEngine;
@@ -416,7 +417,7 @@ public class SkillTooltip : MonoBehaviour
     {
         if (ruleData.Target == RuleTargetType.Caster ||
             (e.Target == AbilityEffectTarget.Caster && ruleData.Target == RuleTargetType.Target) ||
-            (ability.PossibleTarget == TargetType.Self && e.Target == AbilityEffectTarget.Target))
+            (ability.PossibleTarget == TargetType.Caster && e.Target == AbilityEffectTarget.Target))
         {
             return I2.Loc.LocalizationManager.GetTranslation(caster.Name);
         }
@@ -1354,7 +1355,7 @@ public class SkillTooltip : MonoBehaviour
         var header = _descriptionInfo.GetInstantEffectHeader(InstantEffectType.Amplify);
 
         string modificator = "";
-        if (effect.Modificator == StatusEffectModificator.Buff)
+        if (effect.Modificator == Modificators.Buffs)
         {
             modificator = I2.Loc.LocalizationManager.GetTranslation("Keyword/Keyword_Buffs");
         }
@@ -1422,7 +1423,7 @@ public class SkillTooltip : MonoBehaviour
         var header = _descriptionInfo.GetInstantEffectHeader(InstantEffectType.Purge);
 
         string modificator = "";
-        if (effect.Modificator== StatusEffectModificator.Buff)
+        if (effect.Modificator== Modificators.Buffs)
         {
             modificator = I2.Loc.LocalizationManager.GetTranslation("Keyword/Keyword_Buffs");
         }

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Abilities;
-using Ability;
 using CoreGame.Abilities;
 using CoreGame.Data;
 using CoreGame.Data.Ability;

@@ -38,9 +38,9 @@ public class StrenghtWidget : MonoBehaviour,
     {
         StringBuilder tooltipContent = new StringBuilder();
         
-        int baseDamage = CharacterStatHelper.GetStatValue(_character, StatType.Damage);
+        int baseDamage = CharacterStatHelper.GetStatValue(_character, StatType.Damage, returnModified: false);
         // The modifier part is shown separately; e.g. base 4 with modified 6 reads "4 + 2".
-        int damageMod = CharacterStatHelper.GetStatValue(_character, StatType.Damage, applyMod: true) - baseDamage;
+        int damageMod = CharacterStatHelper.GetStatValue(_character, StatType.Damage, returnModified: true) - baseDamage;
         string baseDamageString = damageMod == 0 ? baseDamage.ToString() : $"{baseDamage} + {damageMod}";
         
         tooltipContent.AppendFormat(ScriptLocalization.Keyword.Keyword_Basic, baseDamageString);

@@ -223,8 +223,8 @@ public class TutorialPopup : PopupBase
         if(_inputContext == null)
         {
             _inputContext = new UiInputContext(true, _closeButton.gameObject, 9);
-            _inputContext.RegisterAction(_rewiredAction: 14, OnInputLeft); // Left
-            _inputContext.RegisterAction(_rewiredAction: 15, OnInputRight); // Right
+            _inputContext.RegisterAction(rewiredActionId: 14, OnInputLeft); // Left
+            _inputContext.RegisterAction(rewiredActionId: 15, OnInputRight); // Right
         }
         UiInputListener.RegisterContext(_inputContext);
     }

@@ -42,7 +42,7 @@ public class UiGamePadButtonsLayout : MonoBehaviour
         if (_inputContext == null)
         {
             _inputContext = new UiInputContext(true, _closeGamepadButtonsLayoutButton.gameObject);
-            _inputContext.RegisterAction(UiInputActionType.BACK, CloseWindow);
+            _inputContext.RegisterAction(RewiredConsts.Action.Escape, CloseWindow);
         }
         UiInputListener.RegisterContext(_inputContext);
     }

@@ -36,7 +36,7 @@ public class UiInputContext : PriorityQueue.StablePriorityQueueNode
         }
     }
 
-    public UiInputContext(bool hideCursor, GameObject firstToSelect, int priority = 9)
+    public UiInputContext(bool hideCursor = true, GameObject firstToSelect = null, int priority = 9)
     {
         this.HideCursor = hideCursor;
         this.FirstToSelect = firstToSelect;
@@ -94,7 +94,7 @@ public class UiInputContext : PriorityQueue.StablePriorityQueueNode
         this._mappedActions[rewiredActionId] = callback;
     }
 
-    public void RegisterInputAction(InputActions.InputAction action, System.Action callback)
+    public void RegisterInputAction(InputActions.InputAction action, System.Action callback = null)
     {
         this._mappedInputActions[action] = callback;
     }

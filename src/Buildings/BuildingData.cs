@@ -1,3 +1,4 @@
+using Extensions;
 using I2.Loc;
 using System;
 using UnityEngine;

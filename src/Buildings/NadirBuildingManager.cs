@@ -1,4 +1,3 @@
-using Assets.Scripts.Tools.Audio;
 using Cinemachine;
 using Extensions;
 using System.Linq;

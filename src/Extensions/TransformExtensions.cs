@@ -165,5 +165,28 @@ namespace Extensions
 				ChangeLayerRecursively(child, layer);
 			}
 		}
+
+		/// <summary>
+		/// Depth-first search by name below the transform (itself excluded); null when nothing
+		/// matches.
+		/// </summary>
+		public static Transform RecursiveFindChild(this Transform parent, string childName)
+		{
+			foreach (Transform child in parent)
+			{
+				if (child.name == childName)
+				{
+					return child;
+				}
+
+				Transform found = RecursiveFindChild(child, childName);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+
+			return null;
+		}
 	}
 }

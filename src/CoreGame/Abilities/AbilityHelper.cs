@@ -8,10 +8,7 @@ using CoreGame.Data.Ability.Effects;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
 using CoreGame.Data.Game.Tactic;
-using Data.Characters;
 using Extensions;
-using Scripts;
-using UI;
 using UnityEngine;
 using Visuals.Characters;
 
@@ -89,8 +86,8 @@ namespace CoreGame.Abilities
                 {
                     if (BattleData.CurrentAiAction.PickedAbility.PossibleTarget == TargetType.Enemy)
                     {
-                        if(ability.AbilityType==AbilityType.Offensive)
-                            if(BattleData.CurrentFaction==Faction.Hero)
+                        if(ability.AbilityType==AbilityType.Attack)
+                            if(BattleData.CurrentFaction==Faction.Player)
                                 if(ability.PossibleTarget== TargetType.Enemy)
                                     if(BattleData.CurrentAiAction.PickedTarget == result.Caster)
                                         AIHelper.RandomizeTargetForAction(BattleData.CurrentAiAction);
@@ -939,7 +936,7 @@ namespace CoreGame.Abilities
             if (BattleData.IsEnemyStartAbilityTurn)
                 return CardOrigin.Enemy;
 
-            if (BattleData.CurrentFaction == Faction.Hero)
+            if (BattleData.CurrentFaction == Faction.Player)
                 return CardOrigin.Hero;
 
             return CardOrigin.Slab;

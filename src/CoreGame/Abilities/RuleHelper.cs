@@ -44,14 +44,14 @@ namespace CoreGame.Abilities
             {
                 if (rule.Target == RuleTargetType.Caster)
                 {
-                    if (rule.BuffType == RuleBuffType.Buff)
+                    if (rule.BuffType == StatusEffectModificator.Buff)
                         return EffectHelper.GetBuffWithHighestValue(caster) == null;
                     
                     return EffectHelper.GetDebuffWithHighestValue(caster) == null;
                 }
                 else
                 {
-                    if (rule.BuffType == RuleBuffType.Buff)
+                    if (rule.BuffType == StatusEffectModificator.Buff)
                         return EffectHelper.GetBuffWithHighestValue(target) == null;
 
                     return EffectHelper.GetDebuffWithHighestValue(target) == null;
@@ -60,13 +60,13 @@ namespace CoreGame.Abilities
 
             if (rule.Target == RuleTargetType.Caster)
             {
-                if(rule.BuffType == RuleBuffType.Buff)
+                if(rule.BuffType == StatusEffectModificator.Buff)
                     return EffectHelper.GetBuffWithHighestValue(caster) != null;
 
                 return EffectHelper.GetDebuffWithHighestValue(caster) != null;
             }
 
-            if(rule.BuffType == RuleBuffType.Buff)
+            if(rule.BuffType == StatusEffectModificator.Buff)
                 return EffectHelper.GetBuffWithHighestValue(target) != null;
 
             return EffectHelper.GetDebuffWithHighestValue(target) != null;
@@ -118,7 +118,7 @@ namespace CoreGame.Abilities
         {
             int hpPercentage = ((character.CurrentHp * 100) / character.MaxHp);
 
-            if (typeOfComparison == TypeOfComparison.BiggerThan)
+            if (typeOfComparison == TypeOfComparison.LargeThan)
             {
                 return hpPercentage > hpValue;
             }
@@ -128,7 +128,7 @@ namespace CoreGame.Abilities
 
         private static bool CharacterHasSpecifiedArmor(Character character, TypeOfComparison typeOfComparison, int armorValue)
         {
-            if (typeOfComparison == TypeOfComparison.BiggerThan)
+            if (typeOfComparison == TypeOfComparison.LargeThan)
             {
                 return character.CurrentArmor > armorValue;
             }
@@ -237,8 +237,8 @@ namespace CoreGame.Abilities
         {
             if (ruleData.Target == RuleTargetType.Caster ||
                 //If effect target and ability target are the same the rule target always should be like effect target
-                ((e.Target == AbilityEffectTarget.Self && ruleData.Target == RuleTargetType.Target) || 
-                 (ability.PossibleTarget == AbilityPossibleTarget.Self && e.Target == AbilityEffectTarget.Target)))
+                ((e.Target == AbilityEffectTarget.Caster && ruleData.Target == RuleTargetType.Target) || 
+                 (ability.PossibleTarget == TargetType.Caster && e.Target == AbilityEffectTarget.Target)))
             {
                 return caster;
             }

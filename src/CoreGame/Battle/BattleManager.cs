@@ -1,7 +1,7 @@
 using System.Collections;
 using CoreGame.Characters;
 using CoreGame.Data.Characters;
-using CoreGame.Visuals.Characters;
+using Visuals.Characters;
 using Tools.Analytics;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using CoreGame.Abilities;
 using CoreGame.Data.Characters;
-using CoreGame.Visuals;
 
 namespace CoreGame.BodyParts
 {

@@ -16,7 +16,7 @@ namespace CoreGame.Characters
         /// Returns the stat truncated to an int. A null character gives 0. With returnModified, an
         /// Enemy's Damage and MaxHp are scaled by the New Run Plus count.
         /// </summary>
-        public static int GetStatValue(Character character, StatType statType, bool returnModified = true)
+        public static int GetStatValue(this Character character, StatType statType, bool returnModified = true)
         {
             if (character == null)
             {

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using CoreGame.Buildings;
 using CoreGame.Data.Characters;
+using Buildings;
 
 namespace CoreGame.Characters
 {

@@ -122,6 +122,7 @@ namespace I2.Loc
       public static string UI_Deck_preview_Cards_filter_option_Profanum { get { return LocalizationManager.GetTranslation ("UI/UI_Deck_preview_Cards_filter_option_Profanum"); } }
       public static string UI_Deck_preview_Cards_filter_option_Sacrum { get { return LocalizationManager.GetTranslation ("UI/UI_Deck_preview_Cards_filter_option_Sacrum"); } }
       public static string UI_DeckChange_CardCreation_Cancel { get { return LocalizationManager.GetTranslation ("UI/UI_DeckChange_CardCreation_Cancel"); } }
+      public static string UI_DeckChange_CardCreation_EmpyAbilitiesError { get { return LocalizationManager.GetTranslation ("UI/UI_DeckChange_CardCreation_EmpyAbilitiesError"); } }
       public static string UI_AbilitiesPreview_Header { get { return LocalizationManager.GetTranslation ("UI/UI_AbilitiesPreview_Header"); } }
       public static string UI_Statistic_Strength_descr { get { return LocalizationManager.GetTranslation ("UI/UI_Statistic_Strength_descr"); } }
     }

@@ -139,7 +139,7 @@ namespace Tools.Analytics
                 _totalEventsCount--;
             }
 
-            AnalyticsResult result = Analytics.CustomEvent(eventName, parameters);
+            AnalyticsResult result = UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
 
             // Events rejected as TooManyRequests are still counted, so the totals track send
             // attempts as well as accepted events.

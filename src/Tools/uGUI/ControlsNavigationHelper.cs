@@ -15,7 +15,7 @@ namespace Tools.uGUI
         /// Chains the kept controls left to right in enumeration order. When wrap is null, the row
         /// wraps only if more than four controls are kept.
         /// </summary>
-        public static void SetupControlsHorizontalNavigation(IEnumerable<Selectable> controls, bool skipNonInteractable = true, bool skipDisabled = true, bool? wrap = null)
+        public static void SetupControlsHorizontalNavigation(this IEnumerable<Selectable> controls, bool skipNonInteractable = true, bool skipDisabled = true, bool? wrap = null)
         {
             Selectable firstControl = null;
             Selectable lastControl = null;
@@ -80,7 +80,7 @@ namespace Tools.uGUI
         /// clearNavigation first wipes all four directions and sets Mode.None. Controls that are
         /// then skipped stay out of navigation, and kept ones get Explicit again when linked.
         /// </summary>
-        public static void SetupControlsVerticalNavigation(IEnumerable<Selectable> controls, bool skipNonInteractable = true, bool skipDisabled = true, bool? wrap = null, bool clearNavigation = false, bool checkActiveInHierarchy = false)
+        public static void SetupControlsVerticalNavigation(this IEnumerable<Selectable> controls, bool skipNonInteractable = true, bool skipDisabled = true, bool? wrap = null, bool clearNavigation = false, bool checkActiveInHierarchy = false)
         {
             Selectable firstControl = null;
             Selectable lastControl = null;
@@ -235,7 +235,7 @@ namespace Tools.uGUI
         /// in Explicit mode instead of searching. A neighbour found outside commonParent becomes
         /// null, not the next candidate inside it.
         /// </summary>
-        public static void SetupExplicitNavigationWithCommonParent(Selectable selectable, Transform commonParent)
+        public static void SetupExplicitNavigationWithCommonParent(this Selectable selectable, Transform commonParent)
         {
             var nav = selectable.navigation;
             nav.selectOnLeft = null;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Assets.Scripts.CoreGame.Utility;
 using CoreGame.Abilities;
 using CoreGame.BodyParts;
 using CoreGame.Data.Ability;
@@ -8,13 +7,11 @@ using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
 using EventCallbacks;
 using I2.Loc;
-using InputSystem;
 using Spine.Unity;
 using Spine.Unity.Examples;
 using Visuals.UI.BattleUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Utility;
 using Hero = CoreGame.Data.Characters.Hero;
 
 namespace Visuals.Characters
@@ -150,7 +147,7 @@ namespace Visuals.Characters
         /// </summary>
         private void OnBodyPartClicked(BodyPart bodyPart)
         {
-            if (GameData.Current.BattleData.CurrentFaction is BattleTurnFaction.Player)
+            if (GameData.Current.BattleData.CurrentFaction is Faction.Player)
                 AbilityTargetClicked?.Invoke(bodyPart);
         }
 
@@ -487,7 +484,7 @@ namespace Visuals.Characters
             if (eventData.button != PointerEventData.InputButton.Left)
                 return;
             
-            if (GameData.Current.BattleData.CurrentFaction == BattleTurnFaction.Player)
+            if (GameData.Current.BattleData.CurrentFaction == Faction.Player)
             {
                 if (_character is Hero && Character.CurrentHp > 0)
                 {

@@ -7,12 +7,10 @@ using CoreGame.Data.Enumerations;
 using CoreGame.Data.Game.Tactic;
 using CoreGame.Data.Skin;
 using I2.Loc;
-using InputSystem;
 using Spine.Unity;
 using Visuals.UI.BattleUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Utility;
 
 namespace Visuals.Characters
 {

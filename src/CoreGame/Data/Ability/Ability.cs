@@ -1,24 +1,18 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Data.Card.Effects;
 using System.Text;
-using CoreGame.Ability.Effects;
-using CoreGame.Data.Card;
-using CoreGame.Data.CampaignMap;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
-using CoreGame.Data.Souls;
-using CoreGame.Data.Wheel;
+using CoreGame.Data.Ability.Effects;
 
-using CoreGame.Perks;
-using CoreGame.Perks.CampaingPerkRewards;
 using Assets.Scripts.CoreGame.Data.Ability.Effects;
-using Assets.Scripts.Visuals.Icons;
+using Visuals.Icons;
 using System.Linq;
-using CoreGame.Data.Enumerations.Data;
 using static Extensions.StringTranslationExtensions;
 using CoreGame.Abilities;
+using CoreGame.Constans;
+using Assets.Scripts.CoreGame.Data.Souls;
 using Assets.Scripts.Visuals.UI;
 using I2.Loc;
 
@@ -72,7 +66,7 @@ namespace CoreGame.Data.Ability
         /// Builds the long description. Effects without a rule come first. Each conditional effect
         /// follows, with its rule line directly above it. Every line ends with a newline.
         /// </summary>
-        public string GetBaseInfo(Character caster, TargetType targetType, List<Character> targets)
+        public string GetBaseInfo(Character caster, TargetType targetType, List<Character> targets = null)
         {
             stringBuilder2.Clear();
 
@@ -373,7 +367,7 @@ namespace CoreGame.Data.Ability
                 var ef = effect as PurgeCardEffect;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.Purge);
                 // Any modificator other than Buff is described with the debuffs keyword.
-                if (ef.Modificator == StatusEffectModificator.Buff)
+                if (ef.Modificator == Assets.Scripts.CoreGame.Enumerations.Modificators.Buffs)
                     stringBuilder.AppendFormat(s1, LocalizationManager.GetTranslation("Keyword/Keyword_Buffs"), ef.Value);
                 else
                     stringBuilder.AppendFormat(s1, LocalizationManager.GetTranslation("Keyword/Keyword_Debuffs"), ef.Value);
@@ -400,7 +394,7 @@ namespace CoreGame.Data.Ability
             {
                 var ef = effect as AmplifyCardEffect;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.Amplify);
-                if (ef.Modificator == StatusEffectModificator.Buff)
+                if (ef.Modificator == Assets.Scripts.CoreGame.Enumerations.Modificators.Buffs)
                     stringBuilder.AppendFormat(s1, LocalizationManager.GetTranslation("Keyword/Keyword_Buffs"), ef.Value);
                 else
                     stringBuilder.AppendFormat(s1, LocalizationManager.GetTranslation("Keyword/Keyword_Debuffs"), ef.Value);
@@ -986,7 +980,7 @@ namespace CoreGame.Data.Ability
                     string sign0 = ("Keyword/Keyword_If_Lower").Translate();
 
                     // Lower is the default. Only LagerThan switches the wording to higher.
-                    if(ruleData.TypeOfComparison == ComparisonType.LagerThan)
+                    if(ruleData.TypeOfComparison == TypeOfComparison.LargeThan)
                         sign0 = ("Keyword/Keyword_If_Higher").Translate();
 
                     // Format arguments are target name, threshold and comparison word. The
@@ -1001,7 +995,7 @@ namespace CoreGame.Data.Ability
                     int parm1 = ruleData.intParameter;
                     string sign1 = ("Keyword/Keyword_If_Lower").Translate();
 
-                    if(ruleData.TypeOfComparison == ComparisonType.LagerThan)
+                    if(ruleData.TypeOfComparison == TypeOfComparison.LargeThan)
                         sign1 = ("Keyword/Keyword_If_Higher").Translate();
 
                     stringBuilder.AppendFormat(s1, armorIf, parm1, sign1);
@@ -1113,7 +1107,7 @@ namespace CoreGame.Data.Ability
         /// Short description with target arrows. Ordering and rule placement match GetBaseInfo. The
         /// rule line gets no arrow, and each effect line is wrapped by arrow sprites.
         /// </summary>
-        public string GetBaseInfoShortVersion(Character caster, TargetType targetType, IEnumerable<Character> targets)
+        public string GetBaseInfoShortVersion(Character caster, TargetType targetType, IEnumerable<Character> targets = null)
         {
             stringBuilder2.Clear();
             
@@ -1716,7 +1710,7 @@ namespace CoreGame.Data.Ability
             {
                 var ef = effect as PurgeCardEffect;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.Purge);
-                if (ef.Modificator == StatusEffectModificator.Buff)
+                if (ef.Modificator == Assets.Scripts.CoreGame.Enumerations.Modificators.Buffs)
                     stringBuilder.AppendFormat(s1, LocalizationManager.GetTranslation("Keyword/Keyword_Buffs"), ef.Value);
                 else
                     stringBuilder.AppendFormat(s1, LocalizationManager.GetTranslation("Keyword/Keyword_Debuffs"), ef.Value);
@@ -1732,7 +1726,7 @@ namespace CoreGame.Data.Ability
             {
                 var ef = effect as AmplifyCardEffect;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.Amplify);
-                if (ef.Modificator == StatusEffectModificator.Buff)
+                if (ef.Modificator == Assets.Scripts.CoreGame.Enumerations.Modificators.Buffs)
                     stringBuilder.AppendFormat(s1, LocalizationManager.GetTranslation("Keyword/Keyword_Buffs"), ef.Value);
                 else
                     stringBuilder.AppendFormat(s1, LocalizationManager.GetTranslation("Keyword/Keyword_Debuffs"), ef.Value);
@@ -2076,7 +2070,7 @@ namespace CoreGame.Data.Ability
         private static string GetRuleTarget(RuleData ruleData, Character caster, Effect e, Ability ability)
         {
 
-            if(ruleData.Target == RuleTarget.Caster)
+            if(ruleData.Target == RuleTargetType.Caster)
             {
                 return LocalizationManager.GetTranslation(caster.Name);
             }

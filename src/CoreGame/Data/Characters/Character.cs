@@ -7,7 +7,6 @@ using CoreGame.Characters;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Enumerations;
 using CoreGame.Data.Skin;
-using CoreGame.Utility.Helpers;
 using Extensions;
 using UnityEngine;
 using Visuals.Characters;

@@ -1,4 +1,3 @@
-using CoreGame.Data.Combat;
 using EventCallbacks;
 using TMPro;
 using UnityEngine;

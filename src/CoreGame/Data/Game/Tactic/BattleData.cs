@@ -3,11 +3,9 @@ using CoreGame.Abilities;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
-using CoreGame.UI;
 using UnityEngine;
 using System.Linq;
 using Assets.Scripts.CoreGame.Data.Game;
-using CoreGame.StaticData;
 using Map;
 
 namespace CoreGame.Data.Game.Tactic

@@ -1,15 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using Assets.Plugins.Extensions;
-using Ludiq.PeekCore.Unity;
 using CoreGame.Data.Skin;
 using Random = UnityEngine.Random;
-using Assets.Scripts.CoreGame.Data.Debug;
 using Image = UnityEngine.UI.Image;
-using Assets.Scripts.CoreGame.Data.Abilities.Hero;
-using Assets.Scripts.CoreGame.Data.Enemies;
-using Enemies;
 
 namespace Assets.Scripts.CoreGame.Data.Souls
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.CoreGame.Data.Souls;
-using Assets.Scripts.Tools.Audio;
 using TMPro;
 using Tools.Pooling;
 using UnityEngine;

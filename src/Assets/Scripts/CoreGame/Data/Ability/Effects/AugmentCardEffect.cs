@@ -1,4 +1,3 @@
-using CoreGame.Data.Abilities.Hero;
 using CoreGame.Data.Ability.Effects;
 using CoreGame.Data.Enumerations;
 using CoreGame.Data.Game.Tactic;
