@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Rewired.UI.ControlMapper;
-using Rewired.Utils;
 
 
 /// <summary>

@@ -3,7 +3,6 @@ using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
 using EventCallbacks;
 using I2.Loc;
-using Rewired.Utils;
 using Tools;
 using UnityEngine;
 using UnityEngine.UI;

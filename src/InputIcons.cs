@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Rewired;
-using Rewired.Utils.Classes.Data;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Tools.uGUI;

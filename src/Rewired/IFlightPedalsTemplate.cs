@@ -1,11 +1,5 @@
 namespace Rewired {
     using UnityEngine;
-    using Rewired.Interfaces;
-    using Rewired.Internal;
-    using Rewired.Data.Mapping;
-    using Rewired.Platforms;
-    using Rewired.HID;
-    using Rewired.Utils.Platforms.Windows;
 
     /// <summary>
     /// Template with three axes, two pedals and a slide, each read as an axis.
