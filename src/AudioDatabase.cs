@@ -26,6 +26,8 @@ public static class AudioDatabase {
                 _audioDatabase.Add( track.name, track );
             }
         }
+
+        Debug.Log( $"AudioDatabase: {_audioDatabase.Count} clips ({_numberOfTracks} ambient)" );
     }
 
     public static AudioClip ReturnRandomTrack() {

@@ -36,6 +36,23 @@ public class AudioManager : SingletonPersistentMonoBehaviour<AudioManager>
 
 	
 	
+	protected override void Awake()
+	{
+		base.Awake();
+		// The scene object brings its sources; one that Instance makes (no scene) adds its own.
+		_musicAS = _musicAS != null ? _musicAS : AddSource(true);
+		_musicASTwo = _musicASTwo != null ? _musicASTwo : AddSource(true);
+		_sfxAS = _sfxAS != null ? _sfxAS : AddSource(false);
+		_ambientAudioSource = _ambientAudioSource != null ? _ambientAudioSource : AddSource(true);
+	}
+
+	private AudioSource AddSource(bool loop)
+	{
+		AudioSource source = gameObject.AddComponent<AudioSource>();
+		source.loop = loop;
+		return source;
+	}
+
 	private void Start()
 	{
 		UpdateAllVolumeValues();
@@ -279,6 +296,7 @@ public class AudioManager : SingletonPersistentMonoBehaviour<AudioManager>
 		{
 			newPlayingAudioSource.Play();
 		}
+		Debug.Log($"Music: {(audioClip != null ? audioClip.name : "none")}");
 
 		// Four-second linear crossfade; at 1 second the new source is at 25% and the old at 75% of
 		// the music volume.

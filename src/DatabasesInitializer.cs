@@ -33,6 +33,8 @@ public static class DatabasesInitializer
         DoubleCardDatabase.Init();
         yield return null;
         SoulsDatabase.InitSoulsDatabase();
+        // The table's static constructor already ran the same init once, so the count is logged here.
+        UnityEngine.Debug.Log($"SoulsDatabase: {SoulsDatabase.GetSoulsDict().Count} souls");
         yield return null;
         PerksDatabase.InitPerksDatabase();
         yield return null;

@@ -25,6 +25,8 @@ public static class DoubleCardDatabase
                 _doubleCardsDB.Add(id, doubleCardholder.DoubleCard);
             }
         }
+
+        Debug.Log($"DoubleCardDatabase: {_doubleCardsDB.Count} double cards");
     }
 
     public static DoubleCard GetDoubleCard(string id)

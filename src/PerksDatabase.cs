@@ -39,6 +39,8 @@ public static class PerksDatabase
                 _perksMap.Add(slot.Id, slot);
             }
         }
+
+        Debug.Log($"PerksDatabase: {_perksMap.Count} perks");
     }
     
     public static PerksDataHolder GetPerkById(string id)

@@ -108,6 +108,7 @@ public class SceneLoader : SingletonPersistentMonoBehaviour<SceneLoader>
         // The handle is kept so the next transition can unload this scene through Addressables.
         _lastSceneHandle = Addressables.LoadSceneAsync(newSceneName, LoadSceneMode.Single, true, 100);
         yield return _lastSceneHandle;
+        Debug.Log($"Scene {SceneManager.GetActiveScene().name} is active");
 
         // Cleared before the mask is hidden, so a new load may start during the last few frames.
         _loading = false;

@@ -32,6 +32,8 @@ namespace Visuals.Icons
                 OnIconLoaded);
             
             yield return spriteHandle;
+
+            Debug.Log($"AbilityIconsDatabase: {_iconsDatabase.Count} icons");
         }
 
         private static void OnIconLoaded(Sprite sprite)

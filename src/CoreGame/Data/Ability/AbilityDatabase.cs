@@ -27,6 +27,7 @@ namespace CoreGame.Data.Ability
         {
             InitEnemyAbilities();
             InitHeroAbilities();
+            Debug.Log($"AbilityDatabase: {_abilityDB.Count} abilities ({_heroAbilities.Count} hero)");
         }
 
         private static void InitEnemyAbilities()

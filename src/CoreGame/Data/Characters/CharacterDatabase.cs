@@ -26,6 +26,7 @@ namespace CoreGame.Data.Characters
         {
             InitializeHeroesDatabase();
             InitializeEnemiesDatabase();
+            Debug.Log($"CharacterDatabase: {_heroesIdsWithData.Count} heroes, {_enemiesIdsWithData.Count} enemies");
         }
 
         private static void InitializeHeroesDatabase()

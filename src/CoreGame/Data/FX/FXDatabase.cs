@@ -27,6 +27,8 @@ namespace CoreGame.Data.FX
                     yield return resource.LoadSkin();
                 }
             }
+
+            Debug.Log($"FXDatabase: {_fxDB.Count} effects");
         }
 
         /// <summary>

@@ -32,6 +32,8 @@ namespace CoreGame.Data.Skin
             var handle = Addressables.LoadAssetsAsync<Sprite>("AvatarIcon", OnIconLoaded);
 
             yield return handle;
+
+            Debug.Log($"AvatarsDatabase: {_avatarDictionary.Count} avatars");
         }
 
         private static void OnIconLoaded(Sprite sprite)

@@ -20,6 +20,8 @@ namespace CoreGame.Data.Skin
                     _skinDB.Add(skin.Name, new AddressableSpineResource(skin.Reference));
                 }
             }
+
+            Debug.Log($"SkinDatabase: {_skinDB.Count} skins");
         }
 
         /// <summary>

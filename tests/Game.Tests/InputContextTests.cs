@@ -1,0 +1,97 @@
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class InputContextTests
+    {
+        public InputContextTests()
+        {
+            EngineLoop.Reset();
+            UiInputListener.ClearContexts();
+            InputActions.ClearAllRegistered();
+            EngineLoop.Step();
+        }
+
+        /// <summary>Lets the listener's gate after a context change pass, as the game waits a few frames.</summary>
+        private static void SettleContext()
+        {
+            Assert.True(EngineLoop.RunUntil(() => !UiInputListener.ContextChanged, 10));
+        }
+
+        private static void PressKey(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineLoop.Step();
+            Input.SetKey(key, false);
+            EngineLoop.Step();
+        }
+
+        [Fact]
+        public void PopupTakesInputFromScreenUntilUnregistered()
+        {
+            int screenBacks = 0, popupBacks = 0;
+            var screen = new UiInputContext(true, null, 9);
+            screen.RegisterInputAction(InputActions.Cancel, () => screenBacks++);
+            var popup = new UiInputContext(true, null, 7);
+            popup.RegisterInputAction(InputActions.Cancel, () => popupBacks++);
+            UiInputListener.RegisterContext(popup);
+            // A screen (lower priority) registered while the popup is open stays behind it.
+            UiInputListener.RegisterContext(screen);
+            SettleContext();
+
+            PressKey(KeyCode.Escape);
+
+            Assert.Same(popup, UiInputListener.ActiveContext);
+            Assert.Equal((1, 0), (popupBacks, screenBacks));
+
+            UiInputListener.UnregisterContext(popup);
+            SettleContext();
+            PressKey(KeyCode.Escape);
+
+            Assert.Same(screen, UiInputListener.ActiveContext);
+            Assert.Equal((1, 1), (popupBacks, screenBacks));
+            UiInputListener.UnregisterContext(screen);
+        }
+
+        [Fact]
+        public void OfEqualPrioritiesTheLastRegisteredGetsInput()
+        {
+            const int actionId = 11;
+            int firstPresses = 0, secondPresses = 0;
+            var first = new UiInputContext(true, null, 9);
+            first.RegisterAction(actionId, () => firstPresses++);
+            var second = new UiInputContext(true, null, 9);
+            second.RegisterAction(actionId, () => secondPresses++);
+            UiInputListener.RegisterContext(first);
+            UiInputListener.RegisterContext(second);
+            SettleContext();
+
+            Player player = ReInput.players.GetPlayer(0);
+            player.SetButton(actionId, true);
+            EngineLoop.Step();
+            player.SetButton(actionId, false);
+            EngineLoop.Step();
+
+            Assert.Same(second, UiInputListener.ActiveContext);
+            Assert.Equal((0, 1), (firstPresses, secondPresses));
+            UiInputListener.UnregisterContext(second);
+            UiInputListener.UnregisterContext(first);
+        }
+
+        [Fact]
+        public void PressInFramesRightAfterContextChangeIsDropped()
+        {
+            int backs = 0;
+            var popup = new UiInputContext(true, null, 7);
+            popup.RegisterInputAction(InputActions.Cancel, () => backs++);
+            UiInputListener.RegisterContext(popup);
+
+            PressKey(KeyCode.Escape);
+
+            Assert.Equal(0, backs);
+            UiInputListener.UnregisterContext(popup);
+        }
+    }
+}
