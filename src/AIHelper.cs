@@ -137,11 +137,8 @@ public static class AIHelper
             return;
         }
 
-        // The search starts from index + 1, and GetRightNeighbor adds 1 again, so the slot right
-        // after index is skipped. PotentialSwapedEnemyAbility does not skip it, so the two can
-        // disagree.
-        index += 1;
-        // Loops endlessly when fewer matching slots remain than the remaining cost.
+        // The walk starts at the slot right after index, as PotentialSwapedEnemyAbility previews
+        // it. Loops endlessly when fewer matching slots remain than the remaining cost.
         while (abilityCost > 0)
         {
             var (element, newIndex) = GetRightNeighbor(index);

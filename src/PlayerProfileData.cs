@@ -68,6 +68,8 @@ public class PlayerProfileData
         if (_initialized) return;
 
         PlayerMetaProgressionData.Initialize();
+        // A loaded campaign starts its timer and event wiring with the profile.
+        GameData?.Initialize();
 
         _initialized = true;
     }
@@ -100,6 +102,8 @@ public class PlayerProfileData
         // null on either side.
         OnGameDataUnloaded?.Invoke(GameData);
         GameData = gameData;
+        // Nothing else starts a new run's data: its timer, hero events and achievements monitor.
+        GameData?.Initialize();
         OnNewGameDataAssigned?.Invoke(GameData);
     }
 

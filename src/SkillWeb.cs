@@ -293,7 +293,7 @@ public class SkillWeb : MonoBehaviour
         bool isAlreadyAcquired = perkData.IsActivated;
         bool cannotAfford = perkCost > GameData.Current.CampaignData.Soulshards;
         bool isInPerkPreviewMode = _characterDevelopmentScreenManager.IsPreview;
-        bool isPerkUnavailableInPrologue = !CharacterPerksHelper.IsPerkDataHolderIdAvailableInPrologue(perkData.Id);
+        bool isPerkUnavailableInPrologue = GameSettings.VersionSettings.IsProlog && !CharacterPerksHelper.IsPerkDataHolderIdAvailableInPrologue(perkData.Id);
 
         // A start node with nothing yet owned counts as having a neighbour, which is how the very
         // first purchase is allowed.

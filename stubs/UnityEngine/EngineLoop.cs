@@ -47,7 +47,8 @@ namespace UnityEngine
         }
 
         /// <summary>For tests: destroys every object (sending OnDisable/OnDestroy), clears scenes and their event handlers, coroutines,
-        /// timers, input and the resource cache, and resets time, screen, cursor and the quit flag.</summary>
+        /// timers and input, and resets time, screen, cursor and the quit flag. Loaded assets stay loaded (one object an asset, as
+        /// the game's tables hold them).</summary>
         public static void Reset() => Engine.Reset();
     }
 
@@ -121,7 +122,6 @@ namespace UnityEngine
             _timedDestroy.Clear();
             _invokes.Clear();
             SceneManager.Reset();
-            Resources.ClearCache();
             Time.Reset();
             Input.ResetInput();
             Screen.Reset();

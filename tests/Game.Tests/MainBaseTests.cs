@@ -1,0 +1,162 @@
+using System;
+using System.Reflection;
+using Buildings;
+using TMPro;
+using Tools;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The main base: buildings from the shipped MainBaseSettings (Camp built from the start;
+    /// Market: 5 skulls, after Camp, unlocks shops and 20 starting obols; Temple: 3 skulls and 2
+    /// relics, after Market and one Abaddon kill, unlocks Greed and a bigger share after a lost
+    /// run) and the resources of the base and of the run.
+    /// </summary>
+    public class MainBaseTests : IDisposable
+    {
+        private readonly PlayerProfileData _profile;
+        private PlayerMetaProgressionData Meta => PlayerProfileHelper.PlayerMetaProgressionData;
+
+        public MainBaseTests()
+        {
+            EngineLoop.Reset();
+            EngineLoop.ThrowExceptions = true;
+            AudioDatabase.InitAudioDatabase();
+            _profile = new PlayerProfileData("Builder");
+            PlayerProfileData.Instance = _profile;
+            _profile.SaveToFile();
+            CampaignHelper.ResetCampaingData();
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.ThrowExceptions = false;
+            EngineLoop.Reset();
+        }
+
+        [Fact]
+        public void BuildingAtTheBasePaysItsCostAndTheNextRunGetsWhatItGives()
+        {
+            // The base's own parts as MainBaseManager sets them up: the next run's game data and
+            // the monitor that keeps its shown starting resources in step with new buildings.
+            var newRun = new GameData(CampaignHelper.CreateCampaign());
+            var obols = Indicator();
+            var monitor = new BuildingConstructedMainBaseEffectsMonitor();
+            monitor.Initialize(Meta, newRun, obols, Indicator());
+            var market = BuildingsHelper.GetBuildingDataHolder("Market");
+            Assert.True(BuildingsHelper.IsBuildingBuilt(BuildingsHelper.GetBuildingDataHolder("Camp")));
+            Assert.Equal(100, newRun.CampaignData.Obols);
+            Assert.False(BuildingsHelper.CanBeBuilt(market));
+
+            ResourcesHelper.ChangeResource(ResourceType.Skulls, 7);
+            Assert.True(BuildingsHelper.CanBeBuilt(market));
+            // The construct button of the building's details hands on its shown data.
+            BuildingsHelper.ConstructBuilding(market.TemporaryBuildingData);
+
+            Assert.Equal(2, Meta.MetaResources.Skulls);
+            Assert.True(BuildingsHelper.IsBuildingBuilt(market));
+            Assert.False(BuildingsHelper.CanBeBuilt(market));
+            Assert.Equal(120, newRun.CampaignData.Obols);
+            Assert.Equal("120", obols.GetComponent<TextMeshProUGUI>().text);
+
+            // The save keeps the building, and its bonus still reaches new runs after a load.
+            _profile.SaveToFile();
+            PlayerProfileData.Instance = SaveGamesHelper.LoadPlayerProfileData(_profile.SaveGameData.SaveFileFirstName);
+            Assert.True(BuildingsHelper.IsBuildingBuilt(market));
+            Assert.Equal(120, CampaignHelper.CreateCampaign().Obols);
+            monitor.OnDestroy();
+        }
+
+        [Fact]
+        public void EachRequirementOfABuildingHoldsItBackOnItsOwn()
+        {
+            var temple = BuildingsHelper.GetBuildingDataHolder("Temple");
+            Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Market").CreateBuildingData());
+            PlayerProfileHelper.AddDefeatedEnemy("Abaddon");
+            ResourcesHelper.ChangeResource(ResourceType.Skulls, 3);
+            ResourcesHelper.ChangeResource(ResourceType.Relics, 2);
+            Assert.True(BuildingsHelper.CanBeBuilt(temple));
+
+            void HeldBackWithout(Action take, Action giveBack)
+            {
+                take();
+                Assert.False(BuildingsHelper.CanBeBuilt(temple));
+                giveBack();
+                Assert.True(BuildingsHelper.CanBeBuilt(temple));
+            }
+
+            HeldBackWithout(() => ResourcesHelper.ChangeResource(ResourceType.Relics, -1), () => ResourcesHelper.ChangeResource(ResourceType.Relics, 1));
+            HeldBackWithout(() => Meta.ConstructedBuildings.Remove("Market"), () => Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Market").CreateBuildingData()));
+            HeldBackWithout(() => Meta.DefeatedEnemies.Clear(), () => PlayerProfileHelper.AddDefeatedEnemy("Abaddon"));
+            Assert.False(PlayerProfileHelper.IsSinUnlocked(SinType.Greed));
+            Assert.True(PlayerProfileHelper.IsSinUnlocked(SinType.Gluttony));
+
+            BuildingsHelper.ConstructBuilding(temple.TemporaryBuildingData);
+
+            Assert.Equal((0, 0), (Meta.MetaResources.Skulls, Meta.MetaResources.Relics));
+            Assert.True(PlayerProfileHelper.IsSinUnlocked(SinType.Greed));
+            // Built once only, even with the means for a second.
+            ResourcesHelper.ChangeResource(ResourceType.Skulls, 3);
+            ResourcesHelper.ChangeResource(ResourceType.Relics, 2);
+            Assert.False(BuildingsHelper.CanBeBuilt(temple));
+        }
+
+        [Fact]
+        public void RunCurrenciesStayInTheRunAndBaseResourcesGoToTheProfile()
+        {
+            var run = CampaignHelper.CampaignData;
+            run.NewRunPlusCount = 2;
+
+            ResourcesHelper.ChangeResource(ResourceType.Obols, -150);
+            ResourcesHelper.ChangeResource(ResourceType.Skulls, 4);
+            // Gathered in the run: banked there, raised by a quarter for each run after a won one.
+            ResourcesHelper.AddCampaignResource(new ResourceTypeAmount { Type = ResourceType.Skulls, Amount = 7 }, true);
+            ResourcesHelper.AddCampaignResource(new ResourceTypeAmount { Type = ResourceType.Soulshards, Amount = 3 }, false);
+
+            Assert.Equal(0, run.Obols);
+            Assert.Equal(6, run.Soulshards);
+            Assert.Equal(10, run.MetaResourcesCollected.Skulls);
+            Assert.Equal(4, Meta.MetaResources.Skulls);
+            Assert.Equal(100, ResourcesHelper.GetMainBaseCurrentResourceAmount(ResourceType.Obols));
+        }
+
+        [Fact]
+        public void AnEndedRunBringsHomeTheShareItsEndingAllows()
+        {
+            CampaignHelper.CampaignData.MetaResourcesCollected.Skulls = 10;
+            CampaignHelper.CampaignData.AddObols(50);
+
+            CampaignHelper.AscendToMainBase(CampaignEndType.Failure);
+
+            Assert.Equal(2, Meta.MetaResources.Skulls);
+            Assert.Equal((100, 0), (CampaignHelper.CampaignData.Obols, CampaignHelper.CampaignData.MetaResourcesCollected.Skulls));
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == SceneLoader.MainBase, 300));
+
+            // The Temple adds 0.25 to a lost run's share and the vault's 0.1 to retreats; no
+            // ending brings home more than all.
+            Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Temple").CreateBuildingData());
+            Assert.Equal(0.5f, ResourcesHelper.GetCampaignEndResourcesTransferRate(CampaignEndType.Failure));
+            Assert.Equal(0.6f, ResourcesHelper.GetCampaignEndResourcesTransferRate(CampaignEndType.EarlyRetreat), 4);
+            Assert.Equal(1f, ResourcesHelper.GetCampaignEndResourcesTransferRate(CampaignEndType.ProperRetreat));
+            Assert.Equal(1f, ResourcesHelper.GetCampaignEndResourcesTransferRate(CampaignEndType.Success));
+        }
+
+        private static ResourceAmountIndicatorBehaviour Indicator()
+        {
+            var go = new GameObject("Indicator");
+            go.SetActive(false);
+            var indicator = go.AddComponent<ResourceAmountIndicatorBehaviour>();
+            Set(indicator, "_resourceIcon", go.AddComponent<Image>());
+            Set(indicator, "_resourceAmountText", go.AddComponent<TextMeshProUGUI>());
+            go.SetActive(true);
+            return indicator;
+        }
+
+        private static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    }
+}

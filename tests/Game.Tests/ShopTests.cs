@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Linq;
+using Achievements;
+using CoreGame.Data.Ability;
+using CoreGame.Data.Characters;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The floor shop as a shop node opens it: the hero's shop cards are offered for soulshards,
+    /// a bought card goes to the hero's cards and leaves the floor's offer.
+    /// </summary>
+    public class ShopTests
+    {
+        private readonly Hero _hero = new Hero
+        {
+            Id = "Hero", Name = "Hero", UnlockedAbilities = new List<string>(),
+            ShopAbilities = new List<string> { "Tests.Blade", "Tests.Shield", "Tests.Relic" },
+        };
+        private readonly ShopView _shop;
+
+        public ShopTests()
+        {
+            AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Blade", Name = "Blade", CurrencyCost = 3 });
+            AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Shield", Name = "Shield", CurrencyCost = 3 });
+            AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Relic", Name = "Relic", CurrencyCost = 6 });
+            TestScene.StartCampaign(_hero, 5);
+            AchievementsHelper.ClearAllAchievements();
+
+            // The map holds the floor's input, which the shop hands its deck key to.
+            var map = TestScene.Make<CircleMapManager>();
+            map.FloorInputController = TestScene.Make<FloorInputController>();
+            TestScene.Own(map, false);
+
+            var card = TestScene.Make<ShopListItem>();
+            var half = TestScene.Make<HalfCardLi>(card.transform, ("_costGameObjects", new List<Image>()));
+            TestScene.Set(half, "_uiEventsPropagator", half.gameObject.AddComponent<UiEventsPropagator>());
+            half.gameObject.AddComponent<Button>();
+            TestScene.Set(card, "_cardListItem", half);
+            _shop = TestScene.Make<ShopView>(null, ("_shopCardPrefab", card), ("_dissolveSpeed", 2f),
+                ("_dissolveMat", new Material((Shader)null)), ("_characterScreensManager", TestScene.Make<CharacterScreensManager>()));
+            _shop.gameObject.SetActive(true);
+        }
+
+        /// <summary>The cards shown (a bought one shows until it has dissolved).</summary>
+        private ShopListItem[] Offered() => TestScene.Field<Transform>(_shop, "_cardsContainer").GetComponentsInChildren<ShopListItem>();
+
+        private ShopListItem Card(string id) => Offered().Single(c => c.Ability.Id == id);
+
+        private static List<string> FloorOffer => GameData.Current.CampaignData.MapProgressData.FloorShopAbilityCards;
+
+        [Fact]
+        public void BuyingACardAddsItToTheHerosCardsForItsPrice()
+        {
+            _shop.Show();
+            Assert.Equal(3, Offered().Length);
+
+            Card("Tests.Blade").OnPointerClick(null);
+
+            Assert.Equal(new[] { "Tests.Blade" }, _hero.UnlockedAbilities);
+            Assert.Equal(2, GameData.Current.CampaignData.Soulshards);
+            Assert.DoesNotContain("Tests.Blade", FloorOffer);
+            SteamUserStats.GetAchievement(AchievementType.ACH_CARD_OBTAIN_SHOP_ANY.ToString(), out bool achieved);
+            Assert.True(achieved);
+            Assert.True(EngineLoop.RunUntil(() => Offered().Length == 2, 120));
+        }
+
+        [Fact]
+        public void ACardDearerThanTheSoulshardsHeldCannotBeBoughtAndOneCostingAllCan()
+        {
+            _shop.Show();
+            Assert.Equal((true, true, false), (Card("Tests.Blade").CardListItem.Interactable,
+                Card("Tests.Shield").CardListItem.Interactable, Card("Tests.Relic").CardListItem.Interactable));
+
+            Card("Tests.Relic").OnPointerClick(null);
+            Assert.Empty(_hero.UnlockedAbilities);
+            Assert.Equal(5, GameData.Current.CampaignData.Soulshards);
+            Assert.Equal(3, FloorOffer.Count);
+
+            // After a purchase the rest are priced against what is left: 3 of 5 leaves 2.
+            Card("Tests.Blade").OnPointerClick(null);
+            Assert.False(Card("Tests.Shield").CardListItem.Interactable);
+
+            GameData.Current.CampaignData.AddSoulshards(1);
+            _shop.Show();
+            Assert.True(Card("Tests.Shield").CardListItem.Interactable);
+            Card("Tests.Shield").OnPointerClick(null);
+            Assert.Equal(new[] { "Tests.Blade", "Tests.Shield" }, _hero.UnlockedAbilities);
+            Assert.Equal(0, GameData.Current.CampaignData.Soulshards);
+        }
+
+        [Fact]
+        public void TheFloorKeepsItsOfferUntilTheHeroDescends()
+        {
+            _shop.Show();
+            Card("Tests.Shield").OnPointerClick(null);
+            EngineLoop.Run(60);
+
+            _shop.Show();
+            Assert.Equal(new[] { "Tests.Blade", "Tests.Relic" }, Offered().Select(c => c.Ability.Id).OrderBy(id => id));
+
+            GameData.Current.CampaignData.MapProgressData.DescentToNextFloor();
+            _shop.Show();
+            Assert.Equal(3, Offered().Length);
+        }
+    }
+}

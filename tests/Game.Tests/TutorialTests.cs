@@ -1,0 +1,130 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using CoreGame.Abilities;
+using CoreGame.Data.Game.Tactic;
+using TMPro;
+using Tools;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The battle tutorial: a fresh profile's first run is a tutorial fight, the fights fought
+    /// count in the profile, and BattleTutorialManager walks a tutorial's stages as the battle
+    /// states call it (the battle scene itself is not written; see BattleFlowTests).
+    /// </summary>
+    public class TutorialTests
+    {
+        [Fact]
+        public void AFreshProfilesFirstRunIsTheTutorialFightAndWinningItEndsTheTutorial()
+        {
+            var battle = StartTutorialFight();
+
+            Assert.Equal(CampaignMapNodeType.TutorialFight, GameData.CurrentNodeType);
+            Assert.Equal((BattleType.Tutorial, "Enemy", "Hero"), (battle.BattleType, battle.CurrentEnemy.Id, battle.Hero.Id));
+            Assert.Equal((0, 0, false), (battle.TutorialData.CurrentTutorial, battle.TutorialData.CurrentTutorialStage, battle.TutorialData.IsTutorialFinished));
+
+            BattleSceneStandIn.AddBattleViews(battle);
+            battle.CurrentEnemy.CurrentHp = 0;
+            BattleSceneStandIn.DecideFight(new AbilityResult());
+
+            // The shipped tutorial is one fight: it is over, the run ends at the main base, saved.
+            Assert.True(PlayerProfileHelper.TutorialsData.IsTutorialFinished);
+            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.MainBase), 600));
+            Assert.Equal(1, SaveGamesHelper.LoadDefaultPlayerProfileData().PlayerMetaProgressionData.TutorialsData.TutorialBattlesFought);
+
+            // A later fight is no tutorial fight.
+            CampaignHelper.LaunchEncounter(new CampaignMapNodeData { NodeType = CampaignMapNodeType.BossFight, NodeSinType = SinType.Unspecified });
+            Assert.True(GameData.Current.BattleData.TutorialData.IsTutorialFinished);
+        }
+
+        [Fact]
+        public void TheFirstTutorialWalksItsStagesAsThePlayerPlays()
+        {
+            var tutorial = StartTutorialFight().TutorialData;
+            var boxContainer = new GameObject();
+            var closeButton = new GameObject().AddComponent<Button>();
+            var box = BattleSceneStandIn.Add<TutorialInfoBox>(("_container", boxContainer), ("_closeBtn", closeButton),
+                ("_mainText", new GameObject().AddComponent<TextMeshProUGUI>()), ("_addText", new GameObject().AddComponent<TextMeshProUGUI>()));
+            var stages = typeof(BattleTutorialManager).GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(f => f.FieldType == typeof(GameObject))
+                .ToDictionary(f => f.Name, f => new GameObject(f.Name));
+            var manager = BattleSceneStandIn.Add<BattleTutorialManager>(stages.Select(s => (s.Key, (object)s.Value))
+                .Append(("_tutorialInfoBox", (object)box)).ToArray());
+
+            // PlayerStateIdle on each return to the player; its OnAbilityClicked on picking a card.
+            Action idle = () => Trigger(manager, tutorial, m => m.TriggerPart1Tut1(), m => m.TriggerPart5Tut1(), m => m.TriggerPart8Tut1(),
+                m => m.TriggerPart1Tut2(), m => m.TriggerPart5Tut2(), m => m.TriggerPart8Tut2(),
+                m => m.TriggerPart1Tut3(), m => m.TriggerPart4Tut3(), m => m.TriggerPart6Tut3());
+            Action pick = () => Trigger(manager, tutorial, m => m.TriggerPart4Tut1(), m => m.TriggerPart7Tut1(),
+                m => m.TriggerPart4Tut2(), m => m.TriggerPart7Tut2(), m => m.TriggerPart3Tut3());
+            Action close = () => closeButton.OnPointerClick(new PointerEventData(EventSystem.current));
+            Func<(int, bool, string)> now = () => (tutorial.CurrentTutorialStage, boxContainer.activeSelf,
+                string.Join(",", stages.Where(s => s.Value.activeSelf).Select(s => s.Key)));
+
+            idle();
+            Assert.Equal((1, true, "_stage1Tut1"), now());
+            close();
+            Assert.Equal((2, true, "_stage2Tut1"), now());
+            close();
+            Assert.Equal((3, false, "_stage3Tut1"), now());
+            pick();
+            Assert.Equal((4, false, "_stage4Tut1"), now());
+            idle();
+            Assert.Equal((5, true, "_stage5Tut1"), now());
+            close();
+            Assert.Equal((6, false, "_stage6Tut1"), now());
+            pick();
+            Assert.Equal((7, false, "_stage7Tut1"), now());
+            Assert.False(manager.IsTutorialFinished());
+
+            // The last box finishes the tutorial: the states stop calling the triggers and a
+            // picked card may be put back.
+            idle();
+            Assert.Equal((8, true, "_stage8Tut1"), now());
+            Assert.True(manager.IsTutorialFinished());
+            close();
+            Assert.Equal((8, false, ""), now());
+        }
+
+        /// <summary>
+        /// A fresh profile saved as the last used, and the main menu's new run.
+        /// </summary>
+        private static BattleData StartTutorialFight()
+        {
+            BattleSceneStandIn.BootWithProfile("Novice");
+            var menuObject = new GameObject("MainMenu");
+            menuObject.SetActive(false);
+            var menu = menuObject.AddComponent<MainMenu>();
+            menu.ContinueButton = new GameObject().AddComponent<Button>();
+            menu.NewRunBt = new GameObject().AddComponent<Button>();
+            menu.OptionsBt = new GameObject().AddComponent<Button>();
+            menu.RemoveProfileButton = new GameObject().AddComponent<Button>();
+            menu.ExitBtn = new GameObject().AddComponent<Button>();
+            menuObject.SetActive(true);
+            EngineLoop.Step();
+
+            Assert.False(menu.ContinueButton.gameObject.activeSelf);
+            menu.NewRunBt.OnPointerClick(new PointerEventData(EventSystem.current));
+            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.BattleScene), 600));
+            return GameData.Current.BattleData;
+        }
+
+        private static void Trigger(BattleTutorialManager manager, Assets.Scripts.CoreGame.Data.Game.BattleTutorialData tutorial,
+            params Action<BattleTutorialManager>[] triggers)
+        {
+            manager.HideTutorial();
+            if (!tutorial.IsTutorialFinished)
+            {
+                foreach (var trigger in triggers)
+                {
+                    trigger(manager);
+                }
+            }
+        }
+    }
+}
