@@ -21,7 +21,7 @@ namespace Game.Tests
             Assert.Equal(2, AbilityDatabase.GetAllHeroAbilities().Count);
             Assert.NotNull(AbilityDatabase.GetAbilityById("EnemyStrike"));
             Assert.NotNull(CharacterDatabase.GetHeroDataReference("Hero"));
-            Assert.Equal(2, CharacterDatabase.AllEnemiesData.Count());
+            Assert.Equal(3, CharacterDatabase.AllEnemiesData.Count());
             Assert.NotNull(CharacterDatabase.GetEnemyDataReference("Abaddon"));
             Assert.Contains(AudioManager.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "0_MainTheme");
         }

@@ -30,7 +30,6 @@ namespace Game.Tests
             UnityEngine.Random.InitState(7);
             AudioDatabase.InitAudioDatabase();
             CharacterDatabase.InitCharacterDatabase();
-            SetEnemy(Enemy("Imp", BattleType.Regular, 0, SinType.Unspecified));
             ResetEncounterCache();
             ConsoleController.IsMapAutoModeOn = false;
             PlayerProfileData.Instance = new PlayerProfileData("Mapper");
@@ -41,7 +40,7 @@ namespace Game.Tests
         {
             EngineLoop.ThrowExceptions = false;
             ConsoleController.IsMapAutoModeOn = false;
-            foreach (string id in new[] { "Imp", "Brute", "Ogre" })
+            foreach (string id in new[] { "Brute", "Ogre" })
             {
                 EnemyTable("_enemiesIdsWithDataHolders").Remove(id);
                 EnemyTable("_enemiesIdsWithData").Remove(id);
@@ -346,8 +345,7 @@ namespace Game.Tests
             target.GetType().GetField(field, Private).SetValue(target, value);
 
         /// <summary>
-        /// Regular enemies are not shipped (the two are a tutorial enemy and a boss); the map's
-        /// fights need them in the character table.
+        /// Regular enemies of other levels and sins than the shipped Imp, for the encounter rules.
         /// </summary>
         private static Enemy Enemy(string id, BattleType type, int level, SinType sin) =>
             new Enemy { Id = id, Name = id, MaxHp = 20, CurrentHp = 20, Attack = 3, Accuracy = 100, BattleType = type, EncounterLevel = level, SinTypes = new[] { sin } };
