@@ -178,6 +178,9 @@ public class OptionsMenuManager : MonoBehaviour
         _resolutionText.text = string.Format("{0}x{1}", Screen.width, Screen.height);
         _currentScreenResolutionIndex = GetCurrentScreenResIndex();
         _currentScreenModeIndex = GetCurrentScreenModeIndex();
+        _screenModeText.text = LocalizationManager.GetTranslation(string.Format("UI/{0}", _screenModes[_currentScreenModeIndex]));
+        _langIndex = GetCurrentLanguageIndex();
+        _currentLangText.text = LocalizationManager.GetTranslation("UI/" + _languages[_langIndex]);
         // Apply stays disabled until some option actually changes.
         _applyChangesBtn.interactable = false;
         // Buttons compare rounded percentages rather than raw floats, since repeated 0.1 steps

@@ -184,7 +184,10 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static Resolution[] resolutions => (Resolution[])_resolutions.Clone();
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        /// <summary>The monitor's mode: the set size in exclusive full screen, else the desktop's (the largest).</summary>
+        public static Resolution currentResolution => fullScreenMode == FullScreenMode.ExclusiveFullScreen
+            ? new Resolution { width = width, height = height, refreshRate = 60 }
+            : _resolutions[_resolutions.Length - 1];
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
 
         public static void SetResolution(int w, int h, FullScreenMode mode)
