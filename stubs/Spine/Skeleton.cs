@@ -14,40 +14,9 @@ namespace Spine
 
         public BoneData Data { get; }
         public Bone Parent { get; }
-        public float WorldX { get; private set; }
-        public float WorldY { get; private set; }
-        internal float A { get; private set; } = 1f;
-        internal float B { get; private set; }
-        internal float C { get; private set; }
-        internal float D { get; private set; } = 1f;
-
-        /// <summary>Places the bone from its setup pose and its parent's world transform.</summary>
-        internal void UpdateWorldTransform()
-        {
-            double rotation = Data.Rotation * Math.PI / 180.0;
-            double rotationY = (Data.Rotation + 90f) * Math.PI / 180.0;
-            float la = (float)Math.Cos(rotation) * Data.ScaleX;
-            float lb = (float)Math.Cos(rotationY) * Data.ScaleY;
-            float lc = (float)Math.Sin(rotation) * Data.ScaleX;
-            float ld = (float)Math.Sin(rotationY) * Data.ScaleY;
-            if (Parent == null)
-            {
-                A = la;
-                B = lb;
-                C = lc;
-                D = ld;
-                WorldX = Data.X;
-                WorldY = Data.Y;
-                return;
-            }
-            Bone p = Parent;
-            WorldX = p.A * Data.X + p.B * Data.Y + p.WorldX;
-            WorldY = p.C * Data.X + p.D * Data.Y + p.WorldY;
-            A = p.A * la + p.B * lc;
-            B = p.A * lb + p.B * ld;
-            C = p.C * la + p.D * lc;
-            D = p.C * lb + p.D * ld;
-        }
+        /// <summary>A placeholder skeleton's bones all sit at its origin.</summary>
+        public float WorldX { get; }
+        public float WorldY { get; }
     }
 
     public class Slot
@@ -129,7 +98,6 @@ namespace Spine
         {
             Bone parent = data.Parent == null ? null : FindBone(data.Parent.Name);
             Bone bone = new Bone(data, parent);
-            bone.UpdateWorldTransform();
             _bones.Add(bone);
             return bone;
         }

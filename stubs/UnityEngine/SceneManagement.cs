@@ -29,8 +29,7 @@ namespace UnityEngine.SceneManagement
     }
 
     /// <summary>
-    /// Scenes are not written: a loaded scene is empty, except that when Resources holds a view at
-    /// "Scenes/&lt;name&gt;" (a GameObject file, see Resources), a copy of it is put in the scene as it loads.
+    /// Scenes are not written: a loaded scene is empty.
     /// A load requested during a frame takes place at the start of the next frame (EngineLoop.Step).
     /// The first scene, where the host starts, is named "Init".
     /// </summary>
@@ -136,13 +135,6 @@ namespace UnityEngine.SceneManagement
             {
                 _active = handle;
                 Time.LevelLoadTime = Time.time;
-            }
-            if (Resources.Load("Scenes/" + name, typeof(GameObject)) is GameObject view)
-            {
-                int previous = _active;
-                _active = handle;
-                Object.Instantiate(view).name = view.name;
-                _active = previous;
             }
             sceneLoaded?.Invoke(new Scene(handle), mode);
         }

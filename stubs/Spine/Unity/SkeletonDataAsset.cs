@@ -1,5 +1,4 @@
 // Stand-in for the Spine Unity runtime (spine-unity): skeleton and atlas assets.
-using System.Text.Json;
 using UnityEngine;
 
 namespace Spine.Unity
@@ -7,17 +6,13 @@ namespace Spine.Unity
     public class SkeletonDataAsset : ScriptableObject
     {
         public SpineAtlasAsset[] atlasAssets = new SpineAtlasAsset[0];
-        public float scale = 0.01f;
-        public TextAsset skeletonJSON;
 
         private SkeletonData _skeletonData;
 
         public static SkeletonDataAsset CreateRuntimeInstance(TextAsset skeletonDataFile, SpineAtlasAsset atlasAsset, bool initialize, float scale = 0.01f)
         {
             SkeletonDataAsset asset = CreateInstance<SkeletonDataAsset>();
-            asset.skeletonJSON = skeletonDataFile;
             asset.atlasAssets = atlasAsset == null ? new SpineAtlasAsset[0] : new[] { atlasAsset };
-            asset.scale = scale;
             if (initialize)
             {
                 asset.GetSkeletonData(true);
@@ -25,7 +20,7 @@ namespace Spine.Unity
             return asset;
         }
 
-        /// <summary>Reads the skeleton JSON once; an asset without one is a placeholder skeleton. Null when the JSON is broken.</summary>
+        /// <summary>Made once; the skeleton's art is not here, so it is a placeholder skeleton.</summary>
         public SkeletonData GetSkeletonData(bool quiet)
         {
             if (_skeletonData == null)
@@ -33,14 +28,7 @@ namespace Spine.Unity
                 Material material = atlasAssets != null && atlasAssets.Length > 0 && atlasAssets[0] != null ? atlasAssets[0].PrimaryMaterial : null;
                 // Without an atlas (art that is not here) a blank material stands in for its page.
                 material ??= new Material(Shader.Find("Spine/Skeleton")) { name = name };
-                try
-                {
-                    _skeletonData = new SkeletonData(skeletonJSON == null ? null : skeletonJSON.text, scale, material);
-                }
-                catch (JsonException e)
-                {
-                    Debug.LogError("Error reading skeleton JSON file for SkeletonData asset: " + name + "\n" + e.Message);
-                }
+                _skeletonData = new SkeletonData(material);
             }
             return _skeletonData;
         }
@@ -48,7 +36,6 @@ namespace Spine.Unity
 
     public class SpineAtlasAsset : ScriptableObject
     {
-        public TextAsset atlasFile;
         public Material[] materials = new Material[0];
 
         public Material PrimaryMaterial => materials != null && materials.Length > 0 ? materials[0] : null;
@@ -57,7 +44,6 @@ namespace Spine.Unity
         public static SpineAtlasAsset CreateRuntimeInstance(TextAsset atlasText, Texture2D[] textures, Shader shader, bool initialize)
         {
             SpineAtlasAsset asset = CreateInstance<SpineAtlasAsset>();
-            asset.atlasFile = atlasText;
             asset.materials = new Material[textures.Length];
             for (int i = 0; i < textures.Length; i++)
             {
