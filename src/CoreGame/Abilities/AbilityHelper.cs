@@ -331,7 +331,7 @@ namespace CoreGame.Abilities
         /// to percent, so 0.5 becomes 50. Random.Range(0,100) on ints gives 0 to 99, and the &lt;=
         /// test makes 50 hit on 51 of 100 rolls. Any value of 99 or more always hits.
         /// </summary>
-        private static bool CanUseAbility(float hitChance)
+        internal static bool CanUseAbility(float hitChance)
         {
             if (hitChance < 0)
             {

@@ -176,27 +176,11 @@ namespace CoreGame.Abilities
         }
 
         /// <summary>
-        /// Below 0 never, exactly 0 always; up to 1 is read as a fraction. Rolls Random.Range(0, 100)
-        /// and hits when the roll is at most the chance in percent.
+        /// The same roll as an ability's hit.
         /// </summary>
         public static bool CanUseEffect(float hitChance)
         {
-            if (hitChance < 0)
-            {
-                return false;
-            }
-
-            if (hitChance == 0)
-            {
-                return true;
-            }
-
-            if (hitChance <= 1)
-            {
-                hitChance *= 100;
-            }
-
-            return UnityEngine.Random.Range(0, 100) <= hitChance;
+            return AbilityHelper.CanUseAbility(hitChance);
         }
 
         #endregion
