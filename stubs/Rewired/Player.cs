@@ -118,6 +118,13 @@ namespace Rewired
             return false;
         }
 
+        /// <summary>Forgets fed input and the sampled frame (the frame count starts again after EngineLoop.Reset).</summary>
+        internal void ResetInput()
+        {
+            _actions.Clear();
+            _sampledFrame = -1;
+        }
+
         private ActionState GetState(int actionId)
         {
             if (!_actions.TryGetValue(actionId, out ActionState state))

@@ -14,6 +14,11 @@ namespace Rewired
         private static bool _actionsRead;
         private static int _nextActionId = 10000;
 
+        static ReInput()
+        {
+            UnityEngine.Engine.Resetting += players.ResetInput;
+        }
+
         public static event Action InitializedEvent;
 
         /// <summary>The stand-in needs no set-up, so it is ready from the start.</summary>
@@ -79,6 +84,14 @@ namespace Rewired
                     _players[playerId] = player;
                 }
                 return player;
+            }
+
+            internal void ResetInput()
+            {
+                foreach (Player player in _players.Values)
+                {
+                    player.ResetInput();
+                }
             }
         }
 

@@ -71,6 +71,9 @@ namespace UnityEngine
 
         private static bool _initialized;
 
+        /// <summary>Raised by Reset, for the other stand-ins' state that the frame loop does not hold (fed input).</summary>
+        internal static event Action Resetting;
+
         internal static void Step()
         {
             if (!_initialized)
@@ -124,6 +127,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.Reset();
             Input.ResetInput();
+            Resetting?.Invoke();
             Screen.Reset();
             Cursor.Reset();
             Application.QuitRequested = false;
