@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Achievements;
 using CoreGame.Abilities;
 using CoreGame.Data.Ability;
@@ -288,7 +287,7 @@ namespace Game.Tests
             var component = gameObject.AddComponent<T>();
             foreach (var (field, value) in fields)
             {
-                typeof(T).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(component, value);
+                TestScene.Set(component, field, value);
             }
             gameObject.SetActive(true);
             return component;

@@ -21,7 +21,6 @@ namespace Game.Tests
     /// </summary>
     public class CampaignMapTests : IDisposable
     {
-        private static readonly BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
         public CampaignMapTests()
         {
@@ -274,7 +273,7 @@ namespace Game.Tests
         private static ConsoleController Console() => new ConsoleController();
 
         private static void Descend(CircleMapManager map) =>
-            ((Button)typeof(CircleMapManager).GetField("_descendButton", Private).GetValue(map)).OnPointerClick(new PointerEventData(EventSystem.current));
+            TestScene.Field<Button>(map, "_descendButton").OnPointerClick(new PointerEventData(EventSystem.current));
 
         /// <summary>
         /// Loads the map scene and puts in it what the scene holds: the floor template of eight
@@ -290,21 +289,21 @@ namespace Game.Tests
             rubble.transform.SetParent(templates.transform);
             var indicators = rubble.AddComponent<SinTypesNodeIndicatorsProvider>();
             indicators.SinTypesIndicators = new SinTypeGameObjectIndicator[0];
-            Set(rubble.AddComponent<NodeVisualsController>(), "_sinTypesNodeIndicatorObjects", indicators);
+            TestScene.Set(rubble.AddComponent<NodeVisualsController>(), "_sinTypesNodeIndicatorObjects", indicators);
 
             var actions = new GameObject("Actions").AddComponent<FloorActionView>();
             var closed = new GameObject("Camp");
             closed.SetActive(false);
-            Set(actions, "_campMapNodeUiManager", closed.AddComponent<CampMapNodeUiManager>());
+            TestScene.Set(actions, "_campMapNodeUiManager", closed.AddComponent<CampMapNodeUiManager>());
 
             var root = new GameObject("Map");
             root.SetActive(false);
             var map = root.AddComponent<CircleMapManager>();
             map.FloorsHolder = new GameObject("Floors").transform;
-            Set(map, "_floorPrefab", Floor("Floor", templates.transform, rubble.GetComponent<NodeVisualsController>()));
-            Set(map, "_bossFloor", Floor("Boss", null, rubble.GetComponent<NodeVisualsController>()));
-            Set(map, "_descendButton", new GameObject("Descend").AddComponent<Button>());
-            Set(map, "_floorTransformSettings", new List<FloorTransformSettings> { new FloorTransformSettings { YOffset = -10f } });
+            TestScene.Set(map, "_floorPrefab", Floor("Floor", templates.transform, rubble.GetComponent<NodeVisualsController>()));
+            TestScene.Set(map, "_bossFloor", Floor("Boss", null, rubble.GetComponent<NodeVisualsController>()));
+            TestScene.Set(map, "_descendButton", new GameObject("Descend").AddComponent<Button>());
+            TestScene.Set(map, "_floorTransformSettings", new List<FloorTransformSettings> { new FloorTransformSettings { YOffset = -10f } });
             root.SetActive(true);
             EngineLoop.Step();
             return map;
@@ -329,20 +328,18 @@ namespace Game.Tests
                 container.CircleMapNode = node;
                 container.CirclePieceHolder = node.transform;
                 container.RubblePrefab = rubble;
-                Set(container, "NodePrefabHolder", node.transform);
+                TestScene.Set(container, "NodePrefabHolder", node.transform);
                 nodes.Add(node);
                 containers.Add(container);
             }
 
-            Set(floor, "_nodes", nodes);
-            Set(floor, "_nodeContainers", containers);
-            Set(floor, "_virtualCamera", floor.gameObject.AddComponent<CinemachineVirtualCamera>());
+            TestScene.Set(floor, "_nodes", nodes);
+            TestScene.Set(floor, "_nodeContainers", containers);
+            TestScene.Set(floor, "_virtualCamera", floor.gameObject.AddComponent<CinemachineVirtualCamera>());
             floor.NodesContainterHolder = floor.transform;
             return floor;
         }
 
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, Private).SetValue(target, value);
 
         /// <summary>
         /// Regular enemies of other levels and sins than the shipped Imp, for the encounter rules.
@@ -353,8 +350,8 @@ namespace Game.Tests
         private static void SetEnemy(Enemy enemy)
         {
             var holder = ScriptableObject.CreateInstance<EnemyDataHolder>();
-            Set(holder, "_enemy", enemy);
-            Set(holder, "_damnedSets", new EnemyDamnedSet[0]);
+            TestScene.Set(holder, "_enemy", enemy);
+            TestScene.Set(holder, "_damnedSets", new EnemyDamnedSet[0]);
             EnemyTable("_enemiesIdsWithDataHolders")[enemy.Id] = holder;
             EnemyTable("_enemiesIdsWithData")[enemy.Id] = holder.CreateEnemyData();
         }

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Buildings;
 using TMPro;
 using Tools;
@@ -150,13 +149,11 @@ namespace Game.Tests
             var go = new GameObject("Indicator");
             go.SetActive(false);
             var indicator = go.AddComponent<ResourceAmountIndicatorBehaviour>();
-            Set(indicator, "_resourceIcon", go.AddComponent<Image>());
-            Set(indicator, "_resourceAmountText", go.AddComponent<TextMeshProUGUI>());
+            TestScene.Set(indicator, "_resourceIcon", go.AddComponent<Image>());
+            TestScene.Set(indicator, "_resourceAmountText", go.AddComponent<TextMeshProUGUI>());
             go.SetActive(true);
             return indicator;
         }
 
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
     }
 }
