@@ -24,7 +24,7 @@ namespace Game.Tests
             AbilityDatabase.AddNewAbility(new Ability { Id = "test_rare", RarityLevel = AbilityRarityLevel.Rare });
             var campaign = new CampaignData();
             campaign.Hero = new Hero();
-            new GameData(campaign).Initialize();
+            new PlayerProfileData("Achiever").SetGameData(new GameData(campaign));
 
             campaign.Hero.AddUnlockedAbility("test_common");
             Assert.False(IsUnlocked(AchievementType.ACH_CARD_OBTAIN_RARE_ANY));
