@@ -90,7 +90,32 @@ public class AudioAmbientTrigger : MonoBehaviour, IPointerEnterHandler, IPointer
     }
     #endregion
 
+    /// <summary>
+    /// The audio event wins over the clip; a null clip is switched to only when _assignNullClip is
+    /// checked. Of the volume checkboxes the last checked one is applied.
+    /// </summary>
     public void SwitchToAssignedAmbient()
     {
+        if(_audioEvent != null)
+        {
+            AudioManager.SwitchAmbientStatic( _audioEvent );
+        }
+        else if(_audioClip != null || _assignNullClip)
+        {
+            AudioManager.SwitchAmbientStatic( _audioClip );
+        }
+
+        if(_setCustomAmbientVolume)
+        {
+            AudioManager.SetAmbientVolumeStatic( _newCustomAmbientVolume );
+        }
+        else if(_setGlobalNormalAmbientVolume)
+        {
+            AudioManager.SetAmbientVolumeStatic( GeneralAudioSettings.NormalAmbientVolume );
+        }
+        else if(_setGlobalQuietAmbientVolume)
+        {
+            AudioManager.SetAmbientVolumeStatic( GeneralAudioSettings.QuietAmbientVolume );
+        }
     }
 }

@@ -92,9 +92,9 @@ public class AudioManager : SingletonPersistentMonoBehaviour<AudioManager>
 		// closing ends in the same state a finished fade would.
 		_musicAS.volume = _isPlayingFirstAudioSource ? musicVol : 0;
 		_musicASTwo.volume = !_isPlayingFirstAudioSource ? musicVol : 0;
-		// The ambient volume is reset to full music volume here, replacing any level set through
+		// The ambient volume is reset to full ambient volume here, replacing any level set through
 		// SetAmbientVolume.
-		_ambientAudioSource.volume = musicVol;
+		_ambientAudioSource.volume = ActualAmbientVolume;
 		 _sfxAS.volume = GameConfig.ConfigData.Instance.MasterVolume * GameConfig.ConfigData.Instance.SoundsVolume;
 	}
 
@@ -366,14 +366,14 @@ public class AudioManager : SingletonPersistentMonoBehaviour<AudioManager>
 		{
 			var volumeStepNormalized = Mathf.Clamp01(smoothTime / GeneralAudioSettings.AmbientFadeTime);
 			
-			var newVolume = Mathf.Lerp(startingAmbientVolume, targetAmbientVolume * ActualMusicVolume, volumeStepNormalized);
+			var newVolume = Mathf.Lerp(startingAmbientVolume, targetAmbientVolume * ActualAmbientVolume, volumeStepNormalized);
 			_ambientAudioSource.volume = newVolume;
 			
 			smoothTime += Time.deltaTime;
 			yield return null;
 		}
 
-		_ambientAudioSource.volume = targetAmbientVolume * ActualMusicVolume;
+		_ambientAudioSource.volume = targetAmbientVolume * ActualAmbientVolume;
 		// Cleared only on a normal finish; a stopped fade keeps its reference until the next
 		// SetAmbientVolume replaces it.
 		_ambientSmoothVolumeChangeCoroutine = null;

@@ -25,9 +25,10 @@ public abstract class BaseTooltipTrigger : MonoBehaviour, IPointerEnterHandler, 
     #region IPointerExitHandler
     public virtual void OnPointerExit(PointerEventData eventData)
     {
-        // Every trigger hides the same shared tooltip, so leaving any one of them clears whatever
-        // is showing.
+        // Every trigger hides the shared tooltips (the global and the world-space one), so leaving
+        // any one of them clears whatever is showing.
         GlobalTooltip.HideTooltip();
+        TooltipManager.HideTooltip();
     }
     #endregion
 	#endregion

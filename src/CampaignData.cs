@@ -67,6 +67,9 @@ public class CampaignData
     [NonSerialized]
     private int _campaignStartTime;
 
+    [NonSerialized]
+    private bool _heroEventsHooked;
+
     /// <summary>
     /// Stored duration plus the time since the last checkpoint. For example, stored 100 with a
     /// start at 40 and the time now 70 gives 130.
@@ -107,6 +110,7 @@ public class CampaignData
             Hero.OnAvailableDamnedAdded += HeroOnAvailableDamnedAdded;
             Hero.OnDamnedAdded += HeroOnDamnedAdded;
             Hero.OnDamnedRemoved += HeroOnDamnedRemoved;
+            _heroEventsHooked = true;
         }
         else
         {
@@ -123,10 +127,22 @@ public class CampaignData
     }
 
     /// <summary>
-    /// Does not move hero event handlers over; those are attached only in Initialize.
+    /// Moves the hero event handlers over to the new hero once Initialize has attached them.
     /// </summary>
     public void SetHero(Hero startingHero)
     {
+        if (_heroEventsHooked)
+        {
+            Hero.OnAbilityUnlocked -= HeroOnAbilityUnlocked;
+            Hero.OnAvailableDamnedAdded -= HeroOnAvailableDamnedAdded;
+            Hero.OnDamnedAdded -= HeroOnDamnedAdded;
+            Hero.OnDamnedRemoved -= HeroOnDamnedRemoved;
+            startingHero.OnAbilityUnlocked += HeroOnAbilityUnlocked;
+            startingHero.OnAvailableDamnedAdded += HeroOnAvailableDamnedAdded;
+            startingHero.OnDamnedAdded += HeroOnDamnedAdded;
+            startingHero.OnDamnedRemoved += HeroOnDamnedRemoved;
+        }
+
         Hero = startingHero;
         Hero.ResetBaseStats();
     }

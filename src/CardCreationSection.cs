@@ -89,7 +89,7 @@ public class CardCreationSection : MonoBehaviour
 
         _createBtn.Button.onClick.AddListener(CreateCard);
         _createBtn.OnEnter += OnCreateButtonEnter;
-        _createBtn.OnEnter += OnCreateButtonExit;
+        _createBtn.OnExit += OnCreateButtonExit;
     }
 
     private void SetCreateBtnInteractable(bool state)

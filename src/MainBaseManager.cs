@@ -153,8 +153,6 @@ public class MainBaseManager : MonoBehaviour
 
         campaignData.Hero.DoubeCards = unlockedOrEquippedAbilitiesIds;
 
-        // The same variable is reused for the ability list; unlocked and equipped then refer to
-        // one list instance.
         unlockedOrEquippedAbilitiesIds = campaignData.Hero.UnlockedAbilities;
 
         foreach (var additionalStartingCard in BuildingsHelper.GetBuildingModulesDataHoldersFromConstructedBuildings<HeroStartingCardsUnlockBuildingModuleDataHolder>()
@@ -163,11 +161,10 @@ public class MainBaseManager : MonoBehaviour
                      .Where(abilityCardDataHolder => abilityCardDataHolder != null))
         {
             unlockedOrEquippedAbilitiesIds.Add(additionalStartingCard.Ability.Id);
+            campaignData.Hero.EquippedAbilities.Add(additionalStartingCard.Ability.Id);
         }
 
         campaignData.Hero.UnlockedAbilities = unlockedOrEquippedAbilitiesIds;
-
-        campaignData.Hero.EquippedAbilities = unlockedOrEquippedAbilitiesIds;
 
         var potentialAbilityRed = new System.Collections.Generic.List<string>();
 
@@ -199,8 +196,6 @@ public class MainBaseManager : MonoBehaviour
 
         campaignData.Hero.UnlockedAbilities.AddRange(additionalStartingCards);
 
-        // When unlocked and equipped are the same list, this second AddRange adds each random card
-        // to it again.
         campaignData.Hero.EquippedAbilities.AddRange(additionalStartingCards);
     }
 

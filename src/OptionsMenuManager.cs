@@ -173,8 +173,6 @@ public class OptionsMenuManager : MonoBehaviour
         _MasterVolText.text = Mathf.Round(GameConfig.ConfigData.Instance.MasterVolume * 100F).ToString();
         _MusicVolText.text = Mathf.Round(GameConfig.ConfigData.Instance.MusicVolume * 100F).ToString();
         _EffectsVolText.text = Mathf.Round(GameConfig.ConfigData.Instance.SoundsVolume * 100F).ToString();
-        // Shows the window size, while the index below is found from the monitor's current
-        // resolution, so the label and the index can differ.
         _resolutionText.text = string.Format("{0}x{1}", Screen.width, Screen.height);
         _currentScreenResolutionIndex = GetCurrentScreenResIndex();
         _currentScreenModeIndex = GetCurrentScreenModeIndex();
@@ -459,14 +457,14 @@ public class OptionsMenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Falls back to index 0 when the monitor's current resolution is not in the list.
+    /// Falls back to index 0 when the window's size is not in the list.
     /// </summary>
     private int GetCurrentScreenResIndex()
     {
         for (int i = 0; i < _resolutionSettings.Length; i++)
         {
             var resSetting = _resolutionSettings[i];
-            if (resSetting.width == Screen.currentResolution.width && resSetting.height == Screen.currentResolution.height)
+            if (resSetting.width == Screen.width && resSetting.height == Screen.height)
             {
                 return i;
             }

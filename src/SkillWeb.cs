@@ -52,6 +52,8 @@ public class SkillWeb : MonoBehaviour
     {
         _perksDataWithSkillWebNodes.Clear();
         _skillWebNodesWithNeighbours.Clear();
+        // The handlers of an earlier open are removed first, so each node has one subscription.
+        OnDestroy();
 
         SetupLeftRightNeighbours(_largeCircle);
         SetupLeftRightNeighbours(_smallCircle);
@@ -66,8 +68,6 @@ public class SkillWeb : MonoBehaviour
         {
             skillWebNode = _smallCircle[i];
             skillWebNode.Initialize(hero.Perks[i]);
-            // Handlers are added on every open but removed only in OnDestroy, so each reopening
-            // adds another subscription to each node.
             skillWebNode.OnPointerEntered += PerkNodeOnEntered;
             skillWebNode.OnPointerClicked += PerkNodeOnClicked;
             skillWebNode.OnPointerExited += PerkNodeOnExited;

@@ -163,8 +163,8 @@ namespace Tools
         }
 
         /// <summary>
-        /// Returns null when the name is empty or no file matches. No compatibility check is done
-        /// here, unlike LoadDefaultPlayerProfileData.
+        /// Returns null when the name is empty, no file matches or the file cannot be read. No
+        /// compatibility check is done here, unlike LoadDefaultPlayerProfileData.
         /// </summary>
         public static PlayerProfileData LoadPlayerProfileData(string targetProfileFileFirstName)
         {
@@ -179,7 +179,10 @@ namespace Tools
                     if (targetProfileFileFirstName.Equals(profileFileFirstName))
                     {
                         playerProfileData = ApplicationPlatform.LoadFromFile<PlayerProfileData>(profileFilePath);
-                        playerProfileData.SaveGameData.SaveFileFirstName = profileFileFirstName;
+                        if (playerProfileData != null)
+                        {
+                            playerProfileData.SaveGameData.SaveFileFirstName = profileFileFirstName;
+                        }
                     }
                 }
             }

@@ -147,9 +147,16 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindObjects(type, false)).ToArray();
+        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
 
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => new List<Object>(Engine.FindObjects(type, includeInactive)).ToArray();
+        /// <summary>As the engine: an array of the asked type, so callers may cast it to that type's array.</summary>
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
+        {
+            List<Object> found = new List<Object>(Engine.FindObjects(type, includeInactive));
+            Object[] array = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(array);
+            return array;
+        }
     }
 
     public class ScriptableObject : Object

@@ -29,6 +29,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BattleHealthCommandAnswersOnceThePanelsAreRefreshed()
+        {
+            BattleSceneStandIn.BootWithProfile("Cheater");
+            CampaignHelper.ResetCampaingData();
+            CampaignHelper.LaunchEnemyEncounter(CoreGame.Data.Characters.CharacterDatabase.GetNewEnemyData("Imp"));
+            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.BattleScene), 600));
+
+            Assert.Equal("Hero health changed to 10", new ConsoleController().ForwardCommand("b_hp 10"));
+            Assert.Equal(10, GameData.Current.BattleData.Hero.CurrentHp);
+        }
+
+        [Fact]
         public void BadInputIsReportedAndChangesNothing()
         {
             var console = ConsoleInScene("GeneratedMap");

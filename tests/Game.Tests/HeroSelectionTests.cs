@@ -168,6 +168,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheRunsDeckIsTheHerosEquippedCardsApartFromItsUnlockedOnes()
+        {
+            OpenMainBase();
+            Click(_base, "_newRunButton");
+            Click(_heroPanel, "_continueButton");
+            EngineLoop.Step();
+            Click(_sinPanel, "_continueButton");
+
+            // The shipped hero equips six cards of its two unlocked ones.
+            Hero hero = GameData.Current.CampaignData.Hero;
+            Assert.Equal((2, 6), (hero.UnlockedAbilities.Count, CoreGame.Abilities.AbilityHelper.GetHeroDeck().Count));
+        }
+
+        [Fact]
         public void ALockedHeroCanBeLookedAtButNotTakenAndTheLastLookedAtIsShownFirst()
         {
             OpenMainBase();

@@ -185,6 +185,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWindowsOwnSizeIsTheOneTheResolutionStepsFromAndKeeps()
+        {
+            Screen.SetResolution(1600, 900, FullScreenMode.Windowed);
+            _options.ShowPanel();
+            Click("_quieterMasterVolButton");
+            Click("_applyChangesBtn");
+            Assert.Equal((1600, 900), (Screen.width, Screen.height));
+
+            _options.ShowPanel();
+            Click("_nextResolutionButton");
+            Assert.Equal("1920x1080", Text("_resolutionText"));
+        }
+
+        [Fact]
+        public void AnAmbientTriggerPlaysItsAmbientAtMasterTimesMusicVolume()
+        {
+            AudioSource ambient = TestScene.Field<AudioSource>(AudioManager.Instance, "_ambientAudioSource");
+            var trigger = TestScene.Make<AudioAmbientTrigger>(null, ("_audioClip", Resources.Load<AudioClip>("Ambients/WindofChange")),
+                ("_setGlobalNormalAmbientVolume", true), ("_triggerType", AudioEventTriggerType.OnEnable));
+            trigger.gameObject.SetActive(true);
+
+            Assert.True(EngineLoop.RunUntil(() => ambient.volume == 1f, 120));
+            Assert.True(ambient.isPlaying);
+            Assert.Equal("WindofChange", ambient.clip.name);
+            _options.ShowPanel();
+            Click("_quieterMusicVolButton", 2);
+            Click("_applyChangesBtn");
+            Assert.Equal(0.8, ambient.volume, 3);
+        }
+
+        [Fact]
         public void OnlyTheShippedLanguageIsOfferedAndAStoredUnknownOneGivesWayToIt()
         {
             // The first start finds no stored language and keeps the system's.

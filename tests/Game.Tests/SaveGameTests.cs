@@ -31,6 +31,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnUnreadableProfileLoadsAsNothingAsAnUnknownNameDoes()
+        {
+            string path = ApplicationPlatform.GetSaveFilePath("Torn");
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+            System.IO.File.WriteAllText(path, "torn");
+
+            Assert.Null(SaveGamesHelper.LoadPlayerProfileData("Torn"));
+        }
+
+        [Fact]
         public void SecondProfileOfATakenNameGetsItsOwnNumberedFile()
         {
             var first = new PlayerProfileData("Twin");

@@ -91,6 +91,18 @@ namespace Game.Tests
             Assert.Equal((8, false, ""), now());
         }
 
+        [Fact]
+        public void TheTutorialsHeroIsHeardByTheAchievementsMonitor()
+        {
+            Achievements.AchievementsHelper.ClearAllAchievements();
+            var battle = StartTutorialFight();
+
+            battle.Hero.AddDamned("Soul", false);
+
+            Steamworks.SteamUserStats.GetAchievement(nameof(Achievements.AchievementType.ACH_SOULR_REWARD), out bool achieved);
+            Assert.True(achieved);
+        }
+
         /// <summary>
         /// A fresh profile saved as the last used, and the main menu's new run.
         /// </summary>
