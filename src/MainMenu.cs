@@ -27,9 +27,9 @@ public class MainMenu : MonoBehaviour
 
     [Space]
     [SerializeField, TermsPopup]
-    private string _abandonRunConfirmationPopupTitleKey;
+    private string _abandonRunConfirmationPopupTitleKey = "UI/UI_AbandonRunConfirmationPopupTitle";
     [SerializeField, TermsPopup]
-    private string _abandonRunConfirmationPopupDescriptionKey;
+    private string _abandonRunConfirmationPopupDescriptionKey = "UI/UI_AbandonRunConfirmationPopupDescription";
 
     private PlayerProfileData _playerProfileData;
     private UiInputContext _inputContext;

@@ -9,6 +9,7 @@ using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
 using CoreGame.Data.Game.Tactic;
 using Steamworks;
+using TMPro;
 using Tools;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -137,6 +138,46 @@ namespace Game.Tests
             Assert.Equal((1, 2), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
             Assert.False(AbilityHelper.HasEnoughManaToBePlayed(cleave));
         }
+
+        [Fact]
+        public void TheDealAndThePlayAreLoggedAndAPointerOnASlabShowsItsTooltip()
+        {
+            StartBossFight();
+            var log = TestScene.Make<CombatLog>();
+            TestScene.Own(log);
+            EngineLoop.Step();
+            _battle.Hero.ActiveDamned.Add("Soul");
+
+            // The boss's slab as the battle scene holds it: a tooltip on each side.
+            var slab = TestScene.Make<SacrumProfanumLI>(null, ("_redChargesPref", TestScene.Make<TCListItem>()), ("_blueChargesPref", TestScene.Make<TCListItem>()),
+                ("_dissolveMat", new Material((Shader)null)), ("_baseMat", new Material((Shader)null)), ("_grayotMat", new Material((Shader)null)));
+            var item = TestScene.Make<SkillTooltipListItem>();
+            item.gameObject.AddComponent<Image>();
+            foreach (var side in new[] { "_redTooltip", "_blueTooltip" })
+            {
+                TestScene.Set(slab, side, TestScene.Make<SkillTooltip>(slab.transform,
+                    ("_descriptionInfo", Resources.Load<EffectDescription>("Settings/EffectDescription")), ("_skillTooltipListItemPref", item)));
+            }
+            TestScene.Own(TestScene.Make<GlobalSkillTooltip>());
+            slab.gameObject.SetActive(true);
+            slab.Setup(_battle.AIQueue[0].RedAbility, _battle.AIQueue[0].BlueAbility, false, null);
+            EngineLoop.Step();
+
+            slab.OnPointerEnter(null);
+
+            var tip = Assert.Single(TestScene.Field<SkillTooltip>(slab, "_redTooltip").GetComponentsInChildren<SkillTooltipListItem>());
+            Assert.Equal(("5 Damage", "Deal", "Deal 5 damage to enemy."), (Plain(TestScene.Field<TextMeshProUGUI>(slab, "_redEffectsText").text).Trim(),
+                TestScene.Field<TextMeshProUGUI>(tip, "_titleText").text, TestScene.Field<TextMeshProUGUI>(tip, "_descriptionText").text.Split('\n')[0]));
+
+            Deal();
+            log.ShowAbilityLog(Play(0, _battle.CurrentEnemy));
+
+            Assert.Equal(6, _battle.HeroesAbilityPool.Count);
+            Assert.Equal(new[] { "Soul raises the hand size to 6.", "Hero deals 5 damage to Abaddon." },
+                TestScene.Field<Transform>(log, "_container").GetComponentsInChildren<TextMeshProUGUI>().Select(t => Plain(t.text)));
+        }
+
+        private static string Plain(string richText) => System.Text.RegularExpressions.Regex.Replace(richText, "<[^>]*>", "");
 
         [Fact]
         public void TheDeckCyclesThroughTheDiscardPileAndAMulliganTakesOneCopy()
@@ -270,11 +311,19 @@ namespace Game.Tests
         /// </summary>
         public static void BootWithProfile(string profileName)
         {
+            Boot();
+            new PlayerProfileData(profileName).SaveToFile();
+            SaveGamesHelper.LoadDefaultPlayerProfileData();
+        }
+
+        /// <summary>
+        /// The init scene's start: the tables load and the main menu scene opens.
+        /// </summary>
+        public static void Boot()
+        {
             EngineLoop.Reset();
             new GameObject().AddComponent<InitScene>();
             Assert.True(EngineLoop.RunUntil(() => SceneIs(SceneLoader.MainMenu), 600));
-            new PlayerProfileData(profileName).SaveToFile();
-            SaveGamesHelper.LoadDefaultPlayerProfileData();
         }
 
         /// <summary>

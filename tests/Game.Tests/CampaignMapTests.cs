@@ -6,6 +6,7 @@ using System.Reflection;
 using Buildings;
 using Cinemachine;
 using CoreGame.Data.Characters;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -165,6 +166,54 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALockedNodeTellsWhyItCannotBeEntered()
+        {
+            HandMadeCampaign();
+            var map = OpenMap();
+            // The rest of the map scene: the campaign screens, popups and the mini message.
+            TestScene.Own(TestScene.Make<CampaignScreenManager>(null, ("_characterScreensManager", TestScene.Make<CharacterScreensManager>())), false);
+            TestScene.Popups();
+            var messages = TestScene.Make<GlobalMiniMessageManager>();
+            var message = TestScene.Field<TextMeshProUGUI>(TestScene.Make<MiniMessageBehaviour>(messages.transform), "_messageText");
+            TestScene.Own(messages);
+
+            Node(map, 0, CampaignMapNodeType.CharacterDevelopment).TriggerOnPointerDownEvent();
+            Assert.Equal("Win a fight on this circle first.", message.text);
+
+            map.Floors[1].Nodes.Single(n => n.NodeData != null).TriggerOnPointerDownEvent();
+            Assert.Equal("This node lies on another circle.", message.text);
+        }
+
+        [Fact]
+        public void TheCampOffersARestForTheHealingItGivesAndHealsOnYes()
+        {
+            var hero = HandMadeCampaign().Hero;
+            hero.CurrentHp = 30;
+            var map = OpenMap();
+            TestScene.Popups();
+            var camp = TestScene.Make<CampMapNodeUiManager>(null, ("_dismantleCardScreenManager", TestScene.Make<CampMapNodeDismantleCardScreenManager>()));
+            foreach (var option in new[] { "_restOption", "_dismantleOption", "_ascendOption" })
+            {
+                var choice = TestScene.Make<ChoiceButtonWithSelectionIndicatorBehaviour>(camp.transform);
+                TestScene.Set(choice, "_uiEventsPropagator", choice.gameObject.AddComponent<UiEventsPropagator>());
+                choice.gameObject.AddComponent<Button>();
+                TestScene.Set(camp, option, choice);
+            }
+            camp.gameObject.SetActive(true);
+            TestScene.Set(FloorActionView.Instance, "_campMapNodeUiManager", camp);
+            FloorActionView.Instance.DoAction(MapNode(CampaignMapNodeType.ProperAscent, 0, 2));
+
+            camp.GetComponentInChildren<UiEventsPropagator>().OnPointerClick(new PointerEventData(EventSystem.current));
+
+            // 20% of 50 HP and 5 more.
+            Assert.Equal(("Are you sure?", "Rest and regain 15 HP?"), TestScene.PopupTexts());
+            Assert.Equal(new[] { "Yes", "No" }, TestScene.PopupButtons());
+            TestScene.ChoosePopupButton("Yes");
+            Assert.Equal(45, hero.CurrentHp);
+            Assert.False(camp.IsActive);
+        }
+
+        [Fact]
         public void DescendingNeedsAWonFightAndTheLastFloorLeadsToTheBoss()
         {
             var campaign = HandMadeCampaign();
@@ -292,9 +341,10 @@ namespace Game.Tests
             TestScene.Set(rubble.AddComponent<NodeVisualsController>(), "_sinTypesNodeIndicatorObjects", indicators);
 
             var actions = new GameObject("Actions").AddComponent<FloorActionView>();
-            var closed = new GameObject("Camp");
-            closed.SetActive(false);
-            TestScene.Set(actions, "_campMapNodeUiManager", closed.AddComponent<CampMapNodeUiManager>());
+            foreach (FieldInfo f in typeof(FloorActionView).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                f.SetValue(actions, TestScene.Make(f.FieldType));
+            }
 
             var root = new GameObject("Map");
             root.SetActive(false);

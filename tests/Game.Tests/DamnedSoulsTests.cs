@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.CoreGame.Data.Souls;
 using CoreGame.Data.Characters;
+using TMPro;
 using Xunit;
 
 namespace Game.Tests
@@ -44,6 +45,23 @@ namespace Game.Tests
             _hero.CurrentArmor = 2;
             DamnedEffectHelper.ApplyRegenArmorAfterReadrawSoulEffect();
             Assert.Equal(6, _hero.CurrentArmor);
+        }
+
+        [Fact]
+        public void TheSoulRewardShowsEachOfferedSoulsNameAndDescription()
+        {
+            var entry = TestScene.Make<ForgedDamnedSummaryBehaviour>();
+            TestScene.Set(entry, "_uiEventsPropagator", entry.gameObject.AddComponent<UiEventsPropagator>());
+            var popup = TestScene.Make<DamnedChoicePopupManager>(null, ("_forgedDamnedSummaryManagerPrefab", entry));
+            TestScene.Popups(popup);
+
+            TestScene.Make<FloorActionView>().DoAction(new CampaignMapNodeData { NodeType = CampaignMapNodeType.SoulReward });
+
+            string Text(ForgedDamnedSummaryBehaviour e, string field) => TestScene.Field<TextMeshProUGUI>(e, field).text;
+            Assert.Equal(("Soul Reward", "Choose a soul to keep."),
+                (TestScene.Field<TextMeshProUGUI>(popup, "_titleText").text, TestScene.Field<TextMeshProUGUI>(popup, "_descriptionText").text));
+            Assert.Equal(new[] { ("Leech", "After dealing damage, heal 2 HP.\n"), ("Soul", "Your hand holds 6 cards.\n"), ("Warden", "After a redraw below 5 armor, gain 4 armor.\n") },
+                popup.GetComponentsInChildren<ForgedDamnedSummaryBehaviour>().Select(e => (Text(e, "_damnedNameText"), Text(e, "_damnedDescriptionText"))).OrderBy(e => e.Item1));
         }
 
         [Fact]

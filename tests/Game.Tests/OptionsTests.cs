@@ -57,6 +57,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            LocalizationManager.CurrentLanguage = "English";
             EngineLoop.ThrowExceptions = false;
             EngineLoop.Reset();
         }
@@ -185,28 +186,30 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnlyTheShippedLanguageIsOfferedAndAStoredUnknownOneGivesWayToIt()
+        public void SwitchingToTheSecondShippedLanguageTranslatesTheShownLabels()
         {
-            // The first start finds no stored language and keeps the system's.
+            // The first start finds no stored language and keeps the system's; a stored language
+            // the source lacks gives way to the first one.
             new GameObject().AddComponent<LocaManager>();
             EngineLoop.Step();
             Assert.Equal("English", ConfigDataFilesManager.LoadConfigFile().CurrentLanguage);
-
-            Config.CurrentLanguage = "Polish";
+            Config.CurrentLanguage = "Russian";
             new GameObject().AddComponent<LocaManager>();
             EngineLoop.Step();
             Assert.Equal("English", LocalizationManager.CurrentLanguage);
 
+            // A label of the menu, translated by its term.
+            var label = new GameObject().AddComponent<TextMeshProUGUI>();
+            label.gameObject.AddComponent<Localize>().Term = "UI/UI_Options";
             TestScene.Set(_options, "_showLanguagePanel", true);
             _options.ShowPanel();
-            Assert.Equal("English", Text("_currentLangText"));
+            Assert.Equal(("English", "Options"), (Text("_currentLangText"), label.text));
             Click("_nextLangButton");
-            Click("_previousLangButton");
-            Assert.Equal("English", Text("_currentLangText"));
+            Assert.Equal("Polish", Text("_currentLangText"));
             Click("_applyChangesBtn");
 
-            Assert.Equal("English", ConfigDataFilesManager.LoadConfigFile().CurrentLanguage);
-            Assert.Equal("English", LocalizationManager.CurrentLanguage);
+            Assert.Equal(("Polish", "Polish"), (LocalizationManager.CurrentLanguage, ConfigDataFilesManager.LoadConfigFile().CurrentLanguage));
+            Assert.Equal(("Polski", "Okno pełnoekranowe", "Opcje"), (Text("_currentLangText"), Text("_screenModeText"), label.text));
         }
     }
 }

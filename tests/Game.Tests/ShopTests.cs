@@ -5,7 +5,6 @@ using CoreGame.Data.Ability;
 using CoreGame.Data.Characters;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -25,6 +24,7 @@ namespace Game.Tests
 
         public ShopTests()
         {
+            BattleSceneStandIn.Boot();
             AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Blade", Name = "Blade", CurrencyCost = 3 });
             AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Shield", Name = "Shield", CurrencyCost = 3 });
             AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Relic", Name = "Relic", CurrencyCost = 6 });
@@ -37,10 +37,7 @@ namespace Game.Tests
             TestScene.Own(map, false);
 
             var card = TestScene.Make<ShopListItem>();
-            var half = TestScene.Make<HalfCardLi>(card.transform, ("_costGameObjects", new List<Image>()));
-            TestScene.Set(half, "_uiEventsPropagator", half.gameObject.AddComponent<UiEventsPropagator>());
-            half.gameObject.AddComponent<Button>();
-            TestScene.Set(card, "_cardListItem", half);
+            TestScene.Set(card, "_cardListItem", TestScene.HalfCard(card.transform));
             _shop = TestScene.Make<ShopView>(null, ("_shopCardPrefab", card), ("_dissolveSpeed", 2f),
                 ("_dissolveMat", new Material((Shader)null)), ("_characterScreensManager", TestScene.Make<CharacterScreensManager>()));
             _shop.gameObject.SetActive(true);
@@ -91,6 +88,18 @@ namespace Game.Tests
             Card("Tests.Shield").OnPointerClick(null);
             Assert.Equal(new[] { "Tests.Blade", "Tests.Shield" }, _hero.UnlockedAbilities);
             Assert.Equal(0, GameData.Current.CampaignData.Soulshards);
+        }
+
+        [Fact]
+        public void TheShippedHerosShopShowsEachCardsNameAndDescription()
+        {
+            _hero.ShopAbilities = GameSettings.MainGameSettings.DefaultHeroDataHolder.Hero.ShopAbilities;
+            _hero.Attack = 5;
+
+            _shop.Show();
+
+            Assert.Equal(new[] { ("Guard", "5 Armor"), ("Strike", "Deal 5 Damage") }, Offered().Select(c =>
+                (TestScene.Field<TMPro.TextMeshProUGUI>(c.CardListItem, "_nameText").text, TestScene.Field<TMPro.TextMeshProUGUI>(c.CardListItem, "_descrText").text.Trim())).OrderBy(c => c.Item1));
         }
 
         [Fact]

@@ -15,7 +15,8 @@ namespace Game.Tests
     /// <summary>
     /// The battle tutorial: a fresh profile's first run is a tutorial fight, the fights fought
     /// count in the profile, and BattleTutorialManager walks a tutorial's stages as the battle
-    /// states call it (the battle scene itself is not written; see BattleFlowTests).
+    /// states call it (the battle scene itself is not written; see BattleFlowTests). After the
+    /// tutorial the main menu's new run asks before it abandons a running one.
     /// </summary>
     public class TutorialTests
     {
@@ -91,12 +92,46 @@ namespace Game.Tests
             Assert.Equal((8, false, ""), now());
         }
 
+        [Fact]
+        public void ANewRunOverARunningOneAsksFirstAndAbandonsItOnYes()
+        {
+            BattleSceneStandIn.BootWithProfile("Veteran");
+            var profile = SaveGamesHelper.LoadDefaultPlayerProfileData();
+            profile.PlayerMetaProgressionData.TutorialsData.TutorialBattlesFought = GameSettings.TutorialsSettings.ConsecutiveTutorialHeroesDataHolders.Length;
+            profile.SetGameData(new GameData(CampaignHelper.CreateCampaign()) { CampaignStarted = true });
+            profile.SaveToFile();
+            TestScene.Popups();
+            var menu = MainMenu();
+            Assert.True(menu.ContinueButton.gameObject.activeSelf);
+
+            menu.NewRunBt.OnPointerClick(new PointerEventData(EventSystem.current));
+
+            Assert.Equal(("Abandon Run", "Abandon the current run and start a new one?"), TestScene.PopupTexts());
+            Assert.Equal(new[] { "Yes", "No" }, TestScene.PopupButtons());
+            TestScene.ChoosePopupButton("Yes");
+            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.MainBase), 600));
+            Assert.False(SaveGamesHelper.LoadDefaultPlayerProfileData().HasCampaignRunning);
+        }
+
         /// <summary>
         /// A fresh profile saved as the last used, and the main menu's new run.
         /// </summary>
         private static BattleData StartTutorialFight()
         {
             BattleSceneStandIn.BootWithProfile("Novice");
+            var menu = MainMenu();
+
+            Assert.False(menu.ContinueButton.gameObject.activeSelf);
+            menu.NewRunBt.OnPointerClick(new PointerEventData(EventSystem.current));
+            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.BattleScene), 600));
+            return GameData.Current.BattleData;
+        }
+
+        /// <summary>
+        /// The main menu scene's menu with its buttons, started.
+        /// </summary>
+        private static MainMenu MainMenu()
+        {
             var menuObject = new GameObject("MainMenu");
             menuObject.SetActive(false);
             var menu = menuObject.AddComponent<MainMenu>();
@@ -107,11 +142,7 @@ namespace Game.Tests
             menu.ExitBtn = new GameObject().AddComponent<Button>();
             menuObject.SetActive(true);
             EngineLoop.Step();
-
-            Assert.False(menu.ContinueButton.gameObject.activeSelf);
-            menu.NewRunBt.OnPointerClick(new PointerEventData(EventSystem.current));
-            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.BattleScene), 600));
-            return GameData.Current.BattleData;
+            return menu;
         }
 
         private static void Trigger(BattleTutorialManager manager, Assets.Scripts.CoreGame.Data.Game.BattleTutorialData tutorial,
