@@ -159,6 +159,7 @@ public class GameOverPopup : MonoBehaviour
 	{
 		if (_selectedCardBlueListItem != null && _selectedCardRedListItem != null)
 		{
+			UnlockSpecialAbilities();
 			//CreateDoubleCard
 			DoubleCardHelper.CreateDoubleCard(_selectedCardRedListItem.Ability.Id, _selectedCardBlueListItem.Ability.Id);
 			// The double card is created before the animation starts, so closing during the

@@ -42,10 +42,9 @@ namespace Game.Tests
 
             Assert.Same(GameData.Current.CampaignData.Hero, hero);
             Assert.Equal(("Abaddon", BattleType.Boss), (boss.Id, _battle.BattleType));
-            // The boss's one slab shows its red strike, aimed at the hero.
-            var slab = Assert.Single(_battle.AIQueue);
-            Assert.Equal("EnemyStrike", slab.PickedAbility.Id);
-            Assert.Same(hero, slab.PickedTarget);
+            // The boss's three slabs show strike, guard, strike; the first strike aims at the hero.
+            Assert.Equal(new[] { "EnemyStrike", "EnemyGuard", "EnemyStrike" }, _battle.AIQueue.Select(s => s.PickedAbility.Id));
+            Assert.Same(hero, _battle.AIQueue[0].PickedTarget);
 
             Deal();
             Assert.Equal(GameSettings.MainGameSettings.HandSize, _battle.HeroesAbilityPool.Count);
@@ -78,12 +77,9 @@ namespace Game.Tests
         {
             StartBossFight();
             Deal();
-            var strike = AbilityDatabase.GetAbilityById("Strike");
-            var guard = AbilityDatabase.GetAbilityById("Guard");
 
-            // One red slab: a red (Profanum) card of cost 1 can be paid, a blue (Sacrum) one cannot.
-            Assert.True(AbilityHelper.HasEnoughManaToBePlayed(strike));
-            Assert.False(AbilityHelper.HasEnoughManaToBePlayed(guard));
+            // Two red slabs and a blue one.
+            Assert.Equal((2, 1), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
 
             Play(0, _battle.CurrentEnemy);
             Assert.Equal(55, _battle.CurrentEnemy.CurrentHp);
@@ -96,8 +92,7 @@ namespace Game.Tests
             Assert.Equal(45, _battle.Hero.CurrentHp);
             Assert.Equal("EnemyGuard", _battle.AIQueue[0].PickedAbility.Id);
             Assert.Equal(1, _battle.SacrumProfanumData.GetAbilityCHarges(0, AbilityManaType.Red));
-            Assert.False(AbilityHelper.HasEnoughManaToBePlayed(strike));
-            Assert.True(AbilityHelper.HasEnoughManaToBePlayed(guard));
+            Assert.Equal((1, 2), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
 
             // The same double card now plays its blue half: the hero's guard.
             Play(1, _battle.Hero);
@@ -161,11 +156,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WhenBothFallTheFightIsWonAndTheBattleLeavesNothingOnTheHero()
+        public void WhenBothFallTheFightIsWonItsRewardsAndCardsAreTakenAndTheKillPopupLeadsOn()
         {
             AchievementsHelper.ClearAllAchievements();
-            // The console's fight: a regular node at the enemy's level, Abaddon without rewards.
-            StartFight(() => CampaignHelper.LaunchEnemyEncounter(CharacterDatabase.GetNewEnemyData("Abaddon")));
+            // The console's fight: a regular node at the Imp's level.
+            StartFight(() => CampaignHelper.LaunchEnemyEncounter(CharacterDatabase.GetNewEnemyData("Imp")));
             var hero = _battle.Hero;
             var ghost = new Ability { Id = "Tests.Ghost", AbilityManaType = AbilityManaType.Red };
             ghost.Effects.Add(new TemporaryCardEffect());
@@ -174,18 +169,51 @@ namespace Game.Tests
             hero.DoubeCards.Add(ghostCard.Id);
             hero.AddStatusEffect(StatusEffectType.Rage, 3, 1);
             hero.CurrentArmor = 7;
+            var campaign = GameData.Current.CampaignData;
+            int obols = campaign.Obols;
+            var (rewards, cards, killPopup) = BattleSceneStandIn.EndOfFightPopups();
 
             hero.CurrentHp = 0;
             _battle.CurrentEnemy.CurrentHp = 0;
-            BattleSceneStandIn.DecideFight(new AbilityResult());
+            BattleSceneStandIn.DecideFight(new AbilityResult(), ("_rewardsPopup", rewards), ("_gameOverPopup", cards));
 
-            Assert.Equal(1, PlayerProfileHelper.GetEnemyKillsCount("Abaddon"));
+            Assert.Equal(1, PlayerProfileHelper.GetEnemyKillsCount("Imp"));
             Assert.True(IsUnlocked(AchievementType.ACH_ENEMY_ANY));
-            Assert.True(_battle.BattleFinished);
-            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.GeneratedMap), 600));
             Assert.Empty(hero.StatusEffects);
             Assert.Equal(hero.ArmorCap, hero.CurrentArmor);
             Assert.Equal(Enumerable.Repeat("StrikeGuard", 6), hero.DoubeCards);
+
+            // The Imp's rewards (10 obols, a soulshard, a skull) and a card, each collected.
+            var shown = TestScene.Field<GameObject>(rewards, "_mainContainer");
+            var indicators = rewards.GetComponentsInChildren<RewardResourceAmountIndicatorBehaviour>();
+            Assert.True(shown.activeSelf);
+            Assert.Equal(new[] { "10", "1", "1", "1" }, indicators.Select(i => TestScene.Field<TMPro.TextMeshProUGUI>(i, "_amountText").text));
+            foreach (var indicator in indicators)
+            {
+                indicator.OnPointerClick(null);
+            }
+            Assert.False(shown.activeSelf);
+
+            // Three picks of each colour from the hero's reward cards: the rare CriticalStrike, Guard.
+            var offered = cards.GetComponentsInChildren<HalfCardLi>();
+            Assert.Equal(new[] { "CriticalStrike", "CriticalStrike", "CriticalStrike", "Guard", "Guard", "Guard" }, offered.Select(c => c.Ability.Id));
+            offered[0].UiEventsPropagator.OnPointerClick(new PointerEventData(EventSystem.current));
+            offered[3].UiEventsPropagator.OnPointerClick(new PointerEventData(EventSystem.current));
+            TestScene.Field<ButtonInteractableHandler>(cards, "_confirmButton").Button.onClick.Invoke();
+            Assert.True(IsUnlocked(AchievementType.ACH_CARD_OBTAIN_RARE_ANY));
+            var made = DoubleCardDatabase.GetDoubleCard(hero.DoubeCards.Last());
+            Assert.Equal(("CriticalStrike", "Guard"), (made.RedAbilityId, made.BlueAbilityId));
+            var done = TestScene.Field<Button>(cards, "_confirmButtonAnimationPanel");
+            Assert.True(EngineLoop.RunUntil(() => done.gameObject.activeSelf, 120));
+            done.onClick.Invoke();
+
+            // The first Imp kill shows its popup; going on banks the rewards and opens the map.
+            Assert.True(killPopup.gameObject.activeSelf);
+            Assert.Equal("Imp defeated", TestScene.Field<TMPro.TextMeshProUGUI>(killPopup, "_headerText").text);
+            TestScene.Field<Button>(killPopup, "_continueCampaignButton").onClick.Invoke();
+            Assert.True(_battle.BattleFinished);
+            Assert.Equal((obols + 10, 1), (campaign.Obols, campaign.MetaResourcesCollected.Skulls));
+            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.GeneratedMap), 600));
         }
 
         private static bool IsUnlocked(AchievementType type)
@@ -302,6 +330,48 @@ namespace Game.Tests
             battle.Hero.View = Add<CharacterView>(("_aggroIndicator", new GameObject()));
             battle.CurrentEnemy.View = Add<CharacterView>(("_aggroIndicator", new GameObject()));
             Add<SacrumProfanumActionPanel>(("_listItems", new List<SacrumProfanumLI>()));
+        }
+
+        /// <summary>
+        /// The popups at the end of a won fight: the rewards, the reward cards (a half card view
+        /// wired without its description text) and, in the popup manager, the enemy kill popup.
+        /// </summary>
+        public static (RewardsPopup, GameOverPopup, EnemyKillPopup) EndOfFightPopups()
+        {
+            var clip = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { length = 0.5f } } };
+            var rewards = TestScene.Make<RewardsPopup>();
+            foreach (string resource in new[] { "obols", "soulshards", "skulls", "filth", "desires", "idols", "relics", "cards" })
+            {
+                var indicator = TestScene.Make<RewardResourceAmountIndicatorBehaviour>(rewards.transform);
+                indicator.gameObject.AddComponent<Button>();
+                TestScene.Set(rewards, "_" + resource + "AmountText", indicator);
+            }
+            TestScene.Field<Animator>(rewards, "_particle").runtimeAnimatorController = clip;
+            rewards.gameObject.SetActive(true);
+
+            var confirm = TestScene.Make<ButtonInteractableHandler>();
+            var cards = TestScene.Make<GameOverPopup>(null, ("_specialCardPref", HalfCard()), ("_redRewardHalfCard", HalfCard()),
+                ("_blueRewardHalfCard", HalfCard()), ("_confirmButton", confirm), ("_continueButtons", new Button[0]),
+                ("_loseContainers", new GameObject[0]), ("_runSummaryTexts", new TMPro.TextMeshProUGUI[0]));
+            TestScene.Field<Animator>(cards, "_rewardAnimator").runtimeAnimatorController = clip;
+            confirm.transform.SetParent(cards.transform, false);
+            confirm.gameObject.SetActive(true);
+            cards.gameObject.SetActive(true);
+
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var manager = TestScene.Make<PopupManager>();
+            var killPopup = TestScene.Make<EnemyKillPopup>(TestScene.Field<Transform>(manager, "_popupsContainer"));
+            TestScene.Own(manager);
+            return (rewards, cards, killPopup);
+        }
+
+        private static HalfCardLi HalfCard()
+        {
+            var card = TestScene.Make<HalfCardLi>(null, ("_costGameObjects", new List<Image>()));
+            TestScene.Set(card, "_uiEventsPropagator", card.gameObject.AddComponent<UiEventsPropagator>());
+            TestScene.Set(card, "_descrText", null);
+            card.gameObject.AddComponent<Button>();
+            return card;
         }
 
         /// <summary>

@@ -192,7 +192,7 @@ namespace Game.Tests
             EngineLoop.Step();
             Assert.Equal("English", ConfigDataFilesManager.LoadConfigFile().CurrentLanguage);
 
-            Config.CurrentLanguage = "Polish";
+            Config.CurrentLanguage = "French";
             new GameObject().AddComponent<LocaManager>();
             EngineLoop.Step();
             Assert.Equal("English", LocalizationManager.CurrentLanguage);

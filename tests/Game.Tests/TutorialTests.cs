@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using CoreGame.Abilities;
+using CoreGame.Data.Enumerations;
 using CoreGame.Data.Game.Tactic;
 using TMPro;
 using Tools;
@@ -20,22 +21,41 @@ namespace Game.Tests
     public class TutorialTests
     {
         [Fact]
-        public void AFreshProfilesFirstRunIsTheTutorialFightAndWinningItEndsTheTutorial()
+        public void AFreshProfilesFirstRunIsTheThreeTutorialFightsAndWinningTheLastEndsTheTutorial()
         {
             var battle = StartTutorialFight();
 
             Assert.Equal(CampaignMapNodeType.TutorialFight, GameData.CurrentNodeType);
             Assert.Equal((BattleType.Tutorial, "Enemy", "Hero"), (battle.BattleType, battle.CurrentEnemy.Id, battle.Hero.Id));
-            Assert.Equal((0, 0, false), (battle.TutorialData.CurrentTutorial, battle.TutorialData.CurrentTutorialStage, battle.TutorialData.IsTutorialFinished));
 
+            // The tutorial enemy's Block (2 armour) soaks less than a Strike (5): it can be worn down.
             BattleSceneStandIn.AddBattleViews(battle);
-            battle.CurrentEnemy.CurrentHp = 0;
-            BattleSceneStandIn.DecideFight(new AbilityResult());
+            battle.RefreshEnemyQueue();
+            battle.InitPiles();
+            battle.Turn = 1;
+            battle.CurrentFaction = Faction.Enemy;
+            AbilityHelper.PerformAbility(battle.AIQueue[1].PickedAbility.Id, battle.CurrentEnemy);
+            battle.CurrentFaction = Faction.Player;
+            AbilityHelper.PerformAbility("Strike", battle.CurrentEnemy);
+            Assert.Equal((0, 27), (battle.CurrentEnemy.CurrentArmor, battle.CurrentEnemy.CurrentHp));
 
-            // The shipped tutorial is one fight: it is over, the run ends at the main base, saved.
+            // Each won tutorial fight starts the next one (its tutorial index counts on) until the
+            // shipped three are fought; the run then ends at the main base, saved.
+            for (int tutorial = 0; tutorial < 3; tutorial++)
+            {
+                battle = GameData.Current.BattleData;
+                Assert.Equal((tutorial, 0, false), (battle.TutorialData.CurrentTutorial, battle.TutorialData.CurrentTutorialStage, battle.TutorialData.IsTutorialFinished));
+                Assert.Equal(CampaignMapNodeType.TutorialFight, GameData.CurrentNodeType);
+                BattleSceneStandIn.AddBattleViews(battle);
+                battle.CurrentEnemy.CurrentHp = 0;
+                BattleSceneStandIn.DecideFight(new AbilityResult());
+                // The scene is loaded anew: its views are gone.
+                var view = battle.Hero.View;
+                Assert.True(EngineLoop.RunUntil(() => view == null && BattleSceneStandIn.SceneIs(tutorial < 2 ? SceneLoader.BattleScene : SceneLoader.MainBase), 600));
+            }
+
             Assert.True(PlayerProfileHelper.TutorialsData.IsTutorialFinished);
-            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.MainBase), 600));
-            Assert.Equal(1, SaveGamesHelper.LoadDefaultPlayerProfileData().PlayerMetaProgressionData.TutorialsData.TutorialBattlesFought);
+            Assert.Equal(3, SaveGamesHelper.LoadDefaultPlayerProfileData().PlayerMetaProgressionData.TutorialsData.TutorialBattlesFought);
 
             // A later fight is no tutorial fight.
             CampaignHelper.LaunchEncounter(new CampaignMapNodeData { NodeType = CampaignMapNodeType.BossFight, NodeSinType = SinType.Unspecified });
