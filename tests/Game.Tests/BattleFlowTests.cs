@@ -8,6 +8,7 @@ using CoreGame.Data.Ability.Effects;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
 using CoreGame.Data.Game.Tactic;
+using Spine.Unity;
 using Steamworks;
 using Tools;
 using UnityEngine;
@@ -131,6 +132,69 @@ namespace Game.Tests
             // One red slab is left: a red card of cost 2 cannot be paid any more.
             Assert.Equal((1, 2), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
             Assert.False(AbilityHelper.HasEnoughManaToBePlayed(cleave));
+        }
+
+        [Fact]
+        public void ARedrawHandsTheEnemyItsRedrawAbilityAndFlipsEverySlab()
+        {
+            StartBossFight();
+            Deal();
+
+            // PlayerStateIdle's redraw button, then EnemyTurnState's redraw turn: the enemy casts
+            // its redraw ability (the boss's strike, 5) at the hero.
+            _battle.IsEnemyRedrawTurn = true;
+            _battle.CurrentFaction = Faction.Enemy;
+            RedrawHelper.CreateRedrawResult();
+            var result = _battle.RedrawResult.AbilityResultFinal;
+            AbilityHelper.ApplyAbilityResult(result);
+            Assert.Equal(45, _battle.Hero.CurrentHp);
+
+            // PostAbilityState: every slab flips and the cast ability's charges are counted.
+            AIHelper.SwapAllEnemyAbilities();
+            AbilityHelper.RefreshAbilitiesCharges(AbilityDatabase.GetAbilityById(result.AblityId).Id);
+            Assert.Equal(new[] { "EnemyGuard", "EnemyStrike", "EnemyGuard" }, _battle.AIQueue.Select(s => s.PickedAbility.Id));
+        }
+
+        [Fact]
+        public void ACriticalStrikeCritsAndItsBlowIsShownInTheCloseUpBeforeTheFightEnds()
+        {
+            StartBossFight();
+            Deal();
+            var boss = _battle.CurrentEnemy;
+            boss.CurrentHp = 7;
+
+            // The rare reward card always crits: 150% of strength 5.
+            var blow = AbilityHelper.PerformAbility("CriticalStrike", boss);
+            Assert.True(blow.CharactersAbilityResult.Single().IsCrit);
+            Assert.Equal(0, boss.CurrentHp);
+
+            // AnimuCameraState moves both fighters into the close-up slots, then hands on.
+            var monsterSlot = new GameObject("MonsterSlot").transform;
+            var heroSlot = new GameObject("HeroSlot").transform;
+            var closeUp = BattleSceneStandIn.Add<AnimuCameraManager>(("_monsterSlot", monsterSlot), ("_singleTarget", heroSlot),
+                ("_duoTarget", new Transform[0]), ("_trioTarget", new Transform[0]), ("_missAbilityObj", new GameObject()),
+                ("_attackBgImage", new GameObject().AddComponent<Image>()), ("_animuCameraDuration", 0.5f), ("_transitionTime", 0.1f));
+            var machine = BattleSceneStandIn.Add<GameStateMachine>();
+            BattleSceneStandIn.Add<AnimuCameraState>(("_animuCameraManager", closeUp)).transform.SetParent(machine.transform);
+            var bossPopup = BattleSceneStandIn.Add<BossPopup>(("_mainContainer", new GameObject()), ("_goToMainMenuBtn", new GameObject().AddComponent<Button>()),
+                ("_wishlistButton", new GameObject().AddComponent<Button>()), ("_elementsToHide", new GameObject[0]));
+            BattleSceneStandIn.Add<EndBattleState>(("_bossPopup", bossPopup), ("_interactionBlocker", new GameObject())).transform.SetParent(machine.transform);
+            machine.GotoState<AnimuCameraState, AnimuCameraState.Data>(new AnimuCameraState.Data { abilityResult = blow });
+
+            Assert.True(EngineLoop.RunUntil(() => boss.View.transform.parent == monsterSlot && _battle.Hero.View.transform.parent == heroSlot, 60));
+            Assert.True(EngineLoop.RunUntil(() => machine.CurrentGameState is EndBattleState, 120));
+            Assert.NotEqual(monsterSlot, boss.View.transform.parent);
+        }
+
+        [Fact]
+        public void TheSummonCardCallsItsTemperedSoulToTheHero()
+        {
+            StartBossFight();
+            Deal();
+
+            AbilityHelper.PerformAbility("Summon", _battle.Hero);
+
+            Assert.Equal(new[] { "Wisp" }, _battle.Hero.ActiveDamned);
         }
 
         [Fact]
@@ -322,13 +386,18 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Applying a result hides the characters' aggro markers; flipping a slab refreshes the
+        /// The fighters' views in their places, each with its skeleton (blank art) and effects
+        /// container: applying a result hides their aggro markers; flipping a slab refreshes the
         /// slab panel's charges.
         /// </summary>
         public static void AddBattleViews(BattleData battle)
         {
-            battle.Hero.View = Add<CharacterView>(("_aggroIndicator", new GameObject()));
-            battle.CurrentEnemy.View = Add<CharacterView>(("_aggroIndicator", new GameObject()));
+            foreach (var character in new Character[] { battle.Hero, battle.CurrentEnemy })
+            {
+                character.View = Add<CharacterView>(("_aggroIndicator", new GameObject()), ("_fxContainer", new GameObject()),
+                    ("_animation", SkeletonAnimation.NewSkeletonAnimationGameObject(ScriptableObject.CreateInstance<SkeletonDataAsset>())));
+                character.View.transform.SetParent(new GameObject(character.Id).transform, false);
+            }
             Add<SacrumProfanumActionPanel>(("_listItems", new List<SacrumProfanumLI>()));
         }
 
