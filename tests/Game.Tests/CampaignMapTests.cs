@@ -117,6 +117,12 @@ namespace Game.Tests
                 int[] rests = FloorsOf(regular, CampaignMapNodeType.CharacterDevelopment);
                 Assert.Equal(2, rests.Length);
                 Assert.Equal(regular.Length - 1, rests[1]);
+                // One of each other node that the map's actions handle: the soul reward, the
+                // forge, the deck change and the camp, none on the first floor.
+                foreach (var type in new[] { CampaignMapNodeType.SoulReward, CampaignMapNodeType.DamnedAnvil, CampaignMapNodeType.DeckChange, CampaignMapNodeType.ProperAscent })
+                {
+                    Assert.True(Assert.Single(FloorsOf(regular, type)) >= 1);
+                }
             }
         }
 
@@ -191,6 +197,54 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AtTheCampTheHeroDismantlesACardWhileTheDeckIsAboveItsSmallestSize()
+        {
+            // The game started with its tables, a profile and a run on the map.
+            BattleSceneStandIn.BootWithProfile("Camper");
+            var campaign = HandMadeCampaign();
+            campaign.MapProgressData.SetCurrentNodeData(Node(OpenMap(), 0, CampaignMapNodeType.RegularFight).NodeData);
+            var map = OpenMap();
+            Descend(map);
+            var hero = campaign.Hero;
+            TestScene.Popups();
+
+            // The camp's panel as the map scene holds it: rest, dismantle and retreat, the
+            // dismantle screen with its deck list item.
+            var cardItem = TestScene.Make<DeckChangeLI>(null, ("_card", TestScene.Make<CardLI>()), ("_removeButton", Choice<ButtonInteractableHandler>()));
+            var dismantle = TestScene.Make<CampMapNodeDismantleCardScreenManager>(null, ("_doubleCardListItemPrefab", cardItem));
+            var camp = TestScene.Make<CampMapNodeUiManager>(null, ("_restOption", Choice<ChoiceButtonWithSelectionIndicatorBehaviour>()),
+                ("_dismantleOption", Choice<ChoiceButtonWithSelectionIndicatorBehaviour>()), ("_ascendOption", Choice<ChoiceButtonWithSelectionIndicatorBehaviour>()),
+                ("_dismantleCardScreenManager", dismantle));
+            dismantle.gameObject.SetActive(true);
+            camp.gameObject.SetActive(true);
+            TestScene.Set(FloorActionView.Instance, "_campMapNodeUiManager", camp);
+
+            var node = Node(map, 1, CampaignMapNodeType.ProperAscent);
+            Console().ForwardCommand("m_gotonode " + node.NodeData.NodeMapId);
+            Assert.True(camp.IsActive);
+            TestScene.Field<UiEventsPropagator>(TestScene.Field<ChoiceButtonWithSelectionIndicatorBehaviour>(camp, "_dismantleOption"), "_uiEventsPropagator")
+                .OnPointerClick(new PointerEventData(EventSystem.current));
+
+            // Six cards above the smallest deck of five: each may go; the chosen one's halves
+            // return to the hero's cards and the camp is used up.
+            var items = dismantle.GetComponentsInChildren<DeckChangeLI>();
+            Assert.Equal(6, items.Length);
+            Assert.All(items, item => Assert.True(item.RemoveButton.interactable));
+            items[0].RemoveButton.onClick.Invoke();
+            Assert.Equal(new[] { "Yes", "No" }, TestScene.PopupButtons());
+            TestScene.ChoosePopupButton("Yes");
+
+            Assert.Equal(5, hero.DoubeCards.Count);
+            Assert.Equal(new[] { "Strike", "Guard", "Strike", "Guard" }, hero.UnlockedAbilities);
+            Assert.False(camp.IsActive);
+            Assert.True(node.IsNodeFinished());
+
+            // At five no card may go.
+            dismantle.Show();
+            Assert.All(dismantle.GetComponentsInChildren<DeckChangeLI>(), item => Assert.False(item.RemoveButton.interactable));
+        }
+
+        [Fact]
         public void FightsFindTheClosestLevelOfTheirSinAndFallBackWhenNoneFits()
         {
             CampaignHelper.ResetCampaingData();
@@ -239,7 +293,7 @@ namespace Game.Tests
 
         private static CampaignData HandMadeCampaign()
         {
-            // Floor 0: a fight, a rest and a type no view handles; floor 1: a rest; then the boss.
+            // Floor 0: a fight, a rest and a type no view handles; floor 1: a rest and a camp; then the boss.
             CampaignHelper.ResetCampaingData();
             var campaign = CampaignHelper.CampaignData;
             campaign.CampaignMapData = new CampaignMapData(new[] { SinType.Gluttony })
@@ -247,7 +301,7 @@ namespace Game.Tests
                 FloorsWithNodes = new[]
                 {
                     new[] { MapNode(CampaignMapNodeType.RegularFight, 0, 0), MapNode(CampaignMapNodeType.CharacterDevelopment, 0, 1), MapNode(CampaignMapNodeType.RandomEvent, 0, 3) },
-                    new[] { MapNode(CampaignMapNodeType.CharacterDevelopment, 1, 5) },
+                    new[] { MapNode(CampaignMapNodeType.CharacterDevelopment, 1, 5), MapNode(CampaignMapNodeType.ProperAscent, 1, 2) },
                     new[] { MapNode(CampaignMapNodeType.BossFight, 2, 0) }
                 }
             };
@@ -269,6 +323,23 @@ namespace Game.Tests
 
         private static string Pick(int level, BattleType type, SinType sin, List<string> excluded) =>
             CampaignHelper.GetEncounterEnemyData(level, type, sin, excluded).Id;
+
+        /// <summary>A choice button of a panel: its button and events, inactive until the panel wakes it.</summary>
+        private static T Choice<T>() where T : Component
+        {
+            var choice = TestScene.Make<T>();
+            choice.gameObject.AddComponent<Button>();
+            if (choice is ChoiceButtonWithSelectionIndicatorBehaviour)
+            {
+                TestScene.Set(choice, "_uiEventsPropagator", choice.gameObject.AddComponent<UiEventsPropagator>());
+            }
+            else
+            {
+                TestScene.Set(choice, "Button", choice.GetComponent<Button>());
+            }
+            choice.gameObject.SetActive(true);
+            return choice;
+        }
 
         private static ConsoleController Console() => new ConsoleController();
 

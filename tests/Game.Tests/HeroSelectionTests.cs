@@ -14,18 +14,18 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// A new run from the main base: New Run opens the hero roster (the shipped Hero and two made
-    /// here, Rival with two StrikeGuards and Third with three), Continue takes the chosen hero to
-    /// the sin choice, whose Continue starts the run. A hall made here is built: it unlocks Hero
-    /// and Rival (the shipped buildings unlock none) and adds a StrikeGuard to Hero's starting
-    /// deck and a card of its own to Rival's.
+    /// A new run from the main base: New Run opens the hero roster (the shipped Hero and
+    /// SecondHero, six StrikeGuards each, and Third made here with three), Continue takes the
+    /// chosen hero to the sin choice, whose Continue starts the run. The Camp unlocks Hero, the
+    /// Market (built here) SecondHero; a hall made here is built too: it adds a StrikeGuard to
+    /// Hero's starting deck and a card of its own to SecondHero's.
     /// </summary>
     public class HeroSelectionTests : IDisposable
     {
         private static readonly FieldInfo BuildingsById = typeof(BuildingsHelper).GetField("_buildingsIdsWithDataHolders", BindingFlags.Static | BindingFlags.NonPublic);
 
         private readonly HeroDataHolder _hero = GameSettings.MainGameSettings.DefaultHeroDataHolder;
-        private readonly HeroDataHolder _rival = MadeHero("Rival", 2);
+        private readonly HeroDataHolder _rival = Resources.Load<HeroDataHolder>("Heroes/SecondHero");
         private readonly Dictionary<string, CharacterSelectionPanelRosterPositionBehaviour> _slots = new Dictionary<string, CharacterSelectionPanelRosterPositionBehaviour>();
         private MainBaseManager _base;
         private CharacterSelectionPanelManager _heroPanel;
@@ -47,17 +47,15 @@ namespace Game.Tests
 
             var hall = ScriptableObject.CreateInstance<BuildingDataHolder>();
             TestScene.Set(hall, "_buildingData", new BuildingData { Id = "Tests.Hall" });
-            var unlock = ScriptableObject.CreateInstance<CharacterUnlockBuildingModuleDataHolder>();
-            unlock.HeroesToUnlock = new[] { _hero, _rival };
-            unlock.EnemiesToUnlock = new EnemyDataHolder[0];
             TestScene.Set(hall, "_buildingModuleDataHolders", new BaseBuildingModuleDataHolder[]
             {
-                unlock, StartingCards(_hero, "StrikeGuard"), StartingCards(_rival, "Tests.RivalCard")
+                StartingCards(_hero, "StrikeGuard"), StartingCards(_rival, "Tests.RivalCard")
             });
             // The table of buildings is read once from the settings; the hall joins it as a shipped one.
             BuildingsHelper.GetBuildingDataHolder("Camp");
             ((Dictionary<string, BuildingDataHolder>)BuildingsById.GetValue(null))["Tests.Hall"] = hall;
             Meta.AddConstructedBuilding(hall.CreateBuildingData());
+            Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Market").CreateBuildingData());
         }
 
         public void Dispose()
@@ -92,7 +90,7 @@ namespace Game.Tests
                 ("_heroPreviewCortez", Part<Spine.Unity.SkeletonGraphic>()));
             var roster = TestScene.Make<CharacterSelectionPanelRosterManager>(_heroPanel.transform,
                 ("_jeanneDataHolder", _hero), ("_hernanDataHolder", _rival), ("_oscarDataHolder", MadeHero("Third", 3)));
-            foreach (var (field, id) in new[] { ("Jeanne", "Hero"), ("Hernan", "Rival"), ("Oscar", "Third") })
+            foreach (var (field, id) in new[] { ("Jeanne", "Hero"), ("Hernan", "SecondHero"), ("Oscar", "Third") })
             {
                 _slots[id] = TestScene.Make<CharacterSelectionPanelRosterPositionBehaviour>(roster.transform);
                 _slots[id].gameObject.AddComponent<Button>();
@@ -155,7 +153,7 @@ namespace Game.Tests
             Assert.Same(_base.NewRunGameData, GameData.Current);
             Assert.True(GameData.Current.CampaignStarted);
             Assert.Equal("Hero", run.Hero.Id);
-            // The shipped six StrikeGuards and the hall's one for Hero; Rival's card stays Rival's.
+            // The shipped six StrikeGuards and the hall's one for Hero; SecondHero's card stays its own.
             Assert.Equal(Enumerable.Repeat("StrikeGuard", 7), run.Hero.DoubeCards);
             Assert.Equal(new[] { SinType.Gluttony }, run.CampaignMapData.SinTypes);
             Assert.Equal(1, Meta.CampaignsStarted);
@@ -175,7 +173,7 @@ namespace Game.Tests
             ClickSlot("Third");
 
             Assert.Equal(3, ShownCards);
-            Assert.Equal((true, false), (_slots["Third"].IsLocked, _slots["Rival"].IsLocked));
+            Assert.Equal((true, false), (_slots["Third"].IsLocked, _slots["SecondHero"].IsLocked));
             Click(_heroPanel, "_continueButton");
             Assert.Equal((true, false), (Shown(_heroPanel), Shown(_sinPanel)));
 
@@ -184,15 +182,15 @@ namespace Game.Tests
             Click(_base, "_newRunButton");
             Assert.Equal(3, ShownCards);
 
-            ClickSlot("Rival");
-            Assert.Equal(2, ShownCards);
+            ClickSlot("SecondHero");
+            Assert.Equal(6, ShownCards);
             Click(_heroPanel, "_continueButton");
             EngineLoop.Step();
             Click(_sinPanel, "_continueButton");
 
             Hero hero = GameData.Current.CampaignData.Hero;
-            Assert.Equal("Rival", hero.Id);
-            Assert.Equal(new[] { "StrikeGuard", "StrikeGuard", "Tests.RivalCard" }, hero.DoubeCards);
+            Assert.Equal(("SecondHero", 40), (hero.Id, hero.MaxHp));
+            Assert.Equal(Enumerable.Repeat("StrikeGuard", 6).Append("Tests.RivalCard"), hero.DoubeCards);
         }
 
         [Fact]

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Achievements;
 using Buildings;
+using Steamworks;
 using TMPro;
 using Tools;
 using UnityEngine;
@@ -142,6 +146,60 @@ namespace Game.Tests
             Assert.Equal(0.6f, ResourcesHelper.GetCampaignEndResourcesTransferRate(CampaignEndType.EarlyRetreat), 4);
             Assert.Equal(1f, ResourcesHelper.GetCampaignEndResourcesTransferRate(CampaignEndType.ProperRetreat));
             Assert.Equal(1f, ResourcesHelper.GetCampaignEndResourcesTransferRate(CampaignEndType.Success));
+        }
+
+        [Fact]
+        public void TheMarketAndTheTempleAddTheirCardsAndSoulToTheRunsPools()
+        {
+            // The game's tables loaded as the game starts, and a new run.
+            BattleSceneStandIn.BootWithProfile("Builder");
+            CampaignHelper.ResetCampaingData();
+            string[] Cards(IEnumerable<CoreGame.Data.Ability.Ability> cards) => cards.Select(card => card.Id).ToArray();
+            Assert.Equal(new[] { "CriticalStrike", "Guard" }, Cards(CoreGame.Characters.CharacterStatHelper.GetSpecialCardsData()));
+            Assert.DoesNotContain("Wisp", DamnedHelper.GetRewardableDamnedDataHolders().Select(soul => soul.SoulId));
+
+            Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Market").CreateBuildingData());
+            Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Temple").CreateBuildingData());
+
+            // Reward cards, shop cards, and the soul reward's and the forge's souls.
+            Assert.Equal(new[] { "CriticalStrike", "Guard", "Summon" }, Cards(CoreGame.Characters.CharacterStatHelper.GetSpecialCardsData()));
+            Assert.Equal(new[] { "Strike", "Guard", "CriticalStrike", "Summon" }, Cards(CoreGame.Characters.CharacterStatHelper.GetShopCardsData()));
+            Assert.Equal("Wisp", DamnedHelper.GetRewardableDamnedDataHolders().Last().SoulId);
+            Assert.Equal("Wisp", DamnedHelper.GetForgeableDamnedDataHolders().Last().SoulId);
+        }
+
+        [Fact]
+        public void TheBaseGivesNoBuildingAchievementForTheCampAloneAndTheMarketsOnceItStands()
+        {
+            AchievementsHelper.ClearAllAchievements();
+            AchievementType[] buildingAchievements =
+            {
+                AchievementType.ACH_CHAR_HERNAN, AchievementType.ACH_CHAR_VLAD, AchievementType.ACH_BUILDINGS_JEANNE,
+                AchievementType.ACH_BUILDINGS_HERNAN, AchievementType.ACH_BUILDINGS_VLAD
+            };
+            bool[] Given() => buildingAchievements.Select(type =>
+            {
+                SteamUserStats.GetAchievement(type.ToString(), out bool achieved);
+                return achieved;
+            }).ToArray();
+
+            // The base's buildings view checks the achievements as it starts.
+            void OpenBuildingsView()
+            {
+                var view = TestScene.Make<BuildingsViewManager>(null, ("_constructionMenuManager", TestScene.Make<ConstructionMenuManager>()),
+                    ("_nadirBuildingViewManager", TestScene.Make<NadirBuildingViewManager>()));
+                view.gameObject.SetActive(true);
+                EngineLoop.Step();
+                UnityEngine.Object.Destroy(view.gameObject);
+                EngineLoop.Step();
+            }
+
+            OpenBuildingsView();
+            Assert.Equal(new[] { false, false, false, false, false }, Given());
+
+            Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Market").CreateBuildingData());
+            OpenBuildingsView();
+            Assert.Equal(new[] { true, false, true, true, false }, Given());
         }
 
         private static ResourceAmountIndicatorBehaviour Indicator()
