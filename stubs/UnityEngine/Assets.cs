@@ -199,13 +199,14 @@ namespace UnityEngine
             new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
     }
 
-    /// <summary>No sound: keeps what is set; a playing source advances its time with the frames and stops at the clip's end.</summary>
+    /// <summary>No sound: keeps what is set; a playing source advances its time with the frames and stops at the clip's end; a one-shot keeps it playing for its clip's length.</summary>
     public class AudioSource : Behaviour
     {
         [SerializeField]
         private AudioClip _clip;
         private float _time;
         private bool _isPlaying;
+        private float _oneShotEnd = -1f;
 
         public AudioClip clip
         {
@@ -215,7 +216,7 @@ namespace UnityEngine
 
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool isPlaying => _isPlaying && Tick();
+        public bool isPlaying => (_isPlaying && Tick()) || Time.unscaledTime < _oneShotEnd;
 
         public float time
         {
@@ -263,16 +264,22 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
+            if (clip != null)
+            {
+                _oneShotEnd = Mathf.Max(_oneShotEnd, Time.unscaledTime + clip.length);
+            }
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
+            PlayOneShot(clip);
         }
 
         public void Stop()
         {
             _isPlaying = false;
             _time = 0f;
+            _oneShotEnd = -1f;
         }
 
         public void Pause()

@@ -93,5 +93,28 @@ namespace Game.Tests
             Assert.Equal(0, backs);
             UiInputListener.UnregisterContext(popup);
         }
+
+        [Fact]
+        public void TheIconOfAnActionsBindingFollowsTheLastUsedController()
+        {
+            // The game's settings hold the icons; the input plug-in's maps bind Accept to the
+            // Return key and to a pad's element 6.
+            Assert.NotNull(GameSettings.UiSettings);
+            var pad = new Joystick("Xbox One Controller");
+            var maps = ReInput.players.GetPlayer(0).controllers.maps;
+            maps.AddMap(new ControllerMap(ReInput.controllers.Keyboard, 0, new ActionElementMap(RewiredConsts.Action.Accept, 0, "Return")));
+            maps.AddMap(new ControllerMap(pad, 0, new ActionElementMap(RewiredConsts.Action.Accept, 6, "Button 6")));
+            try
+            {
+                ReInput.controllers.SetLastActiveController(pad);
+                Assert.Equal("6", InputIcons.GetIconForAction(RewiredConsts.Action.Accept).name);
+                ReInput.controllers.SetLastActiveController(ReInput.controllers.Keyboard);
+                Assert.Equal("Return", InputIcons.GetIconForAction(RewiredConsts.Action.Accept).name);
+            }
+            finally
+            {
+                ReInput.controllers.SetLastActiveController(ReInput.controllers.Keyboard);
+            }
+        }
     }
 }

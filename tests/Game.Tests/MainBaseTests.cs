@@ -57,8 +57,12 @@ namespace Game.Tests
 
             ResourcesHelper.ChangeResource(ResourceType.Skulls, 7);
             Assert.True(BuildingsHelper.CanBeBuilt(market));
-            // The construct button of the building's details hands on its shown data.
+            var effects = TestScene.Field<AudioSource>(AudioManager.Instance, "_sfxAS");
+            Assert.False(effects.isPlaying);
+            // The construct button of the building's details hands on its shown data; the
+            // building-built sound plays.
             BuildingsHelper.ConstructBuilding(market.TemporaryBuildingData);
+            Assert.True(effects.isPlaying);
 
             Assert.Equal(2, Meta.MetaResources.Skulls);
             Assert.True(BuildingsHelper.IsBuildingBuilt(market));

@@ -28,10 +28,18 @@ namespace Game.Tests
             AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Blade", Name = "Blade", CurrencyCost = 3 });
             AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Shield", Name = "Shield", CurrencyCost = 3 });
             AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Relic", Name = "Relic", CurrencyCost = 6 });
-            TestScene.StartCampaign(_hero, 5);
+            _shop = OpenShop(_hero, 5);
+        }
+
+        /// <summary>
+        /// A campaign, and the map scene's shop: its card view (wired without its description
+        /// text) and the map's floor input, which the shop hands its deck key to.
+        /// </summary>
+        private static ShopView OpenShop(Hero hero, int soulshards)
+        {
+            TestScene.StartCampaign(hero, soulshards);
             AchievementsHelper.ClearAllAchievements();
 
-            // The map holds the floor's input, which the shop hands its deck key to.
             var map = TestScene.Make<CircleMapManager>();
             map.FloorInputController = TestScene.Make<FloorInputController>();
             TestScene.Own(map, false);
@@ -39,11 +47,13 @@ namespace Game.Tests
             var card = TestScene.Make<ShopListItem>();
             var half = TestScene.Make<HalfCardLi>(card.transform, ("_costGameObjects", new List<Image>()));
             TestScene.Set(half, "_uiEventsPropagator", half.gameObject.AddComponent<UiEventsPropagator>());
+            TestScene.Set(half, "_descrText", null);
             half.gameObject.AddComponent<Button>();
             TestScene.Set(card, "_cardListItem", half);
-            _shop = TestScene.Make<ShopView>(null, ("_shopCardPrefab", card), ("_dissolveSpeed", 2f),
+            var shop = TestScene.Make<ShopView>(null, ("_shopCardPrefab", card), ("_dissolveSpeed", 2f),
                 ("_dissolveMat", new Material((Shader)null)), ("_characterScreensManager", TestScene.Make<CharacterScreensManager>()));
-            _shop.gameObject.SetActive(true);
+            shop.gameObject.SetActive(true);
+            return shop;
         }
 
         /// <summary>The cards shown (a bought one shows until it has dissolved).</summary>
@@ -91,6 +101,28 @@ namespace Game.Tests
             Card("Tests.Shield").OnPointerClick(null);
             Assert.Equal(new[] { "Tests.Blade", "Tests.Shield" }, _hero.UnlockedAbilities);
             Assert.Equal(0, GameData.Current.CampaignData.Soulshards);
+        }
+
+        [Fact]
+        public void TheShippedCardsHaveTheirPricesAndOneDearerThanTheSoulshardsHeldIsRefused()
+        {
+            BattleSceneStandIn.BootWithProfile("Buyer");
+            var hero = GameSettings.MainGameSettings.DefaultHeroDataHolder.Hero;
+            var shop = OpenShop(hero, 3);
+            shop.Show();
+            var offered = TestScene.Field<Transform>(shop, "_cardsContainer").GetComponentsInChildren<ShopListItem>().ToDictionary(c => c.Ability.Id);
+
+            // Strike and Guard cost 2, the rare CriticalStrike 4.
+            Assert.Equal((2, 2, 4), (offered["Strike"].Ability.CurrencyCost, offered["Guard"].Ability.CurrencyCost, offered["CriticalStrike"].Ability.CurrencyCost));
+            Assert.Equal((true, true, false), (offered["Strike"].CardListItem.Interactable, offered["Guard"].CardListItem.Interactable,
+                offered["CriticalStrike"].CardListItem.Interactable));
+            offered["CriticalStrike"].OnPointerClick(null);
+            Assert.Equal(3, GameData.Current.CampaignData.Soulshards);
+            Assert.DoesNotContain("CriticalStrike", hero.UnlockedAbilities);
+
+            offered["Guard"].OnPointerClick(null);
+            Assert.Equal(1, GameData.Current.CampaignData.Soulshards);
+            Assert.False(offered["Strike"].CardListItem.Interactable);
         }
 
         [Fact]
