@@ -8,8 +8,9 @@ using CoreGame.Data.Ability.Effects;
 using CoreGame.Data.Characters;
 using CoreGame.Data.Enumerations;
 using CoreGame.Data.Game.Tactic;
-using Steamworks;
+using Spine.Unity;
 using TMPro;
+using Steamworks;
 using Tools;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -43,10 +44,9 @@ namespace Game.Tests
 
             Assert.Same(GameData.Current.CampaignData.Hero, hero);
             Assert.Equal(("Abaddon", BattleType.Boss), (boss.Id, _battle.BattleType));
-            // The boss's one slab shows its red strike, aimed at the hero.
-            var slab = Assert.Single(_battle.AIQueue);
-            Assert.Equal("EnemyStrike", slab.PickedAbility.Id);
-            Assert.Same(hero, slab.PickedTarget);
+            // The boss's three slabs show strike, guard, strike; the first strike aims at the hero.
+            Assert.Equal(new[] { "EnemyStrike", "EnemyGuard", "EnemyStrike" }, _battle.AIQueue.Select(s => s.PickedAbility.Id));
+            Assert.Same(hero, _battle.AIQueue[0].PickedTarget);
 
             Deal();
             Assert.Equal(GameSettings.MainGameSettings.HandSize, _battle.HeroesAbilityPool.Count);
@@ -79,12 +79,9 @@ namespace Game.Tests
         {
             StartBossFight();
             Deal();
-            var strike = AbilityDatabase.GetAbilityById("Strike");
-            var guard = AbilityDatabase.GetAbilityById("Guard");
 
-            // One red slab: a red (Profanum) card of cost 1 can be paid, a blue (Sacrum) one cannot.
-            Assert.True(AbilityHelper.HasEnoughManaToBePlayed(strike));
-            Assert.False(AbilityHelper.HasEnoughManaToBePlayed(guard));
+            // Two red slabs and a blue one.
+            Assert.Equal((2, 1), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
 
             Play(0, _battle.CurrentEnemy);
             Assert.Equal(55, _battle.CurrentEnemy.CurrentHp);
@@ -97,8 +94,7 @@ namespace Game.Tests
             Assert.Equal(45, _battle.Hero.CurrentHp);
             Assert.Equal("EnemyGuard", _battle.AIQueue[0].PickedAbility.Id);
             Assert.Equal(1, _battle.SacrumProfanumData.GetAbilityCHarges(0, AbilityManaType.Red));
-            Assert.False(AbilityHelper.HasEnoughManaToBePlayed(strike));
-            Assert.True(AbilityHelper.HasEnoughManaToBePlayed(guard));
+            Assert.Equal((1, 2), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
 
             // The same double card now plays its blue half: the hero's guard.
             Play(1, _battle.Hero);
@@ -137,6 +133,91 @@ namespace Game.Tests
             // One red slab is left: a red card of cost 2 cannot be paid any more.
             Assert.Equal((1, 2), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
             Assert.False(AbilityHelper.HasEnoughManaToBePlayed(cleave));
+        }
+
+        [Fact]
+        public void ARedrawHandsTheEnemyItsRedrawAbilityAndFlipsEverySlab()
+        {
+            StartBossFight();
+            Deal();
+
+            // PlayerStateIdle's redraw button, then EnemyTurnState's redraw turn: the enemy casts
+            // its redraw ability (the boss's strike, 5) at the hero.
+            _battle.IsEnemyRedrawTurn = true;
+            _battle.CurrentFaction = Faction.Enemy;
+            RedrawHelper.CreateRedrawResult();
+            var result = _battle.RedrawResult.AbilityResultFinal;
+            AbilityHelper.ApplyAbilityResult(result);
+            Assert.Equal(45, _battle.Hero.CurrentHp);
+
+            // PostAbilityState: every slab flips and the cast ability's charges are counted.
+            AIHelper.SwapAllEnemyAbilities();
+            AbilityHelper.RefreshAbilitiesCharges(AbilityDatabase.GetAbilityById(result.AblityId).Id);
+            Assert.Equal(new[] { "EnemyGuard", "EnemyStrike", "EnemyGuard" }, _battle.AIQueue.Select(s => s.PickedAbility.Id));
+        }
+
+        [Fact]
+        public void ACriticalStrikeCritsAndItsBlowIsShownInTheCloseUpBeforeTheFightEnds()
+        {
+            StartBossFight();
+            Deal();
+            var boss = _battle.CurrentEnemy;
+            boss.CurrentHp = 7;
+
+            // The rare reward card always crits: 150% of strength 5.
+            var blow = AbilityHelper.PerformAbility("CriticalStrike", boss);
+            Assert.True(blow.CharactersAbilityResult.Single().IsCrit);
+            Assert.Equal(0, boss.CurrentHp);
+
+            // AnimuCameraState moves both fighters into the close-up slots, then hands on.
+            var monsterSlot = new GameObject("MonsterSlot").transform;
+            var heroSlot = new GameObject("HeroSlot").transform;
+            var closeUp = BattleSceneStandIn.Add<AnimuCameraManager>(("_monsterSlot", monsterSlot), ("_singleTarget", heroSlot),
+                ("_duoTarget", new Transform[0]), ("_trioTarget", new Transform[0]), ("_missAbilityObj", new GameObject()),
+                ("_attackBgImage", new GameObject().AddComponent<Image>()), ("_animuCameraDuration", 0.5f), ("_transitionTime", 0.1f));
+            var machine = BattleSceneStandIn.Add<GameStateMachine>();
+            BattleSceneStandIn.Add<AnimuCameraState>(("_animuCameraManager", closeUp)).transform.SetParent(machine.transform);
+            var bossPopup = BattleSceneStandIn.Add<BossPopup>(("_mainContainer", new GameObject()), ("_goToMainMenuBtn", new GameObject().AddComponent<Button>()),
+                ("_wishlistButton", new GameObject().AddComponent<Button>()), ("_elementsToHide", new GameObject[0]));
+            BattleSceneStandIn.Add<EndBattleState>(("_bossPopup", bossPopup), ("_interactionBlocker", new GameObject())).transform.SetParent(machine.transform);
+            machine.GotoState<AnimuCameraState, AnimuCameraState.Data>(new AnimuCameraState.Data { abilityResult = blow });
+
+            Assert.True(EngineLoop.RunUntil(() => boss.View.transform.parent == monsterSlot && _battle.Hero.View.transform.parent == heroSlot, 60));
+            Assert.True(EngineLoop.RunUntil(() => machine.CurrentGameState is EndBattleState, 120));
+            Assert.NotEqual(monsterSlot, boss.View.transform.parent);
+        }
+
+        [Fact]
+        public void TheSummonCardCallsItsTemperedSoulToTheHero()
+        {
+            StartBossFight();
+            Deal();
+
+            AbilityHelper.PerformAbility("Summon", _battle.Hero);
+
+            Assert.Equal(new[] { "Wisp" }, _battle.Hero.ActiveDamned);
+        }
+
+        [Fact]
+        public void TheDeckCyclesThroughTheDiscardPileAndAMulliganTakesOneCopy()
+        {
+            StartBossFight();
+            Deal();
+            var deck = _battle.HeroesAbilityPool.Concat(_battle.HeroesDrawPile).ToList();
+            Assert.Equal(_battle.Hero.DoubeCards.Count, deck.Count);
+            Assert.All(deck, card => Assert.Same(_battle.Hero, card.Owner));
+
+            // MulliganPanel: the chosen card goes to the discard pile, its twins stay in hand.
+            _battle.RemovAbilityFromAbilityPool("StrikeGuard", _battle.Hero);
+            Assert.Equal((4, 1), (_battle.HeroesAbilityPool.Count, _battle.HeroesDiscardPile.Count));
+
+            // DiscardCardsState: the hand is discarded; the next deal takes the last card of the
+            // draw pile, then the discard pile is shuffled back in.
+            _battle.ClearAbilityPool();
+            Assert.Equal((0, 1, 5), (_battle.HeroesAbilityPool.Count, _battle.HeroesDrawPile.Count, _battle.HeroesDiscardPile.Count));
+            Deal();
+            Assert.Equal((5, 1, 0), (_battle.HeroesAbilityPool.Count, _battle.HeroesDrawPile.Count, _battle.HeroesDiscardPile.Count));
+            Assert.Equal(deck.ToHashSet(), _battle.HeroesAbilityPool.Concat(_battle.HeroesDrawPile).ToHashSet());
         }
 
         [Fact]
@@ -180,33 +261,11 @@ namespace Game.Tests
         private static string Plain(string richText) => System.Text.RegularExpressions.Regex.Replace(richText, "<[^>]*>", "");
 
         [Fact]
-        public void TheDeckCyclesThroughTheDiscardPileAndAMulliganTakesOneCopy()
-        {
-            StartBossFight();
-            Deal();
-            var deck = _battle.HeroesAbilityPool.Concat(_battle.HeroesDrawPile).ToList();
-            Assert.Equal(_battle.Hero.DoubeCards.Count, deck.Count);
-            Assert.All(deck, card => Assert.Same(_battle.Hero, card.Owner));
-
-            // MulliganPanel: the chosen card goes to the discard pile, its twins stay in hand.
-            _battle.RemovAbilityFromAbilityPool("StrikeGuard", _battle.Hero);
-            Assert.Equal((4, 1), (_battle.HeroesAbilityPool.Count, _battle.HeroesDiscardPile.Count));
-
-            // DiscardCardsState: the hand is discarded; the next deal takes the last card of the
-            // draw pile, then the discard pile is shuffled back in.
-            _battle.ClearAbilityPool();
-            Assert.Equal((0, 1, 5), (_battle.HeroesAbilityPool.Count, _battle.HeroesDrawPile.Count, _battle.HeroesDiscardPile.Count));
-            Deal();
-            Assert.Equal((5, 1, 0), (_battle.HeroesAbilityPool.Count, _battle.HeroesDrawPile.Count, _battle.HeroesDiscardPile.Count));
-            Assert.Equal(deck.ToHashSet(), _battle.HeroesAbilityPool.Concat(_battle.HeroesDrawPile).ToHashSet());
-        }
-
-        [Fact]
-        public void WhenBothFallTheFightIsWonAndTheBattleLeavesNothingOnTheHero()
+        public void WhenBothFallTheFightIsWonItsRewardsAndCardsAreTakenAndTheKillPopupLeadsOn()
         {
             AchievementsHelper.ClearAllAchievements();
-            // The console's fight: a regular node at the enemy's level, Abaddon without rewards.
-            StartFight(() => CampaignHelper.LaunchEnemyEncounter(CharacterDatabase.GetNewEnemyData("Abaddon")));
+            // The console's fight: a regular node at the Imp's level.
+            StartFight(() => CampaignHelper.LaunchEnemyEncounter(CharacterDatabase.GetNewEnemyData("Imp")));
             var hero = _battle.Hero;
             var ghost = new Ability { Id = "Tests.Ghost", AbilityManaType = AbilityManaType.Red };
             ghost.Effects.Add(new TemporaryCardEffect());
@@ -215,18 +274,51 @@ namespace Game.Tests
             hero.DoubeCards.Add(ghostCard.Id);
             hero.AddStatusEffect(StatusEffectType.Rage, 3, 1);
             hero.CurrentArmor = 7;
+            var campaign = GameData.Current.CampaignData;
+            int obols = campaign.Obols;
+            var (rewards, cards, killPopup) = BattleSceneStandIn.EndOfFightPopups();
 
             hero.CurrentHp = 0;
             _battle.CurrentEnemy.CurrentHp = 0;
-            BattleSceneStandIn.DecideFight(new AbilityResult());
+            BattleSceneStandIn.DecideFight(new AbilityResult(), ("_rewardsPopup", rewards), ("_gameOverPopup", cards));
 
-            Assert.Equal(1, PlayerProfileHelper.GetEnemyKillsCount("Abaddon"));
+            Assert.Equal(1, PlayerProfileHelper.GetEnemyKillsCount("Imp"));
             Assert.True(IsUnlocked(AchievementType.ACH_ENEMY_ANY));
-            Assert.True(_battle.BattleFinished);
-            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.GeneratedMap), 600));
             Assert.Empty(hero.StatusEffects);
             Assert.Equal(hero.ArmorCap, hero.CurrentArmor);
             Assert.Equal(Enumerable.Repeat("StrikeGuard", 6), hero.DoubeCards);
+
+            // The Imp's rewards (10 obols, a soulshard, a skull) and a card, each collected.
+            var shown = TestScene.Field<GameObject>(rewards, "_mainContainer");
+            var indicators = rewards.GetComponentsInChildren<RewardResourceAmountIndicatorBehaviour>();
+            Assert.True(shown.activeSelf);
+            Assert.Equal(new[] { "10", "1", "1", "1" }, indicators.Select(i => TestScene.Field<TMPro.TextMeshProUGUI>(i, "_amountText").text));
+            foreach (var indicator in indicators)
+            {
+                indicator.OnPointerClick(null);
+            }
+            Assert.False(shown.activeSelf);
+
+            // Three picks of each colour from the hero's reward cards: the rare CriticalStrike, Guard.
+            var offered = cards.GetComponentsInChildren<HalfCardLi>();
+            Assert.Equal(new[] { "CriticalStrike", "CriticalStrike", "CriticalStrike", "Guard", "Guard", "Guard" }, offered.Select(c => c.Ability.Id));
+            offered[0].UiEventsPropagator.OnPointerClick(new PointerEventData(EventSystem.current));
+            offered[3].UiEventsPropagator.OnPointerClick(new PointerEventData(EventSystem.current));
+            TestScene.Field<ButtonInteractableHandler>(cards, "_confirmButton").Button.onClick.Invoke();
+            Assert.True(IsUnlocked(AchievementType.ACH_CARD_OBTAIN_RARE_ANY));
+            var made = DoubleCardDatabase.GetDoubleCard(hero.DoubeCards.Last());
+            Assert.Equal(("CriticalStrike", "Guard"), (made.RedAbilityId, made.BlueAbilityId));
+            var done = TestScene.Field<Button>(cards, "_confirmButtonAnimationPanel");
+            Assert.True(EngineLoop.RunUntil(() => done.gameObject.activeSelf, 120));
+            done.onClick.Invoke();
+
+            // The first Imp kill shows its popup; going on banks the rewards and opens the map.
+            Assert.True(killPopup.gameObject.activeSelf);
+            Assert.Equal("Imp defeated", TestScene.Field<TMPro.TextMeshProUGUI>(killPopup, "_headerText").text);
+            TestScene.Field<Button>(killPopup, "_continueCampaignButton").onClick.Invoke();
+            Assert.True(_battle.BattleFinished);
+            Assert.Equal((obols + 10, 1), (campaign.Obols, campaign.MetaResourcesCollected.Skulls));
+            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.GeneratedMap), 600));
         }
 
         private static bool IsUnlocked(AchievementType type)
@@ -343,15 +435,55 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Applying a result hides the characters' aggro markers; flipping a slab refreshes the
+        /// The fighters' views in their places, each with its skeleton (blank art) and effects
+        /// container: applying a result hides their aggro markers; flipping a slab refreshes the
         /// slab panel's charges.
         /// </summary>
         public static void AddBattleViews(BattleData battle)
         {
-            battle.Hero.View = Add<CharacterView>(("_aggroIndicator", new GameObject()));
-            battle.CurrentEnemy.View = Add<CharacterView>(("_aggroIndicator", new GameObject()));
+            foreach (var character in new Character[] { battle.Hero, battle.CurrentEnemy })
+            {
+                character.View = Add<CharacterView>(("_aggroIndicator", new GameObject()), ("_fxContainer", new GameObject()),
+                    ("_animation", SkeletonAnimation.NewSkeletonAnimationGameObject(ScriptableObject.CreateInstance<SkeletonDataAsset>())));
+                character.View.transform.SetParent(new GameObject(character.Id).transform, false);
+            }
             Add<SacrumProfanumActionPanel>(("_listItems", new List<SacrumProfanumLI>()));
         }
+
+        /// <summary>
+        /// The popups at the end of a won fight: the rewards, the reward cards and, in the popup
+        /// manager, the enemy kill popup.
+        /// </summary>
+        public static (RewardsPopup, GameOverPopup, EnemyKillPopup) EndOfFightPopups()
+        {
+            var clip = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { length = 0.5f } } };
+            var rewards = TestScene.Make<RewardsPopup>();
+            foreach (string resource in new[] { "obols", "soulshards", "skulls", "filth", "desires", "idols", "relics", "cards" })
+            {
+                var indicator = TestScene.Make<RewardResourceAmountIndicatorBehaviour>(rewards.transform);
+                indicator.gameObject.AddComponent<Button>();
+                TestScene.Set(rewards, "_" + resource + "AmountText", indicator);
+            }
+            TestScene.Field<Animator>(rewards, "_particle").runtimeAnimatorController = clip;
+            rewards.gameObject.SetActive(true);
+
+            var confirm = TestScene.Make<ButtonInteractableHandler>();
+            var cards = TestScene.Make<GameOverPopup>(null, ("_specialCardPref", HalfCard()), ("_redRewardHalfCard", HalfCard()),
+                ("_blueRewardHalfCard", HalfCard()), ("_confirmButton", confirm), ("_continueButtons", new Button[0]),
+                ("_loseContainers", new GameObject[0]), ("_runSummaryTexts", new TMPro.TextMeshProUGUI[0]));
+            TestScene.Field<Animator>(cards, "_rewardAnimator").runtimeAnimatorController = clip;
+            confirm.transform.SetParent(cards.transform, false);
+            confirm.gameObject.SetActive(true);
+            cards.gameObject.SetActive(true);
+
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var manager = TestScene.Make<PopupManager>();
+            var killPopup = TestScene.Make<EnemyKillPopup>(TestScene.Field<Transform>(manager, "_popupsContainer"));
+            TestScene.Own(manager);
+            return (rewards, cards, killPopup);
+        }
+
+        private static HalfCardLi HalfCard() => TestScene.HalfCard(null);
 
         /// <summary>
         /// AbilityResultState after the last card, with a side down: it goes to EndBattleState.

@@ -224,7 +224,7 @@ namespace Game.Tests
             new GameObject().AddComponent<LocaManager>();
             EngineLoop.Step();
             Assert.Equal("English", ConfigDataFilesManager.LoadConfigFile().CurrentLanguage);
-            Config.CurrentLanguage = "Russian";
+            Config.CurrentLanguage = "French";
             new GameObject().AddComponent<LocaManager>();
             EngineLoop.Step();
             Assert.Equal("English", LocalizationManager.CurrentLanguage);

@@ -24,23 +24,32 @@ namespace Game.Tests
 
         public ShopTests()
         {
-            BattleSceneStandIn.Boot();
             AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Blade", Name = "Blade", CurrencyCost = 3 });
             AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Shield", Name = "Shield", CurrencyCost = 3 });
             AbilityDatabase.AddNewAbility(new Ability { Id = "Tests.Relic", Name = "Relic", CurrencyCost = 6 });
-            TestScene.StartCampaign(_hero, 5);
+            BattleSceneStandIn.Boot();
+            _shop = OpenShop(_hero, 5);
+        }
+
+        /// <summary>
+        /// A campaign, and the map scene's shop: its card view and the map's floor input, which
+        /// the shop hands its deck key to.
+        /// </summary>
+        private static ShopView OpenShop(Hero hero, int soulshards)
+        {
+            TestScene.StartCampaign(hero, soulshards);
             AchievementsHelper.ClearAllAchievements();
 
-            // The map holds the floor's input, which the shop hands its deck key to.
             var map = TestScene.Make<CircleMapManager>();
             map.FloorInputController = TestScene.Make<FloorInputController>();
             TestScene.Own(map, false);
 
             var card = TestScene.Make<ShopListItem>();
             TestScene.Set(card, "_cardListItem", TestScene.HalfCard(card.transform));
-            _shop = TestScene.Make<ShopView>(null, ("_shopCardPrefab", card), ("_dissolveSpeed", 2f),
+            var shop = TestScene.Make<ShopView>(null, ("_shopCardPrefab", card), ("_dissolveSpeed", 2f),
                 ("_dissolveMat", new Material((Shader)null)), ("_characterScreensManager", TestScene.Make<CharacterScreensManager>()));
-            _shop.gameObject.SetActive(true);
+            shop.gameObject.SetActive(true);
+            return shop;
         }
 
         /// <summary>The cards shown (a bought one shows until it has dissolved).</summary>
@@ -91,15 +100,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheShippedHerosShopShowsEachCardsNameAndDescription()
+        public void TheShippedCardsShowTheirTextsAndPricesAndOneDearerThanTheSoulshardsHeldIsRefused()
         {
-            _hero.ShopAbilities = GameSettings.MainGameSettings.DefaultHeroDataHolder.Hero.ShopAbilities;
-            _hero.Attack = 5;
+            BattleSceneStandIn.BootWithProfile("Buyer");
+            var hero = GameSettings.MainGameSettings.DefaultHeroDataHolder.Hero;
+            var shop = OpenShop(hero, 3);
+            shop.Show();
+            var offered = TestScene.Field<Transform>(shop, "_cardsContainer").GetComponentsInChildren<ShopListItem>().ToDictionary(c => c.Ability.Id);
+            string Text(string id, string field) => TestScene.Field<TMPro.TextMeshProUGUI>(offered[id].CardListItem, field).text.Trim();
+            Assert.Equal((("Strike", "Deal 5 Damage"), ("Guard", "5 Armor")), ((Text("Strike", "_nameText"), Text("Strike", "_descrText")),
+                (Text("Guard", "_nameText"), Text("Guard", "_descrText"))));
 
-            _shop.Show();
+            // Strike and Guard cost 2, the rare CriticalStrike 4.
+            Assert.Equal((2, 2, 4), (offered["Strike"].Ability.CurrencyCost, offered["Guard"].Ability.CurrencyCost, offered["CriticalStrike"].Ability.CurrencyCost));
+            Assert.Equal((true, true, false), (offered["Strike"].CardListItem.Interactable, offered["Guard"].CardListItem.Interactable,
+                offered["CriticalStrike"].CardListItem.Interactable));
+            offered["CriticalStrike"].OnPointerClick(null);
+            Assert.Equal(3, GameData.Current.CampaignData.Soulshards);
+            Assert.DoesNotContain("CriticalStrike", hero.UnlockedAbilities);
 
-            Assert.Equal(new[] { ("Guard", "5 Armor"), ("Strike", "Deal 5 Damage") }, Offered().Select(c =>
-                (TestScene.Field<TMPro.TextMeshProUGUI>(c.CardListItem, "_nameText").text, TestScene.Field<TMPro.TextMeshProUGUI>(c.CardListItem, "_descrText").text.Trim())).OrderBy(c => c.Item1));
+            offered["Guard"].OnPointerClick(null);
+            Assert.Equal(1, GameData.Current.CampaignData.Soulshards);
+            Assert.False(offered["Strike"].CardListItem.Interactable);
         }
 
         [Fact]
