@@ -108,6 +108,7 @@ public class EndBattleState : GameState
                 }
                 else
                 {
+                    HandleBattleWon();
                     _bossPopup.gameObject.SetActive(true);
                     _bossPopup.Open();
                 }

@@ -31,11 +31,21 @@ public class EnterPlayerTurnState : GameState
         SingletonMonoBehaviour<EnemyAbilitiesQueuePanel>.Instance.RefreshQueueAnimated();
         GameData.Current.BattleData.CurrentFaction = CoreGame.Data.Enumerations.Faction.Player;
         _battleData.InitTurnData();
-        // During a soulshard turn the slabs are not reset.
+        // During a soulshard turn the slabs are not reset: its red half follows the blue one,
+        // then the turn goes on.
         if (!_battleData.SoulshardTurnData.IsSoulshardTurn)
         {
             SingletonMonoBehaviour<SacrumProfanumActionPanel>.Instance.HideSlabsOutline();
             SingletonMonoBehaviour<SacrumProfanumActionPanel>.Instance.Setup();
+        }
+        else if (!_battleData.SoulshardTurnData.IsRedAbilityApplyed)
+        {
+            stateMachine.GotoState<SoulshardTurnState>();
+            yield break;
+        }
+        else
+        {
+            _battleData.ClearSoulshardTurnData();
         }
 
         // A slab still selected from the enemy turn means delayed effects must resolve before the

@@ -139,15 +139,41 @@ public class PlayerStateAbilitySelected : GameStateWithData<PlayerStateAbilitySe
     }
 
     /// <summary>
-    /// Clicks are ignored while DoubleCardHelper says the selected card cannot be used.
+    /// Clicks are ignored while DoubleCardHelper says the selected card cannot be used, unless the
+    /// card is paid with a soulshard.
     /// </summary>
     public void OnCharacterClick(IAbilityTarget target)
     {
         if (!DoubleCardHelper.CanUseDoubleCard())
         {
+            StartSoulshardTurn();
             return;
         }
         StartCoroutine(CastAbility(target.Character));
+    }
+
+    /// <summary>
+    /// A card that no mana pays for is paid with one soulshard, and SoulshardTurnState plays both
+    /// of its halves.
+    /// </summary>
+    private void StartSoulshardTurn()
+    {
+        var doubleCard = DoubleCardDatabase.GetDoubleCard(_battleData.SelectedDoubleCard);
+        var redAbility = AbilityDatabase.GetAbilityById(doubleCard.RedAbilityId);
+        var blueAbility = AbilityDatabase.GetAbilityById(doubleCard.BlueAbilityId);
+        if (GameData.Current.CampaignData.Soulshards <= 0 || AbilityHelper.HasEnoughManaToBePlayed(redAbility) || AbilityHelper.HasEnoughManaToBePlayed(blueAbility))
+        {
+            return;
+        }
+
+        _soulshardTurnData.IsSoulshardTurn = true;
+        _soulshardTurnData.DoubleCardId = doubleCard.Id;
+        _soulshardTurnData.BlueAbility = blueAbility;
+        _soulshardTurnData.RedAbility = redAbility;
+        GameData.Current.CampaignData.SetSoulshards(GameData.Current.CampaignData.Soulshards - 1);
+        _battleData.SpentSoulshards++;
+        _battleData.SelectedSlab = new Slab { SelectedAbility = blueAbility.Id };
+        stateMachine.GotoState<SoulshardTurnState>();
     }
 
     /// <summary>

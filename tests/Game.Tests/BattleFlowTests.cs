@@ -22,85 +22,14 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// A fight as the campaign starts it. The battle scene is not written, so nothing runs
-    /// BattleStateMachine; the fight goes through the rules its states call (InitBattleState's
-    /// enemy queue, PickCardState's draw, PlayerStateAbilitySelected's play, EnemyTurnState's
-    /// answer), then the real AbilityResultState hands a decided fight to EndBattleState.
+    /// The rules a fight rests on, through the calls its states make (InitBattleState's enemy
+    /// queue, PickCardState's draw, PlayerStateAbilitySelected's play, EnemyTurnState's answer);
+    /// the real AbilityResultState hands a decided fight to EndBattleState. The whole fight through
+    /// BattleStateMachine is in BattleStateMachineTests.
     /// </summary>
     public class BattleFlowTests
     {
         private BattleData _battle;
-
-        [Fact]
-        public void ACampaignBossFightIsDealtPlayedAndWon()
-        {
-            AchievementsHelper.ClearAllAchievements();
-            StartFight(() => CampaignHelper.LaunchEncounter(new CampaignMapNodeData
-            {
-                NodeType = CampaignMapNodeType.BossFight, NodeSinType = SinType.Unspecified, FloorNumber = 1
-            }));
-            var hero = _battle.Hero;
-            var boss = _battle.CurrentEnemy;
-
-            Assert.Same(GameData.Current.CampaignData.Hero, hero);
-            Assert.Equal(("Abaddon", BattleType.Boss), (boss.Id, _battle.BattleType));
-            // The boss's three slabs show strike, guard, strike; the first strike aims at the hero.
-            Assert.Equal(new[] { "EnemyStrike", "EnemyGuard", "EnemyStrike" }, _battle.AIQueue.Select(s => s.PickedAbility.Id));
-            Assert.Same(hero, _battle.AIQueue[0].PickedTarget);
-
-            Deal();
-            Assert.Equal(GameSettings.MainGameSettings.HandSize, _battle.HeroesAbilityPool.Count);
-            Assert.Equal(hero.DoubeCards.Count - _battle.HeroesAbilityPool.Count, _battle.HeroesDrawPile.Count);
-
-            // Worn down to one strike: the card's red half (100% of strength 5) ends the fight.
-            boss.CurrentHp = 5;
-            var blow = Play(0, boss);
-            Assert.Equal(0, boss.CurrentHp);
-
-            var popupContainer = new GameObject();
-            var toMainBase = new GameObject().AddComponent<Button>();
-            var bossPopup = BattleSceneStandIn.Add<BossPopup>(("_mainContainer", popupContainer), ("_goToMainMenuBtn", toMainBase),
-                ("_wishlistButton", new GameObject().AddComponent<Button>()), ("_elementsToHide", new GameObject[0]));
-            BattleSceneStandIn.DecideFight(blow, ("_bossPopup", bossPopup));
-
-            Assert.True(popupContainer.activeSelf);
-            Assert.Equal(1, PlayerProfileHelper.GetEnemyKillsCount("Abaddon"));
-            Assert.True(IsUnlocked(AchievementType.ACH_ENEMY_ANY));
-            Assert.True(IsUnlocked(AchievementType.ACH_BOSS_ABADDON));
-
-            // The boss popup ends the run: back to the main base with a fresh campaign.
-            toMainBase.OnPointerClick(new PointerEventData(EventSystem.current));
-            Assert.True(EngineLoop.RunUntil(() => BattleSceneStandIn.SceneIs(SceneLoader.MainBase), 600));
-            Assert.NotSame(hero, GameData.Current.CampaignData.Hero);
-        }
-
-        [Fact]
-        public void TheSpentSlabAnswersAndTurnsToItsOtherColour()
-        {
-            StartBossFight();
-            Deal();
-
-            // Two red slabs and a blue one.
-            Assert.Equal((2, 1), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
-
-            Play(0, _battle.CurrentEnemy);
-            Assert.Equal(55, _battle.CurrentEnemy.CurrentHp);
-            // The play spends the slab's only charge, so the slab's ability answers.
-            Assert.Equal(new[] { 0 }, AIHelper.PotentialSwapedEnemyAbility(_battle.AIQueue[0].PickedAbility, 0));
-            _battle.SacrumProfanumData.UpdateAbilityCharges(0, AbilityManaType.Red);
-            Assert.Equal(0, _battle.SacrumProfanumData.GetAbilityCHarges(0, AbilityManaType.Red));
-
-            EnemyTurn(0);
-            Assert.Equal(45, _battle.Hero.CurrentHp);
-            Assert.Equal("EnemyGuard", _battle.AIQueue[0].PickedAbility.Id);
-            Assert.Equal(1, _battle.SacrumProfanumData.GetAbilityCHarges(0, AbilityManaType.Red));
-            Assert.Equal((1, 2), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
-
-            // The same double card now plays its blue half: the hero's guard.
-            Play(1, _battle.Hero);
-            Assert.Equal(5, _battle.Hero.CurrentArmor);
-            Assert.Equal(55, _battle.CurrentEnemy.CurrentHp);
-        }
 
         [Fact]
         public void ACostlySlabFlipsTheSlabsWhoseChargesItsPlayPreviewed()
@@ -133,27 +62,6 @@ namespace Game.Tests
             // One red slab is left: a red card of cost 2 cannot be paid any more.
             Assert.Equal((1, 2), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
             Assert.False(AbilityHelper.HasEnoughManaToBePlayed(cleave));
-        }
-
-        [Fact]
-        public void ARedrawHandsTheEnemyItsRedrawAbilityAndFlipsEverySlab()
-        {
-            StartBossFight();
-            Deal();
-
-            // PlayerStateIdle's redraw button, then EnemyTurnState's redraw turn: the enemy casts
-            // its redraw ability (the boss's strike, 5) at the hero.
-            _battle.IsEnemyRedrawTurn = true;
-            _battle.CurrentFaction = Faction.Enemy;
-            RedrawHelper.CreateRedrawResult();
-            var result = _battle.RedrawResult.AbilityResultFinal;
-            AbilityHelper.ApplyAbilityResult(result);
-            Assert.Equal(45, _battle.Hero.CurrentHp);
-
-            // PostAbilityState: every slab flips and the cast ability's charges are counted.
-            AIHelper.SwapAllEnemyAbilities();
-            AbilityHelper.RefreshAbilitiesCharges(AbilityDatabase.GetAbilityById(result.AblityId).Id);
-            Assert.Equal(new[] { "EnemyGuard", "EnemyStrike", "EnemyGuard" }, _battle.AIQueue.Select(s => s.PickedAbility.Id));
         }
 
         [Fact]

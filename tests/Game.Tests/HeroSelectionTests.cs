@@ -14,8 +14,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// A new run from the main base: New Run opens the hero roster (the shipped Hero and
-    /// SecondHero, six StrikeGuards each, and Third made here with three), Continue takes the
+    /// A new run from the main base: New Run opens the hero roster (the shipped Hero, six
+    /// StrikeGuards, and SecondHero, four StrikeGuards and two HeavyStrikeHeavyGuards, each a deck of
+    /// six, and Third made here with three), Continue takes the
     /// chosen hero to the sin choice, whose Continue starts the run. The Camp unlocks Hero, the
     /// Market (built here) SecondHero; a hall made here is built too: it adds a StrikeGuard to
     /// Hero's starting deck and a card of its own to SecondHero's.
@@ -204,7 +205,7 @@ namespace Game.Tests
 
             Hero hero = GameData.Current.CampaignData.Hero;
             Assert.Equal(("SecondHero", 40), (hero.Id, hero.MaxHp));
-            Assert.Equal(Enumerable.Repeat("StrikeGuard", 6).Append("Tests.RivalCard"), hero.DoubeCards);
+            Assert.Equal(Enumerable.Repeat("StrikeGuard", 4).Concat(Enumerable.Repeat("HeavyStrikeHeavyGuard", 2)).Append("Tests.RivalCard"), hero.DoubeCards);
         }
 
         [Fact]

@@ -77,6 +77,7 @@ namespace CoreGame.Battle
         {
            _hero = GameSettings.MainGameSettings.DefaultHeroDataHolder.Hero;
            _enemy = CharacterDatabase.GetNewEnemyData("Abaddon");
+           CampaignHelper.SetActiveNode(new CampaignMapNodeData { NodeType = CampaignMapNodeType.RegularFight, NodeSinType = SinType.Unspecified, FloorNumber = _enemy.EncounterLevel });
           
         }
     }
