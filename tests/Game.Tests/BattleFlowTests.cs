@@ -160,14 +160,20 @@ namespace Game.Tests
         public void ACriticalStrikeCritsAndItsBlowIsShownInTheCloseUpBeforeTheFightEnds()
         {
             StartBossFight();
+            var log = TestScene.Make<CombatLog>();
+            TestScene.Own(log);
+            EngineLoop.Step();
             Deal();
             var boss = _battle.CurrentEnemy;
             boss.CurrentHp = 7;
 
-            // The rare reward card always crits: 150% of strength 5.
+            // The rare reward card always crits: 150% of strength 5; the log tells the crit's share.
             var blow = AbilityHelper.PerformAbility("CriticalStrike", boss);
             Assert.True(blow.CharactersAbilityResult.Single().IsCrit);
             Assert.Equal(0, boss.CurrentHp);
+            log.ShowAbilityLog(blow);
+            Assert.Equal(new[] { "Critical hit: +3 damage.", "Hero deals 7 damage to Abaddon." },
+                TestScene.Field<Transform>(log, "_container").GetComponentsInChildren<TextMeshProUGUI>().Select(t => Plain(t.text)));
 
             // AnimuCameraState moves both fighters into the close-up slots, then hands on.
             var monsterSlot = new GameObject("MonsterSlot").transform;
@@ -196,6 +202,19 @@ namespace Game.Tests
             AbilityHelper.PerformAbility("Summon", _battle.Hero);
 
             Assert.Equal(new[] { "Wisp" }, _battle.Hero.ActiveDamned);
+
+            // The card's text and its tooltip: the summon, then the summoned soul.
+            var summon = AbilityDatabase.GetAbilityById("Summon");
+            var card = TestScene.HalfCard(null);
+            card.Setup(summon, _battle.Hero);
+            Assert.Equal("Summon 1 Wisp", TestScene.Field<TextMeshProUGUI>(card, "_descrText").text.Trim());
+            var item = TestScene.Make<SkillTooltipListItem>();
+            item.gameObject.AddComponent<Image>();
+            var tooltip = TestScene.Make<SkillTooltip>(null, ("_descriptionInfo", GameSettings.UiSettings.DescriptionDatabase), ("_skillTooltipListItemPref", item));
+            tooltip.Show(summon, tooltip.transform, _battle.Hero, null, summon.PossibleTarget);
+            Assert.Equal(new[] { ("Summon", "Hero summons Wisp for this battle."), ("Wisp", "Evoked: Hero heals 3 HP.") },
+                tooltip.GetComponentsInChildren<SkillTooltipListItem>(true).Select(i => (Plain(TestScene.Field<TextMeshProUGUI>(i, "_titleText").text),
+                    TestScene.Field<TextMeshProUGUI>(i, "_descriptionText").text.Trim())));
         }
 
         [Fact]

@@ -182,6 +182,12 @@ namespace Game.Tests
             var messages = TestScene.Make<GlobalMiniMessageManager>();
             var message = TestScene.Field<TextMeshProUGUI>(TestScene.Make<MiniMessageBehaviour>(messages.transform), "_messageText");
             TestScene.Own(messages);
+            // The floor header tells what the node under the pointer is.
+            var header = TestScene.Make<UiFloorHeader>();
+            header.gameObject.SetActive(true);
+            Node(map, 1, CampaignMapNodeType.ProperAscent).TriggerOnMouseEnterEvent();
+            Assert.Equal(("Camp", "Rest, dismantle a card or retreat to the base."),
+                (TestScene.Field<TextMeshProUGUI>(header, "_headerText").text, TestScene.Field<TextMeshProUGUI>(header, "_descriptionText").text));
 
             Node(map, 0, CampaignMapNodeType.CharacterDevelopment).TriggerOnPointerDownEvent();
             Assert.Equal("Win a fight on this circle first.", message.text);
@@ -449,6 +455,7 @@ namespace Game.Tests
                 container.CircleMapNode = node;
                 container.CirclePieceHolder = node.transform;
                 container.RubblePrefab = rubble;
+                container.ProperAscentPrefab = rubble;
                 TestScene.Set(container, "NodePrefabHolder", node.transform);
                 nodes.Add(node);
                 containers.Add(container);

@@ -208,6 +208,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALockedHerosSlotNamesTheBuildingThatUnlocksIt()
+        {
+            Meta.ConstructedBuildings.Remove("Market");
+            TestScene.Own(TestScene.Make<GlobalTooltip>());
+            OpenMainBase();
+            Click(_base, "_newRunButton");
+            Assert.True(_slots["SecondHero"].IsLocked);
+
+            _slots["SecondHero"].OnPointerEnter(null);
+            EngineLoop.Step();
+
+            Assert.Equal("Build the Market to unlock this hero.", TestScene.Field<TMPro.TextMeshProUGUI>(GlobalTooltip.Instance, "_descriptionText").text);
+        }
+
+        [Fact]
         public void OnlyAnUnlockedSinCanBeChosenAndItLeadsTheRunAndTheNextVisit()
         {
             Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Temple").CreateBuildingData());

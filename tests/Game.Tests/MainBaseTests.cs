@@ -82,6 +82,22 @@ namespace Game.Tests
         public void EachRequirementOfABuildingHoldsItBackOnItsOwn()
         {
             var temple = BuildingsHelper.GetBuildingDataHolder("Temple");
+            // The Temple's details as the base shows them; a pointer on the enemies requirement
+            // tells who is still to be defeated.
+            var requirements = TestScene.Make<BuildingConstructionRequirementsDisplayBehaviour>(null, ("_resourceAmountIndicatorBehaviourPrefab", Indicator()),
+                ("_buildingsRequirementsUiEventsPropagator", TestScene.Make<UiEventsPropagator>()), ("_enemiesRequirementsUiEventsPropagator", TestScene.Make<UiEventsPropagator>()));
+            var details = TestScene.Make<BuildingDetailsPanelBehaviour>(null, ("_buildingConstructionRequirementsDisplayBehaviour", requirements));
+            requirements.gameObject.SetActive(true);
+            details.gameObject.SetActive(true);
+            TestScene.Own(TestScene.Make<GlobalTooltip>());
+            EngineLoop.Step();
+            details.ShowDetails(temple.TemporaryBuildingData, false);
+            TestScene.Field<UiEventsPropagator>(requirements, "_enemiesRequirementsUiEventsPropagator").OnPointerEnter(null);
+            EngineLoop.Step();
+            string Shown(object view, string field) => System.Text.RegularExpressions.Regex.Replace(TestScene.Field<TextMeshProUGUI>(view, field).text, "<[^>]*>|\r", "").Trim();
+            Assert.Equal(("Temple", "Unlocks Greed, brings home more of a lost run and adds the Wisp to soul rewards and the forge.", "Defeat first:\nAbaddon - 0 / 1"),
+                (Shown(details, "_headerText"), Shown(details, "_detailsText"), Shown(GlobalTooltip.Instance, "_descriptionText")));
+
             Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Market").CreateBuildingData());
             PlayerProfileHelper.AddDefeatedEnemy("Abaddon");
             ResourcesHelper.ChangeResource(ResourceType.Skulls, 3);
