@@ -9,11 +9,11 @@ public class SacrumProfanumTooltip : MonoBehaviour, IPointerEnterHandler, IPoint
 {
     public void OnPointerEnter(PointerEventData eventData)
     {
-        // Keys for I2 Localization. The header, description and position are computed here but not
-        // passed to the tooltip.
+        // Keys for I2 Localization.
         string header = LocalizationManager.GetTranslation("Keyword/Keyword_Sacrum_Profanum");
         string description = LocalizationManager.GetTranslation("Keyword/Keyword_Sacrum_Profanum_descr");
         var position = new Vector3(transform.position.x, transform.position.y, 0f);
+        SingletonMonoBehaviour<GlobalTooltip>.Instance.Show(header, description, position);
     }
 
     public void OnPointerExit(PointerEventData eventData)

@@ -209,18 +209,37 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALockedHerosSlotNamesTheBuildingThatUnlocksIt()
+        public void TheBasesHoversShowTheirTermsAndALockedHeroOrSinNamesTheBuildingThatUnlocksIt()
         {
             Meta.ConstructedBuildings.Remove("Market");
+            CharacterDatabase.InitCharacterDatabase();
+            SceneLoader.Instance.LoadScene(SceneLoader.MainBase);
+            Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == SceneLoader.MainBase, 300));
             TestScene.Own(TestScene.Make<GlobalTooltip>());
+            // A resource of the base's top bar.
+            var skulls = TestScene.Make<ResourceAmountIndicatorBehaviour>(null, ("_connectToGlobalResourceType", ResourceType.Skulls));
+            TestScene.Set(skulls.gameObject.AddComponent<TopBarResourceTooltipTrigger>(), "_isTopBarResource", true);
+            skulls.gameObject.SetActive(true);
             OpenMainBase();
+            (string, string) Shown(Action hover)
+            {
+                hover();
+                EngineLoop.Step();
+                return (TestScene.Field<TMPro.TextMeshProUGUI>(GlobalTooltip.Instance, "_titleText").text,
+                    TestScene.Field<TMPro.TextMeshProUGUI>(GlobalTooltip.Instance, "_descriptionText").text.Replace("\r", "").TrimEnd());
+            }
+
+            Assert.Equal(("Skulls", "Spent on buildings at the base.\n\nKept between runs."), Shown(() => skulls.GetComponent<TopBarResourceTooltipTrigger>().OnPointerEnter(null)));
             Click(_base, "_newRunButton");
             Assert.True(_slots["SecondHero"].IsLocked);
+            Assert.Equal("Build the Market to unlock this hero.", Shown(() => _slots["SecondHero"].OnPointerEnter(null)).Item2);
 
-            _slots["SecondHero"].OnPointerEnter(null);
+            // The sin's boss, the sin, the boss's description and what unlocks the sin.
+            Click(_heroPanel, "_continueButton");
             EngineLoop.Step();
-
-            Assert.Equal("Build the Market to unlock this hero.", TestScene.Field<TMPro.TextMeshProUGUI>(GlobalTooltip.Instance, "_descriptionText").text);
+            var greed = _sins.GetSinSelectionToggleFromSinType(SinType.Greed);
+            Assert.Equal(("Abaddon", "Greed\nA boss.\nBuild the Temple to unlock this sin."),
+                Shown(() => TestScene.Field<UiEventsPropagator>(greed, "_uiEventsPropagator").OnPointerEnter(null)));
         }
 
         [Fact]
