@@ -51,6 +51,8 @@ public class DeckChangeView : MonoBehaviour
 	private Hero _hero => GameData.Current.CampaignData.Hero;
 	
 	private string _cardToRemove;
+
+	private bool _isNodeVisit;
 	
 	private void Awake()
 	{
@@ -93,8 +95,15 @@ public class DeckChangeView : MonoBehaviour
 	}
 
 	[ContextMenu("Open")]
-	public void Show()
+	public void Show() => Show(false);
+
+	/// <summary>
+	/// A map node's visit reports the node's exit to the map when the view is closed; the skill
+	/// web's opening leaves that to the character development screen.
+	/// </summary>
+	public void Show(bool isNodeVisit)
 	{
+		_isNodeVisit = isNodeVisit;
 		_mainObject.SetActive(true);
 		_cardsFiltersManager.Initialize();
 		// The tracked list is cleared without unsubscribing, because Init destroys all pooled
@@ -107,6 +116,11 @@ public class DeckChangeView : MonoBehaviour
 	{
 		_mainObject.SetActive(false);
 		UnregisterInput();
+
+		if (_isNodeVisit)
+		{
+			CircleMapManager.Instance.HandleNodeExit(true);
+		}
 	}
 
 	private void Init()

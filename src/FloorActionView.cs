@@ -59,7 +59,7 @@ public class FloorActionView : SingletonMonoBehaviour<FloorActionView>
                 break;
 
             case CampaignMapNodeType.DeckChange:
-                _deckChangeView.Show();
+                _deckChangeView.Show(true);
                 break;
 
             case CampaignMapNodeType.CharacterDevelopment:

@@ -411,7 +411,7 @@ public class GameOverPopup : MonoBehaviour
 			}
 		}
 
-		return WeightedRandomizer.CreateWeightedRandomizerInstance(abilityConfigs).TakeSome(count);
+		return WeightedRandomizer.CreateWeightedRandomizerInstance(abilityConfigs).TakeSome(count, true);
 	}
 
 	private BattleReward GetBattleReward()

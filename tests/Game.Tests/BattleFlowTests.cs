@@ -226,11 +226,12 @@ namespace Game.Tests
             }
             Assert.False(shown.activeSelf);
 
-            // Three picks of each colour from the hero's reward cards: the rare CriticalStrike, Guard.
+            // Up to three different picks of each colour from the hero's reward cards: the rare
+            // CriticalStrike, Guard; no card is offered twice.
             var offered = cards.GetComponentsInChildren<HalfCardLi>();
-            Assert.Equal(new[] { "CriticalStrike", "CriticalStrike", "CriticalStrike", "Guard", "Guard", "Guard" }, offered.Select(c => c.Ability.Id));
+            Assert.Equal(new[] { "CriticalStrike", "Guard" }, offered.Select(c => c.Ability.Id));
             offered[0].UiEventsPropagator.OnPointerClick(new PointerEventData(EventSystem.current));
-            offered[3].UiEventsPropagator.OnPointerClick(new PointerEventData(EventSystem.current));
+            offered[1].UiEventsPropagator.OnPointerClick(new PointerEventData(EventSystem.current));
             TestScene.Field<ButtonInteractableHandler>(cards, "_confirmButton").Button.onClick.Invoke();
             Assert.True(IsUnlocked(AchievementType.ACH_CARD_OBTAIN_RARE_ANY));
             var made = DoubleCardDatabase.GetDoubleCard(hero.DoubeCards.Last());

@@ -300,6 +300,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADeckChangeNodeIsUsedUpWhenItsViewIsLeft()
+        {
+            BattleSceneStandIn.BootWithProfile("Changer");
+            var campaign = HandMadeCampaign();
+            campaign.CampaignMapData.FloorsWithNodes[0][2] = MapNode(CampaignMapNodeType.DeckChange, 0, 3);
+            campaign.MapProgressData.SetCurrentNodeData(Node(OpenMap(), 0, CampaignMapNodeType.RegularFight).NodeData);
+            var map = OpenMap();
+            map.FloorInputController = TestScene.Make<FloorInputController>();
+            TestScene.Popups();
+            // The deck change view as the map scene holds it.
+            var scene = new SceneWiring();
+            scene.Beside<ObjectsFilterOptionBehaviour>(typeof(Toggle));
+            var view = scene.Build<DeckChangeView>();
+            TestScene.Field<ScrollRect>(view, "_scrollRect").verticalScrollbar = scene.Build<Scrollbar>();
+            scene.Wake();
+            TestScene.Set(FloorActionView.Instance, "_deckChangeView", view);
+
+            var node = Node(map, 0, CampaignMapNodeType.DeckChange);
+            Console().ForwardCommand("m_gotonode " + node.NodeData.NodeMapId);
+            Assert.True(view.IsActive);
+            view.GetComponentsInChildren<DeckChangeLI>()[0].RemoveButton.onClick.Invoke();
+            Assert.Equal(new[] { "Yes", "No" }, TestScene.PopupButtons());
+            TestScene.ChoosePopupButton("Yes");
+            Assert.Equal(5, campaign.Hero.DoubeCards.Count);
+
+            // Back: the node is used up, the map moves on and the progress is saved.
+            TestScene.Field<Button>(view, "_backBtn").onClick.Invoke();
+            Assert.False(view.IsActive);
+            Assert.True(node.IsNodeFinished());
+            Assert.DoesNotContain(node, map.GetAttainableNodes());
+            var saved = Tools.SaveGamesHelper.LoadPlayerProfileData(PlayerProfileData.Instance.SaveGameData.SaveFileFirstName);
+            Assert.Contains(node.NodeData.NodeMapId, saved.GameData.CampaignData.MapProgressData.FinishedNodes.Select(n => n.NodeMapId));
+        }
+
+        [Fact]
         public void FightsFindTheClosestLevelOfTheirSinAndFallBackWhenNoneFits()
         {
             CampaignHelper.ResetCampaingData();
