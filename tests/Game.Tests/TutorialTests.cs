@@ -69,8 +69,9 @@ namespace Game.Tests
             var tutorial = StartTutorialFight().TutorialData;
             var boxContainer = new GameObject();
             var closeButton = new GameObject().AddComponent<Button>();
+            var (mainText, addText) = (new GameObject().AddComponent<TextMeshProUGUI>(), new GameObject().AddComponent<TextMeshProUGUI>());
             var box = BattleSceneStandIn.Add<TutorialInfoBox>(("_container", boxContainer), ("_closeBtn", closeButton),
-                ("_mainText", new GameObject().AddComponent<TextMeshProUGUI>()), ("_addText", new GameObject().AddComponent<TextMeshProUGUI>()));
+                ("_mainText", mainText), ("_addText", addText));
             var stages = typeof(BattleTutorialManager).GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
                 .Where(f => f.FieldType == typeof(GameObject))
                 .ToDictionary(f => f.Name, f => new GameObject(f.Name));
@@ -89,6 +90,7 @@ namespace Game.Tests
 
             idle();
             Assert.Equal((1, true, "_stage1Tut1"), now());
+            Assert.Equal(("Your hand holds double cards: a red Profanum half and a blue Sacrum half.", "Close this box to go on."), (mainText.text, addText.text));
             close();
             Assert.Equal((2, true, "_stage2Tut1"), now());
             close();
