@@ -398,14 +398,14 @@ namespace Game.Tests
 
         private static ConsoleController Console() => new ConsoleController();
 
-        private static void Descend(CircleMapManager map) =>
+        internal static void Descend(CircleMapManager map) =>
             TestScene.Field<Button>(map, "_descendButton").OnPointerClick(new PointerEventData(EventSystem.current));
 
         /// <summary>
         /// Loads the map scene and puts in it what the scene holds: the floor template of eight
         /// node slots, the boss floor, the descend button, the floor layout and the node actions.
         /// </summary>
-        private static CircleMapManager OpenMap()
+        internal static CircleMapManager OpenMap()
         {
             SceneManager.LoadScene(SceneLoader.GeneratedMap);
             EngineLoop.Step();

@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Achievements;
 using Buildings;
+using CoreGame.Data.Characters;
 using Steamworks;
 using TMPro;
 using Tools;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -17,7 +19,8 @@ namespace Game.Tests
     /// The main base: buildings from the shipped MainBaseSettings (Camp built from the start;
     /// Market: 5 skulls, after Camp, unlocks shops and 20 starting obols; Temple: 3 skulls and 2
     /// relics, after Market and one Abaddon kill, unlocks Greed and a bigger share after a lost
-    /// run) and the resources of the base and of the run.
+    /// run, and gives Hero's runs starting cards, random red and blue cards, a random soul and
+    /// more healing on descent) and the resources of the base and of the run.
     /// </summary>
     public class MainBaseTests : IDisposable
     {
@@ -95,7 +98,8 @@ namespace Game.Tests
             TestScene.Field<UiEventsPropagator>(requirements, "_enemiesRequirementsUiEventsPropagator").OnPointerEnter(null);
             EngineLoop.Step();
             string Shown(object view, string field) => System.Text.RegularExpressions.Regex.Replace(TestScene.Field<TextMeshProUGUI>(view, field).text, "<[^>]*>|\r", "").Trim();
-            Assert.Equal(("Temple", "Unlocks Greed, brings home more of a lost run and adds the Wisp to soul rewards and the forge.", "Defeat first:\nAbaddon - 0 / 1"),
+            Assert.Equal(("Temple", "Unlocks Greed, brings home more of a lost run and adds the Wisp to soul rewards and the forge. The Hero starts runs with Critical Strike, "
+                + "a Heavy Strike / Heavy Guard card and a random red and blue card; each run starts with a random soul and each descent heals more.", "Defeat first:\nAbaddon - 0 / 1"),
                 (Shown(details, "_headerText"), Shown(details, "_detailsText"), Shown(GlobalTooltip.Instance, "_descriptionText")));
 
             Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Market").CreateBuildingData());
@@ -220,6 +224,60 @@ namespace Game.Tests
             Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Market").CreateBuildingData());
             OpenBuildingsView();
             Assert.Equal(new[] { true, false, true, true, false }, Given());
+        }
+
+        [Fact]
+        public void TheTemplesModulesGiveTheHerosRunsStartingCardsAndASoulAndHealItsDescents()
+        {
+            Meta.AddConstructedBuilding(BuildingsHelper.GetBuildingDataHolder("Market").CreateBuildingData());
+            PlayerProfileHelper.AddDefeatedEnemy("Abaddon");
+            ResourcesHelper.ChangeResource(ResourceType.Skulls, 3);
+            ResourcesHelper.ChangeResource(ResourceType.Relics, 2);
+            // The base's scene: the buildings view with the Temple's node and marker, and the new
+            // run's panels, each roster slot holding the Hero.
+            var temple = BuildingsHelper.GetBuildingDataHolder("Temple");
+            var hero = Resources.Load<HeroDataHolder>("Heroes/Hero");
+            var scene = new SceneWiring();
+            scene.Beside<UiEventsPropagator>(typeof(Button));
+            scene.Beside<CharacterSelectionPanelRosterPositionBehaviour>(typeof(Button));
+            var menu = scene.Build<ConstructionMenuManager>();
+            scene.Build<BuildingsViewManager>(("_constructionMenuManager", menu));
+            var node = scene.Build<BuildingNodeBehaviour>(TestScene.Field<GameObject>(menu, "_buildingsNodesContainer").transform, ("BuildingDataHolder", temple));
+            scene.Build<NadirBuildingManager>(("ConnectedBuildingDataHolder", temple));
+            var roster = scene.Build<CharacterSelectionPanelRosterManager>(("_jeanneDataHolder", hero), ("_hernanDataHolder", hero), ("_oscarDataHolder", hero));
+            var heroes = scene.Build<CharacterSelectionPanelManager>(("_characterSelectionPanelRosterManager", roster));
+            var cards = TestScene.Field<Component>(heroes, "_startingCardsDisplayManager");
+            cards.transform.SetParent(TestScene.Field<GameObject>(heroes, "_mainContainer").transform, false);
+            TestScene.Make<CardLI>(TestScene.Field<Transform>(cards, "_cardContainerPrefab"));
+            var mainBase = scene.Build<MainBaseManager>(("_characterSelectionPanelManager", heroes));
+            scene.Wake();
+            EngineLoop.Step();
+            void Click(object view, string button) => TestScene.Field<Button>(view, button).OnPointerClick(new PointerEventData(EventSystem.current));
+
+            node.EventsPropagator.OnSubmit(null);
+            Click(UnityEngine.Object.FindObjectOfType<BuildingDetailsPanelBehaviour>(), "_constructButton");
+            Click(mainBase, "_newRunButton");
+            Click(heroes, "_continueButton");
+            EngineLoop.Step();
+            Click(TestScene.Field<SinTypeSelectionPanelManager>(mainBase, "_sinTypeSelectionPanelManager"), "_continueButton");
+
+            Hero runHero = GameData.Current.CampaignData.Hero;
+            Assert.Equal("HeavyStrikeHeavyGuard", runHero.DoubeCards.Last());
+            Assert.Equal(new[] { "Strike", "Guard", "CriticalStrike", "HeavyStrike", "HeavyGuard" }, runHero.UnlockedAbilities);
+            Assert.Equal(new[] { "CriticalStrike", "HeavyStrike", "HeavyGuard" }, runHero.EquippedAbilities.Skip(6));
+            // The Hero has no room for a soul yet: the starting one is kept, not worn.
+            Assert.Equal(new[] { "Soul" }, runHero.AvailableDamned);
+
+            // Down a floor after a won fight: 10% of 50 HP, and the Temple's 10% and 5 more.
+            var run = GameData.Current.CampaignData;
+            run.MapProgressData.SetCurrentNodeData(run.CampaignMapData.FloorsWithNodes[0].First(n => n.NodeType == CampaignMapNodeType.RegularFight));
+            var map = CampaignMapTests.OpenMap();
+            var mapScene = new SceneWiring();
+            mapScene.Build<CampaignScreenManager>();
+            mapScene.Wake();
+            runHero.CurrentHp = 20;
+            CampaignMapTests.Descend(map);
+            Assert.Equal(35, runHero.CurrentHp);
         }
 
         private static ResourceAmountIndicatorBehaviour Indicator()
