@@ -181,19 +181,19 @@ public class SkillWeb : MonoBehaviour
                 // Each copy of the base card is replaced by one copy of the upgrade before all
                 // copies of the base are removed, keeping the count; the same is repeated for
                 // special and shop abilities.
-                foreach (var card in hero.UnlockedAbilities.Where(x => x == cardUpgradePerk.BaseCardId))
+                foreach (var card in hero.UnlockedAbilities.Where(x => x == cardUpgradePerk.BaseCardId).ToList())
                 {
                     hero.AddUnlockedAbility(cardUpgradePerk.CardToUpgrade);
                 }
                 hero.UnlockedAbilities.RemoveAll(x => x == cardUpgradePerk.BaseCardId);
 
-                foreach (var card in hero.SpecialAbilities.Where(x => x == cardUpgradePerk.BaseCardId))
+                foreach (var card in hero.SpecialAbilities.Where(x => x == cardUpgradePerk.BaseCardId).ToList())
                 {
                     hero.SpecialAbilities.Add(cardUpgradePerk.CardToUpgrade);
                 }
                 hero.SpecialAbilities.RemoveAll(x => x == cardUpgradePerk.BaseCardId);
 
-                foreach (var card in hero.ShopAbilities.Where(x => x == cardUpgradePerk.BaseCardId))
+                foreach (var card in hero.ShopAbilities.Where(x => x == cardUpgradePerk.BaseCardId).ToList())
                 {
                     hero.ShopAbilities.Add(cardUpgradePerk.CardToUpgrade);
                 }
@@ -378,9 +378,10 @@ public class SkillWeb : MonoBehaviour
             return;
         }
 
-        // Marked active before ApplyPerk so the state refresh inside it already shows the node as
-        // owned.
+        // Marked active and paid before ApplyPerk so the state refresh inside it already shows the
+        // node as owned and the shards left.
         _selectedPerkData.IsActivated = true;
+        GameData.Current.CampaignData.AddSoulshards(-_selectedPerkData.DataHolder.SoulshardCost);
         ApplyPerk(_selectedPerkData.DataHolder);
 
         var abilities = CharacterPerksHelper.GetPerkRewardAbility(_selectedPerkData);
@@ -397,9 +398,6 @@ public class SkillWeb : MonoBehaviour
             SingletonMonoBehaviour<PerkUpgradeCard>.Instance.Show(card.BaseCardId, card.CardToUpgrade);
             SingletonMonoBehaviour<PerkUpgradeCard>.Instance.SendCardToEndPos();
         }
-
-        // Shards are paid last, after effects and reward panels run.
-        GameData.Current.CampaignData.AddSoulshards(-_selectedPerkData.DataHolder.SoulshardCost);
     }
 
     private void ShowNodeDescription(SkillWebNode node)

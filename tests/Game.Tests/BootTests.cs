@@ -18,7 +18,7 @@ namespace Game.Tests
             bool reached = EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == SceneLoader.MainMenu, 600);
 
             Assert.True(reached);
-            Assert.Equal(6, AbilityDatabase.GetAllHeroAbilities().Count);
+            Assert.Equal(7, AbilityDatabase.GetAllHeroAbilities().Count);
             Assert.NotNull(AbilityDatabase.GetAbilityById("EnemyStrike"));
             Assert.NotNull(CharacterDatabase.GetHeroDataReference("Hero"));
             Assert.Equal(3, CharacterDatabase.AllEnemiesData.Count());
