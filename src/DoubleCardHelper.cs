@@ -113,7 +113,7 @@ public static class DoubleCardHelper
 
         foreach (var baseCard in cads)
         {
-            GameData.Current.CampaignData.Hero.DismantleDoubleCardInDeck(baseCard.Id, true);
+            GameData.Current.CampaignData.Hero.DismantleDoubleCardInDeck(baseCard.Id, false);
 
             var red = baseCard.RedAbilityId;
             var blue = baseCard.BlueAbilityId;
