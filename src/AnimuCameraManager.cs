@@ -330,9 +330,8 @@ public class AnimuCameraManager : MonoBehaviour
            
            animation.AnimationState.SetAnimation(0, animationName, false).Complete += delegate (TrackEntry d)
            {
-               // On completion only the SkeletonAnimation component is destroyed; the game object
-               // stays until RemoveFx.
-               Destroy(animation);
+               // On completion the whole effect game object is destroyed.
+               Destroy(animation.gameObject);
            };
                    
            animation.transform.SetParent(character.View.FxContainer.transform,false);
@@ -347,6 +346,7 @@ public class AnimuCameraManager : MonoBehaviour
    {
        foreach (var fx in _fxs)
        {
+           if (fx == null) continue;
            Destroy(fx.gameObject);
        }
    }
@@ -357,13 +357,11 @@ public class AnimuCameraManager : MonoBehaviour
 
        if (ability == null) return;
        
-       // The animation name is checked against the current enemy's skeleton, not the caster's,
-       // before the caster plays it.
-       if (!String.IsNullOrEmpty(ability.Anim)
-           && GameData.Current.BattleData.CurrentEnemy.View.SkeletonAnimation.skeleton.Data.FindAnimation(ability.Anim) != null)
+       // The animation name is checked against the caster's skeleton before the caster plays it.
+       if (!String.IsNullOrEmpty(ability.Anim))
        {
            SkeletonAnimation casterSkeleton = abilityResult.Caster.View.SkeletonAnimation;
-           if (casterSkeleton != null)
+           if (casterSkeleton != null && casterSkeleton.skeleton.Data.FindAnimation(ability.Anim) != null)
            {
                casterSkeleton.AnimationState.SetAnimation(0, ability.Anim, false);
            }
