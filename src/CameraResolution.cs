@@ -17,9 +17,6 @@ public class CameraResolution : MonoBehaviour {
         float targetaspect = 16.0f / 9.0f;
 
         float windowaspect = (float)Screen.width / (float)Screen.height;
-        if(targetaspect > windowaspect && windowaspect > 1.0f) {
-            return;
-        }
         // Ratio of window aspect to 16:9, e.g. 9:16 portrait gives 0.5625 / 1.778 ≈ 0.316.
         float scaleheight = windowaspect / targetaspect;
 
