@@ -79,6 +79,7 @@ public class CampMapNodeDismantleCardScreenManager : MonoBehaviour
     {
         // Return all doubleCardListItems to pool.
         _doubleCardListItemsPool.DisableAll();
+        _doubleCardListItems.Clear();
 
         // Create DeckChange card elements.
         foreach (var doubleCardId in CurrentHero.DoubeCards)
@@ -100,8 +101,11 @@ public class CampMapNodeDismantleCardScreenManager : MonoBehaviour
         doubleCardListItem.gameObject.SetActive(true);
         doubleCardListItem.Setup(doubleCardId);
 
-        // Handlers are added on every setup without being removed, so a reused item can raise each
-        // handler more than once.
+        // Handlers are removed before being added, so a reused item raises each handler only once.
+        doubleCardListItem.RemovedCard -= DoubleCardListItemOnRemoveCard;
+        doubleCardListItem.OnRemoveButtonEnter -= ShowErrorText;
+        doubleCardListItem.OnRemoveButtonExit -= HideErrortext;
+        doubleCardListItem.OnEditButtonSelect -= OnEditButtonSelected;
         doubleCardListItem.RemovedCard += DoubleCardListItemOnRemoveCard;
         doubleCardListItem.OnRemoveButtonEnter += ShowErrorText;
         doubleCardListItem.OnRemoveButtonExit += HideErrortext;
