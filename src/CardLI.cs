@@ -385,7 +385,11 @@ public class CardLI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, 
         // keeps the unplayable look until Setup runs again.
         if (!isPlayable)
         {
-            _manaTypeVinette.sprite = _unplayableCardVinette;
+            if (_manaTypeVinette != null)
+            {
+                _manaTypeVinette.sprite = _unplayableCardVinette;
+            }
+
             _cardBaseImage.sprite = _unplayableCardVinette;
         }
 
