@@ -13,9 +13,9 @@ public class CircleMapCameraManager : MonoBehaviour
         {
             float xAxis = Input.GetAxis("Mouse X");
             float yAxis = Input.GetAxis("Mouse Y");
-            // Horizontal mouse motion rotates about the X axis and vertical motion about Y.
-            VC_Controllable.RotateAround(VC_FocusPoint.position, Vector3.right, xAxis );
-            VC_Controllable.RotateAround(VC_FocusPoint.position, Vector3.up, yAxis);
+            // Horizontal mouse motion rotates about the Y axis and vertical motion about X.
+            VC_Controllable.RotateAround(VC_FocusPoint.position, Vector3.up, xAxis );
+            VC_Controllable.RotateAround(VC_FocusPoint.position, Vector3.right, yAxis);
         }
     }
 }
