@@ -306,7 +306,7 @@ public class CombatLog : SingletonMonoBehaviour<CombatLog>
     private void ShowDiscardXCardLog(string targetName, int count)
     {
         var log = GetLogLI();
-        string text = I2.Loc.LocalizationManager.GetTranslation(REGAINING_ARMOR_LOG);
+        string text = I2.Loc.LocalizationManager.GetTranslation(DISCARD_X_CARD_LOG);
         string cardsText = "";
         // Only a count above 1 uses the plural key. A count of 1 uses the singular, and so would 0
         // or a negative count.
