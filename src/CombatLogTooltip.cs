@@ -44,11 +44,12 @@ public class CombatLogTooltip : SingletonMonoBehaviour<CombatLogTooltip>
     }
 
     /// <summary>
-    /// Does not stop other coroutines. A hide already running keeps going and can deactivate the
+    /// Stops any pending show or hide first, so a hide already running cannot deactivate the
     /// tooltip after this show has finished.
     /// </summary>
     public void Show(string abilityId, CoreGame.Data.Characters.Character abilityOwner)
     {
+        StopAllCoroutines();
         StartCoroutine(ShowCoroutine(abilityId, abilityOwner));
     }
 
