@@ -161,9 +161,9 @@ public class ConstructionMenuManager : MonoBehaviour
     
     private void MenuToggleButtonOnClicked()
     {
-        // The branch reads the flag before it flips: when it is true the menu is slid out, and the
+        // The branch reads the flag before it flips: when it is false the menu is slid out, and the
         // flag is then inverted.
-        if (_menuOutsideScreen)
+        if (!_menuOutsideScreen)
             SlideMenuOffScreen(_visibilityToggleTime);
         else
             RestoreMenuFromScreen(_visibilityToggleTime);
