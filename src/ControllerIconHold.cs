@@ -61,9 +61,9 @@ public class ControllerIconHold : MonoBehaviour
             _progress = 0f;
         }
 
-        // The lerp result equals progress clamped to HoldTime, so the fill reaches 1 after one
-        // second, not 1.5; for example, 0.5 s held gives 0.5.
-        _filler.fillAmount = Mathf.Lerp(0, HoldTime, _progress / HoldTime);
+        // The lerp result equals progress divided by HoldTime, clamped to 1, so the fill reaches 1
+        // after 1.5 seconds; for example, 0.75 s held gives 0.5.
+        _filler.fillAmount = Mathf.Lerp(0, 1, _progress / HoldTime);
 
         if (_filler.fillAmount >= 1)
         {
