@@ -208,6 +208,29 @@ namespace CoreGame.Abilities
                         switch (caster)
                         {
                             case Hero:
+                                return battleData.DamageInfo.HeroDealtDamageToHp > 0;
+                            default:
+                                return battleData.DamageInfo.EnemyDealtDamageToHp > 0;
+                        }
+                    }
+                    else
+                    {
+                        switch (target)
+                        {
+                            case Enemy:
+                                return battleData.DamageInfo.EnemyDealtDamageToHp > 0;
+                            default:
+                                return battleData.DamageInfo.HeroDealtDamageToHp > 0;
+                        }
+                    }
+                }
+                else
+                {
+                    if (rule.Target == RuleTargetType.Caster)
+                    {
+                        switch (caster)
+                        {
+                            case Hero:
                                 return battleData.DamageInfo.HeroDealtDamageToArmor > 0 || 
                                        battleData.DamageInfo.HeroDealtDamageToHp > 0;
                             default:
