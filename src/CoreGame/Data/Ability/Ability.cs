@@ -519,8 +519,8 @@ namespace CoreGame.Data.Ability
                 EnemyStatusEffectDamage statusEffect = effect as EnemyStatusEffectDamage;
 
                 string xLabel = "";
-                // BattleData is not null-checked here, unlike the SelfStatusEffectDamage block.
-                if(GameData.Current != null && GameData.Current.BattleData.CurrentEnemy != null)
+                // Checks for a current enemy through the full null chain, like the SelfStatusEffectDamage block.
+                if(GameData.Current != null && GameData.Current.BattleData != null && GameData.Current.BattleData.CurrentEnemy != null)
                 {
                     xLabel =  EffectHelper.GetStatusEffectDamage
                     (caster,statusEffect.AttackModifier, ability.Id,statusEffect.DamagePlayedBuff,statusEffect.StatusEffect).ToString();
@@ -869,11 +869,11 @@ namespace CoreGame.Data.Ability
                 var castedEffect = (SwitchToXEffect)effect;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.SwitchToX);
                 // The switched-to ability is described from the current enemy's point of view,
-                // using this ability's target type.
+                // or the caster's when no enemy is set, using this ability's target type.
                 var ab = AbilityDatabase.GetAbilityById(castedEffect.AbilityId);
-                var data = GameData.Current.BattleData;
+                var data = GameData.Current?.BattleData;
                 var effectStringBuilder = new StringBuilder();
-                var enemy = GameData.Current.BattleData.CurrentEnemy;
+                var enemy = data?.CurrentEnemy ?? caster;
                     
                 for (int i = 0; i < ab.Effects.Count; i++)
                 {
@@ -1232,7 +1232,7 @@ namespace CoreGame.Data.Ability
         /// <summary>
         /// Compact form used on cards. Number and icon come first, verbs are mostly left out, and
         /// piles appear as sprites. Some types are checked twice, such as EvokeDamneds and
-        /// EradicateSoulshards, and each check appends again. The result has double newlines
+        /// EradicateSoulshards, and the second check rewrites the first one's text. The result has double newlines
         /// collapsed.
         /// </summary>
         public static string GetEffectInfoShortVersion(Ability ability, Effect effect, Character caster,
@@ -1683,8 +1683,13 @@ namespace CoreGame.Data.Ability
             {
                 var createXSpecificCard = effect as CreateXSpecificCard;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.CreateXSpecificCards);
-                // The Blue-variant lookup is not null-checked here, unlike the long form.
-                string s5 = LocalizationManager.GetTranslation(AbilityDatabase.GetAbilityById(DoubleCardHelper.GetAbility(createXSpecificCard.CardId, AbilityManaType.Blue)).Name);
+                // The Blue-variant lookup is null-checked here, as in the long form.
+                string doubleAbilityId = DoubleCardHelper.GetAbility(createXSpecificCard.CardId, AbilityManaType.Blue);
+                if (doubleAbilityId == null)
+                {
+                    return "Nie madouble karty o id " + createXSpecificCard.CardId;
+                }
+                string s5 = LocalizationManager.GetTranslation(AbilityDatabase.GetAbilityById(doubleAbilityId).Name);
                 string s6 = "";
                 string s7 = "";
                 // Sprites 0, 1 and 5 are the icons this form shows for draw, discard and hand.
@@ -1908,7 +1913,7 @@ namespace CoreGame.Data.Ability
                 EnemyStatusEffectDamage statusEffect = effect as EnemyStatusEffectDamage;
 
                 string xLabel = "";
-                if(GameData.Current != null && GameData.Current.BattleData.CurrentEnemy != null)
+                if(GameData.Current != null && GameData.Current.BattleData != null && GameData.Current.BattleData.CurrentEnemy != null)
                 {
                     xLabel =  EffectHelper.GetStatusEffectDamage
                     (caster,statusEffect.AttackModifier, ability.Id,statusEffect.DamagePlayedBuff,statusEffect.StatusEffect).ToString();
@@ -1942,9 +1947,9 @@ namespace CoreGame.Data.Ability
                 var castedEffect = (SwitchToXEffect)effect;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.SwitchToX);
                 var ab = AbilityDatabase.GetAbilityById(castedEffect.AbilityId);
-                var data = GameData.Current.BattleData;
+                var data = GameData.Current?.BattleData;
                 var effectStringBuilder = new StringBuilder();
-                var enemy = GameData.Current.BattleData.CurrentEnemy;
+                var enemy = data?.CurrentEnemy ?? caster;
                    
                  for (int i = 0; i < ab.Effects.Count; i++)
                 {
@@ -1970,14 +1975,18 @@ namespace CoreGame.Data.Ability
                 
                 var holder = SoulsDatabase.GetDamnedDataHolderById(c.Id);
 
-                // A missing damned id is not guarded here, unlike the long form.
-                string nameKey = LocalizationManager.GetTranslation(holder.NameKey);
+                // An unknown damned id adds no text, as in the long form.
+                if(holder != null)
+                {
+                    string nameKey = LocalizationManager.GetTranslation(holder.NameKey);
 
-                stringBuilder.AppendFormat(delayInfo, c.Count, nameKey );
+                    stringBuilder.AppendFormat(delayInfo, c.Count, nameKey );
+                }
             }
 
             if (effect is EvokeDamnedsEffect)
             {
+                stringBuilder.Clear();
                 var dmg = (EvokeDamnedsEffect)effect;
                 
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.EvokeDamned);
@@ -1986,6 +1995,7 @@ namespace CoreGame.Data.Ability
 
              if (effect is EradicateSoulshardsEffect)
             {
+                stringBuilder.Clear();
                 var ef = (EradicateSoulshardsEffect)effect;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.EradicateSoulshards);
                 
