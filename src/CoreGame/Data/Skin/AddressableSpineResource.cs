@@ -26,14 +26,16 @@ namespace CoreGame.Data.Skin
         {
             AsyncOperationHandle<SkeletonDataAsset> handle;
 
-            // If the reference is already loading or loaded, this only waits and does not set
-            // _asset, so GetSkeleton may stay null for this instance.
+            // If the reference is already loading or loaded, this waits for it and then takes
+            // its result into _asset.
             if (_assetReference.OperationHandle.IsValid())
             {
                 while (!_assetReference.OperationHandle.IsDone)
                 {
                     yield return null;
                 }
+
+                _asset = _assetReference.OperationHandle.Result as SkeletonDataAsset;
             }
             else
             {
