@@ -100,11 +100,12 @@ namespace CoreGame.Data.Skin
         }
 
         /// <summary>
-        /// Only the references are dropped here. Nothing in this method destroys the texture or the
-        /// sprite.
+        /// Destroys the texture and the sprite, then drops the references.
         /// </summary>
         public void Unload()
         {
+            if (this.Sprite != null) Object.Destroy(this.Sprite);
+            if (this.Texture != null) Object.Destroy(this.Texture);
             this.Texture = null;
             this.Sprite = null;
         }
