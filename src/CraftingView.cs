@@ -170,14 +170,15 @@ public class CraftingView : MonoBehaviour
     
     /// <summary>
     /// Waits one full length of the first clip playing on layer 0 of the VFX animator before
-    /// sending the card to the deck. If the animator has no clip, the index throws and the card is
-    /// never sent.
+    /// sending the card to the deck. If the animator has no clip, the card is sent without waiting.
     /// </summary>
     private IEnumerator CreateCardSfxCoroutine(DoubleCard doubleCard, HalfCardLi redAbility, HalfCardLi blueAbility)
     {
         _creationVfx.gameObject.SetActive(true);
         // For example, a 1.5 s clip delays the deck animation and the slot clearing by 1.5 s.
-        var waitTime = _creationVfx.GetCurrentAnimatorClipInfo(0)[0].clip.length;
+        _creationVfx.Update(0f);
+        var clipInfo = _creationVfx.GetCurrentAnimatorClipInfo(0);
+        var waitTime = clipInfo.Length > 0 ? clipInfo[0].clip.length : 0f;
         yield return new WaitForSeconds(waitTime);
         SendCardToDeck(doubleCard);
         ClearCraftingSection(redAbility, blueAbility);
@@ -196,9 +197,9 @@ public class CraftingView : MonoBehaviour
         _animPref.transform.localPosition = _animStartPos.localPosition;
         _animPref.transform.localScale = _animNormalScale;
         _animPref.gameObject.SetActive(true);
-        // This passes the end point's world position to a local-space move, unlike the start
-        // point, which is read in local space.
-        _animPref.transform.DOLocalMove(_animEndPos.position, _animDuration);
+        // The end point is reached in world space, unlike the start point, which is read in
+        // local space.
+        _animPref.transform.DOMove(_animEndPos.position, _animDuration);
         _animPref.transform.DOScale(_animMinScale, _animDuration).onComplete += () => _animPref.gameObject.SetActive(false);
     }
 

@@ -474,6 +474,11 @@ namespace UnityEngine
         public void Play(string stateName, int layer) => CurrentState = stateName;
         public void Play(string stateName, int layer, float normalizedTime) => CurrentState = stateName;
 
+        /// <summary>Stand-in: there is no state machine to step; the current state stays.</summary>
+        public void Update(float deltaTime)
+        {
+        }
+
         /// <summary>The controller's clip named as the current state (or its first clip); a blank 1 s clip without a controller.</summary>
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
