@@ -25,9 +25,8 @@ namespace CyroTo.Bralenix
             RaycastHit hit;
             if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit))
             {
-                // Compared by name rather than reference, so a hit on any same-named object
-                // selects this one.
-                if(hit.transform.name == gameObject.name)
+                // Compared by reference, so only a hit on this object selects it.
+                if(hit.transform == transform)
                 {
                     change_to_selected();
                 }
