@@ -258,9 +258,8 @@ public static class DamnedEffectHelper
         if (souldEffects == null || souldEffects.Count == 0) return;
         foreach (var item in souldEffects)
         {
-            // The existing status is looked up on the hero but the new one is added to the enemy,
-            // so an existing hero status is raised by paramInt1 instead of the enemy gaining one.
-            var statusEffect = Hero.GetStatusEffect(item.StatusEffectType);
+            // The existing status is looked up on the enemy and, when present, raised by paramInt1.
+            var statusEffect = Enemy.GetStatusEffect(item.StatusEffectType);
             if (statusEffect != null)
             {
                 statusEffect.Value += item.paramInt1;
