@@ -331,19 +331,19 @@ public static class DamnedHelper
                 // paramInt1 of 2, the text shows 7.
                 int increasedHandSize = GameSettings.MainGameSettings.HandSize + soulEffect.paramInt1;
 
-                _stringBuilder.AppendFormat(translationBase, increasedHandSize);
+                appender.AppendFormat(translationBase, increasedHandSize);
 
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.ReduceArmorOfBoth:
-                _stringBuilder.AppendFormat(translationBase, soulEffect.paramInt1);
+                appender.AppendFormat(translationBase, soulEffect.paramInt1);
 
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.HealHpCombatStart:
-                _stringBuilder.AppendFormat(translationBase, soulEffect.paramInt1);
+                appender.AppendFormat(translationBase, soulEffect.paramInt1);
 
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.HealAfterDealDmg:
-                _stringBuilder.AppendFormat(translationBase, soulEffect.paramInt1);
+                appender.AppendFormat(translationBase, soulEffect.paramInt1);
 
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.ArmorLoss:
@@ -351,31 +351,31 @@ public static class DamnedHelper
                 int turns = soulEffect.paramInt2;
                 string statusEffectName = GameSettings.UiSettings.DescriptionDatabase.GetEffectName(soulEffect.StatusEffectType);
 
-                _stringBuilder.AppendFormat(translationBase, percentages, turns, statusEffectName);
+                appender.AppendFormat(translationBase, percentages, turns, statusEffectName);
 
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.RegainArmorAfterReadrow:
                 int armor = soulEffect.paramInt1;
                 int percentagesRedrawn = soulEffect.paramInt2;
 
-                _stringBuilder.AppendFormat(translationBase, armor, percentagesRedrawn);
+                appender.AppendFormat(translationBase, armor, percentagesRedrawn);
 
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.InitialRedraw:
-                _stringBuilder.AppendFormat(translationBase, soulEffect.paramInt1);
+                appender.AppendFormat(translationBase, soulEffect.paramInt1);
 
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.GainReadrawEffect:
                 var abilityEffectGainRedraw = GameSettings.UiSettings.DescriptionDatabase.GetEffectName(soulEffect.StatusEffectType);
 
-                _stringBuilder.AppendFormat(translationBase, abilityEffectGainRedraw);
+                appender.AppendFormat(translationBase, abilityEffectGainRedraw);
 
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.EnemyGain:
                 int armorGainPercentage = soulEffect.paramInt1;
                 string gainEffectName = GameSettings.UiSettings.DescriptionDatabase.GetEffectName(soulEffect.StatusEffectType);
 
-                _stringBuilder.AppendFormat(translationBase, armorGainPercentage, gainEffectName);
+                appender.AppendFormat(translationBase, armorGainPercentage, gainEffectName);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.DmgForProfanum:
                 // The heal percentage comes from paramInt2 and is passed as the first format
@@ -384,10 +384,10 @@ public static class DamnedHelper
                 int healPercentage = soulEffect.paramInt2;
                 int damage = soulEffect.paramInt1;
 
-                _stringBuilder.AppendFormat(translationBase, healPercentage, damage);
+                appender.AppendFormat(translationBase, healPercentage, damage);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.DmgForDebuff:
-                _stringBuilder.AppendFormat(translationBase, soulEffect.paramInt1);
+                appender.AppendFormat(translationBase, soulEffect.paramInt1);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.CardForDmg:
                 int cardsToBeDoubled = soulEffect.paramInt1;
@@ -397,11 +397,11 @@ public static class DamnedHelper
                 // build.
                 string cardName = I2.Loc.LocalizationManager.GetTranslation(CoreGame.Data.Ability.AbilityDatabase.GetAbilityById(DoubleCardDatabase.GetDoubleCard(soulEffect.paramString).BlueAbilityId).Name);
 
-                _stringBuilder.AppendFormat(translationBase, cardsToBeDoubled, cardDamage, cardName);
+                appender.AppendFormat(translationBase, cardsToBeDoubled, cardDamage, cardName);
 
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.RemoveDebuffAfterRedraw:
-                _stringBuilder.Append(translationBase);
+                appender.Append(translationBase);
 
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.StatusCardBonus:
@@ -409,40 +409,40 @@ public static class DamnedHelper
                 var bonusCards = soulEffect.paramInt1;
                 var statusCard2 = GameSettings.UiSettings.DescriptionDatabase.GetEffectName(soulEffect.StatusEffectType2);
 
-                _stringBuilder.AppendFormat(translationBase, statusCard1, bonusCards, statusCard2);
+                appender.AppendFormat(translationBase, statusCard1, bonusCards, statusCard2);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.SoulshardEffectBonus1:
                 var multiplier = soulEffect.paramInt1;
                 var statusEffect = GameSettings.UiSettings.DescriptionDatabase.GetEffectName(soulEffect.StatusEffectType);
 
-                _stringBuilder.AppendFormat(translationBase, multiplier, statusEffect);
+                appender.AppendFormat(translationBase, multiplier, statusEffect);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.SoulshardEffectBonus2:
                 var multiplier2 = soulEffect.paramInt1;
                 var statusEffect2 = GameSettings.UiSettings.DescriptionDatabase.GetEffectName(soulEffect.StatusEffectType);
 
-                _stringBuilder.AppendFormat(translationBase, multiplier2, statusEffect2);
+                appender.AppendFormat(translationBase, multiplier2, statusEffect2);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.PlayerGainStatus:
                 var value = soulEffect.paramInt1;
                 var effectToGain = GameSettings.UiSettings.DescriptionDatabase.GetEffectName(soulEffect.StatusEffectType);
 
-                _stringBuilder.AppendFormat(translationBase, value, effectToGain);
+                appender.AppendFormat(translationBase, value, effectToGain);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.EnemyGainReadrawEffect:
                 var redrawEffect = GameSettings.UiSettings.DescriptionDatabase.GetEffectName(soulEffect.StatusEffectType);
 
-                _stringBuilder.AppendFormat(translationBase, redrawEffect);
+                appender.AppendFormat(translationBase, redrawEffect);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.MultistrikeBonus:
-                _stringBuilder.AppendFormat(translationBase, soulEffect.paramInt1);
+                appender.AppendFormat(translationBase, soulEffect.paramInt1);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.StatusCardBonus2:
                 var cardName2 = CoreGame.Data.Ability.AbilityDatabase.GetCardName(soulEffect.paramString);
                 var possibleBonus = soulEffect.paramInt1;
                 var statusEffec = GameSettings.UiSettings.DescriptionDatabase.GetEffectName(soulEffect.StatusEffectType);
 
-                _stringBuilder.AppendFormat(translationBase, cardName2, possibleBonus, statusEffec);
+                appender.AppendFormat(translationBase, cardName2, possibleBonus, statusEffec);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.EvokeDamage:
                 // The generic enemy keyword is the fallback outside battle. It is replaced by the
@@ -454,17 +454,17 @@ public static class DamnedHelper
                     enemyName = GameData.Current.BattleData.CurrentEnemy.Name.Translate();
                 }
 
-                _stringBuilder.AppendFormat(translationBase, soulEffect.paramInt1, enemyName);
+                appender.AppendFormat(translationBase, soulEffect.paramInt1, enemyName);
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.EvokeArmor:
-                _stringBuilder.AppendFormat(translationBase, soulEffect.paramInt1, GameData.Current.CampaignData.Hero.Name.Translate());
+                appender.AppendFormat(translationBase, soulEffect.paramInt1, GameData.Current.CampaignData.Hero.Name.Translate());
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.EvokeStatusEffect:
                 string statusEffectEvokeName = GameSettings.UiSettings.DescriptionDatabase.GetEffectName(soulEffect.StatusEffectType);
-                _stringBuilder.AppendFormat(translationBase, soulEffect.paramInt1, statusEffectEvokeName, GameData.Current.CampaignData.Hero.Name.Translate());
+                appender.AppendFormat(translationBase, soulEffect.paramInt1, statusEffectEvokeName, GameData.Current.CampaignData.Hero.Name.Translate());
                 break;
             case Assets.Scripts.CoreGame.Enumerations.SoulEffectType.EvokeHeal:
-                _stringBuilder.AppendFormat(translationBase, soulEffect.paramInt1, GameData.Current.CampaignData.Hero.Name.Translate());
+                appender.AppendFormat(translationBase, soulEffect.paramInt1, GameData.Current.CampaignData.Hero.Name.Translate());
                 break;
         }
 
