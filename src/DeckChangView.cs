@@ -344,14 +344,20 @@ public class DeckChangView : MonoBehaviour
         cardListItem.Setup(ability, Hero, null);
         cardListItem.gameObject.transform.SetParent(_equippedCardsContainer);
 
-        // Handlers are added on every fetch from the pool, so a reused item collects another
-        // subscription each time the screen opens.
+        // Handlers are removed before being added on every fetch from the pool, so a reused item
+        // keeps a single subscription each time the screen opens.
+        cardListItem.OnPointerEnter -= CardListItemOnPointerEnter;
         cardListItem.OnPointerEnter += CardListItemOnPointerEnter;
+        cardListItem.OnClick -= CardListItemOnClicked;
         cardListItem.OnClick += CardListItemOnClicked;
+        cardListItem.OnPointerExit -= CardListItemOnPointerExit;
         cardListItem.OnPointerExit += CardListItemOnPointerExit;
 
+        cardListItem.OnBegunDrag -= CardListItemOnBegunDrag;
         cardListItem.OnBegunDrag += CardListItemOnBegunDrag;
+        cardListItem.OnContinuedDrag -= CardListItemOnContinuedDrag;
         cardListItem.OnContinuedDrag += CardListItemOnContinuedDrag;
+        cardListItem.OnEndedDrag -= CardListItemOnEndedDrag;
         cardListItem.OnEndedDrag += CardListItemOnEndedDrag;
 
         // The scale reset waits until the end of the frame, after layout has taken the item, so a
