@@ -389,7 +389,7 @@ public class EndBattleState : GameState
             IsEnemyDefited(AchievementsParameters.AsmodeusEnemyId) &&
             IsEnemyDefited(AchievementsParameters.LuciferEnemyId))
         {
-            AchievementsHelper.GiveAchievement(AchievementType.ACH_BOSS_LUCIFER);
+            AchievementsHelper.GiveAchievement(AchievementType.ACH_BOSS_ALL);
         }
 
         if (IsEnemyDefited(AchievementsParameters.FeasterOfAfarEnemyId) &&
