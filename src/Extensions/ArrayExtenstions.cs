@@ -222,17 +222,16 @@ namespace Extensions
 				return new T[0];
 			// Asking for at least as many unique picks as there are elements returns a shuffled
 			// copy of the whole array, so the result can be shorter than requested. Each pick is
-			// removed by value, so duplicate values are all dropped at once and later slots are
-			// filled with default.
+			// removed by index, so duplicate values are each kept once.
 			if( exclusivePicksOnly && requestedElementsCount >= thisArray.Length )
 			{
 				int i = thisArray.Length;
 				var selectedElements = new T[i];
 				for( int j = 0; j < i; j++ )
 				{
-					var randomElement = thisArray.GetRandomElement();
-					selectedElements[j] = randomElement;
-					thisArray = thisArray.Remove( randomElement );
+					var pickIndex = Random.Range( 0, thisArray.Length );
+					selectedElements[j] = thisArray[pickIndex];
+					thisArray = thisArray.Remove( pickIndex );
 				}
 				return selectedElements;
 			}
