@@ -564,6 +564,7 @@ public class GameOverPopup : MonoBehaviour
 		_confirmButtonAnimationPanel.gameObject.SetActive(false);
 		var clipLength = _rewardAnimator.runtimeAnimatorController.animationClips[0].length;
 		yield return new WaitForSeconds(clipLength);
+		UiInputListener.PauseInput = false;
 		_confirmButtonAnimationPanel.gameObject.SetActive(true);
 		_confirmButtonAnimationPanel.onClick.AddListener(Close);
 		_inputContext.FirstToSelect = _confirmButtonAnimationPanel.gameObject;
