@@ -269,7 +269,7 @@ public class HalfCardLi : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
     
     public void HideOutline()
     {
-	    _outlineIndicator.gameObject?.SetActive(false);
+	    if (_outlineIndicator != null) _outlineIndicator.gameObject.SetActive(false);
     }
     
     public void HideHighlight()
@@ -352,9 +352,9 @@ public class HalfCardLi : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
         
         HideHighlight();
 
-        // Slab visuals are reset only in battle with no double card selected. Unlike
-        // OnPointerEnter, this dereferences GameData.Current without a null check.
-        if (GameData.Current.BattleData == null || GameData.Current.BattleData.SelectedDoubleCard != null)
+        // Slab visuals are reset only in battle with no double card selected. Like
+        // OnPointerEnter, this checks GameData.Current for null first.
+        if (GameData.Current == null || GameData.Current.BattleData == null || GameData.Current.BattleData.SelectedDoubleCard != null)
         {
 	        return;
         }
