@@ -157,10 +157,9 @@ public class HandCardsManager : SingletonMonoBehaviour<HandCardsManager>
                 if (NadirDebugSettings.BattleDebug)
                     Debug.Log("Hand card isint null");
                 cards.AddExclusive(cardData);
+                _discardCardsDataQueue.Enqueue(cardData);
+                cardData.Transform.DOKill();
             }
-
-            _discardCardsDataQueue.Enqueue(cardData);
-            cardData.Transform.DOKill();
         }
 
         if (_discardingCardsCoroutine != null)
