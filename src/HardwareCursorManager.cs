@@ -24,6 +24,7 @@ public class HardwareCursorManager : MonoBehaviour
 
     private CursorType _lastType;
     private CursorState _lastState;
+    private bool _hasApplied;
 
     void Awake()
     {
@@ -49,11 +50,12 @@ public class HardwareCursorManager : MonoBehaviour
     {
         // CursorData raises its event every frame, so repeats are dropped to avoid calling
         // Cursor.SetCursor constantly.
-        if (_lastType == type && _lastState == state)
+        if (_hasApplied && _lastType == type && _lastState == state)
         {
             return;
         }
 
+        _hasApplied = true;
         _lastState = state;
         _lastType = type;
         // Types not listed leave the cursor unchanged, though the last type and state are still
