@@ -36,8 +36,9 @@ public class ManualTutorialPopupTrigger : MonoBehaviour
         {
             if (_keepCheckingForPrerequisite)
             {
-                // Each call that lands here adds another subscription, so repeated calls before
-                // the prerequisite is seen can schedule the popup more than once.
+                // Removing first keeps a single subscription, so repeated calls before the
+                // prerequisite is seen schedule the popup only once.
+                PopupManager.PopupClosed -= CheckPrerequisites;
                 PopupManager.PopupClosed += CheckPrerequisites;
             }
 
