@@ -33,9 +33,9 @@ public class MapInputManager : SingletonMonoBehaviour<MapInputManager>
     private InputMapType[] _inputMapTypes;
 
     private bool _isMouseScanningStarted = false;
-    private Vector3 _lastMousePos = Vector3.zero;
     /// <summary>
-    /// Minimum mouse travel in pixels between frames that counts as the mouse being used again.
+    /// Minimum mouse movement in one frame, read from the mouse axes, that counts as the mouse
+    /// being used again.
     /// </summary>
     private float _mouseDistNeeded = 0.6f;
     private Coroutine _mouseScanCoroutine;
@@ -84,8 +84,9 @@ public class MapInputManager : SingletonMonoBehaviour<MapInputManager>
     }
 
     /// <summary>
-    /// The 0.5 s delay, together with the first loop pass that only records a position, stops the
-    /// cursor lock from reading as a mouse move and showing the cursor at once.
+    /// The 0.5 s delay, together with the first loop pass that reads no movement, stops the cursor
+    /// lock from reading as a mouse move and showing the cursor at once. Movement is read from the
+    /// mouse axes, since a locked cursor's position stays fixed.
     /// </summary>
     IEnumerator UpdateMousePosForCursorHiding()
     {
@@ -96,7 +97,7 @@ public class MapInputManager : SingletonMonoBehaviour<MapInputManager>
         {
             if (_isMouseScanningStarted)
             {
-                float distance = Vector2.Distance(Input.mousePosition, _lastMousePos);
+                float distance = new Vector2(ReInput.controllers.Mouse.GetAxisRaw(0), ReInput.controllers.Mouse.GetAxisRaw(1)).magnitude;
                 if (distance >= _mouseDistNeeded)
                 {
                     OnCursorMoved();
@@ -106,9 +107,8 @@ public class MapInputManager : SingletonMonoBehaviour<MapInputManager>
             {
                 _isMouseScanningStarted = true;
             }
-            // The position is stored every frame, so the 0.6 px threshold applies to movement
-            // within a single frame, not to total movement.
-            _lastMousePos = Input.mousePosition;
+            // The axes give the movement within a single frame, so the threshold applies to that,
+            // not to total movement.
             yield return new WaitForEndOfFrame();
         }
     }

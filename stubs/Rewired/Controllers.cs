@@ -36,6 +36,9 @@ namespace Rewired
         internal Mouse() : base(ControllerType.Mouse, "Mouse")
         {
         }
+
+        /// <summary>Stand-in: axis 0 reads the engine's "Mouse X" axis, axis 1 its "Mouse Y".</summary>
+        public float GetAxisRaw(int index) => UnityEngine.Input.GetAxis(index == 0 ? "Mouse X" : "Mouse Y");
     }
 
     public sealed class Joystick : Controller
