@@ -36,8 +36,8 @@ public class OneTimeTutorialPopupTrigger : MonoBehaviour
         {
             if (_keepCheckingForPrerequisite)
             {
-                // Nothing unsubscribes in OnDisable or OnDestroy. A trigger that is enabled again
-                // while still waiting adds another subscription.
+                // Unsubscribed in OnDisable. A trigger that is enabled again while still waiting
+                // subscribes again here.
                 PopupManager.PopupClosed += CheckPrerequisites;
             }
 
@@ -45,6 +45,11 @@ public class OneTimeTutorialPopupTrigger : MonoBehaviour
         }
 
         ScheduleSHowTutotialPopup();
+    }
+
+    private void OnDisable()
+    {
+        PopupManager.PopupClosed -= CheckPrerequisites;
     }
 
     private void CheckPrerequisites(IPopup closedPopup)
