@@ -307,14 +307,6 @@ public class Parser
             var cEffect = effect as CoreGame.Data.Ability.Effects.AddStatusEffect;
             result += string.Format("{0} {1} {2} {3} {4}; ", "_addStatusEffect", cEffect.StatusEffect, cEffect.Value, cEffect.Counter, cEffect.Boost);
         }
-        // The rule is written after the effect keyword because ParseEffectTextRule sets EffectRule
-        // on the effect that was last created. The eight values must stay in the order the reader
-        // indexes them, 0 to 7.
-        if (effect.EffectRule != null)
-        {
-            result += string.Format("{0} {1} {2} {3} {4} {5} {6} {7} {8};", "_rule", effect.EffectRule.RuleType, effect.EffectRule.Target,
-            effect.EffectRule.TypeOfComparison, effect.EffectRule.StatusEffect, effect.EffectRule.intParameter, effect.EffectRule.Negation, effect.EffectRule.HPOnly, effect.EffectRule.BuffType);
-        }
         if (effect is AddSkillsEffect)
         {
             var cEffect = effect as AddSkillsEffect;
@@ -365,6 +357,14 @@ public class Parser
             var cEffect = effect as Assets.Scripts.CoreGame.Data.Ability.Effects.EnemyStatusEffectDamage;
             result += string.Format("{0} {1} {2} {3} {4} {5} {6} {7}; ", "_enemyStatusEffectDamage", cEffect.StatusEffect, cEffect.AttackModifier,
                 cEffect.CanCrit, cEffect.BaseCritChance, cEffect.Multistrike, cEffect.DamagePlayedBuff, cEffect.ReduceStatusEffect);
+        }
+        // The rule is written after the effect keyword because ParseEffectTextRule sets EffectRule
+        // on the effect that was last created. The eight values must stay in the order the reader
+        // indexes them, 0 to 7.
+        if (effect.EffectRule != null)
+        {
+            result += string.Format("{0} {1} {2} {3} {4} {5} {6} {7} {8};", "_rule", effect.EffectRule.RuleType, effect.EffectRule.Target,
+            effect.EffectRule.TypeOfComparison, effect.EffectRule.StatusEffect, effect.EffectRule.intParameter, effect.EffectRule.Negation, effect.EffectRule.HPOnly, effect.EffectRule.BuffType);
         }
         // Written last so that these fields are applied to the effect created earlier in the line.
         result += string.Format("{0} {1}; {2} {3}; ", "_target", effect.Target, "_chanceToApply", effect.ChanceToApply);
@@ -457,7 +457,7 @@ public class Parser
         }
         // Adds the effect that was still open when the text ended. There is no closing marker for
         // the last effect.
-        if (_effect != null) _effects.Add(_effect);
+        if (isEffect && _effect != null) _effects.Add(_effect);
         // The ability's effect list is replaced only when an ability was seen and at least one
         // effect was collected. Otherwise any effects already on the Ability are kept.
         if (_ability != null && _effects.Count > 0) { AddAbilityEffects(); }
