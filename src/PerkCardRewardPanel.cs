@@ -49,7 +49,7 @@ public class PerkCardRewardPanel : SingletonMonoBehaviour<PerkCardRewardPanel>
                 HalfCardLi perk = _objectpool.GetPooledObject();
                 // Pooled cards may still carry tweens from an earlier draw; killing them stops an
                 // old scale-to-zero from hiding the reused card.
-                perk.DOKill();
+                perk.transform.DOKill();
                 perk.gameObject.SetActive(true);
                 perk.Setup(ability, GameData.Current.CampaignData.Hero);
                 // Re-enables layout that SendCardToEndPos turned off, so the card goes back into
