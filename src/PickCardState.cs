@@ -94,8 +94,12 @@ public class PickCardState : GameState
                         for (int i = 0; i < starterAbilityResult.AdditionalSkillsCount; i++)
                         {
                             ability = CoreGame.Abilities.AbilityHelper.AddNewAbilityToAbilityPool();
-                            // This line uses the result without a null check, unlike the normal
-                            // draw loop.
+                            // The draw pile can run out, so a null result is skipped, as in the
+                            // normal draw loop.
+                            if (ability == null)
+                            {
+                                continue;
+                            }
                             ability.CardOrigin = CardOrigin.Enemy;
                             ability.CardEndPosition = PileType.Hand;
                             abilitiesList.Add(ability);
