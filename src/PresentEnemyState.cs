@@ -58,9 +58,9 @@ public class PresentEnemyState : GameState
         _enemyPresentationContainer.SetActive(true);
         _enemyNameText.text = LocalizationManager.GetTranslation(GameData.Current.BattleData.CurrentEnemy.Name);
 
-        // The existence of the "idle" animation decides whether the taunt plays, and the duration
-        // of "idle" sets the wait, even though "taunt" is the animation that plays.
-        var tauntAnimation = enemy.View.SkeletonAnimation.skeleton.Data.FindAnimation("idle");
+        // The existence of the "taunt" animation decides whether the taunt plays, and its duration
+        // sets the wait.
+        var tauntAnimation = enemy.View.SkeletonAnimation.skeleton.Data.FindAnimation("taunt");
         
 
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx(enemy.PresentationSfx);
@@ -78,6 +78,10 @@ public class PresentEnemyState : GameState
         
         _enemyWidget.Init();
         yield return SingletonMonoBehaviour<SacrumProfanumActionPanel>.Instance.SetupAnimationCoroutine();
+        if (tauntAnimation == null)
+        {
+            OnTauntAnimEnd();
+        }
     }
 
     protected override void OnActiveUpdate()
@@ -89,8 +93,8 @@ public class PresentEnemyState : GameState
     }
 
     /// <summary>
-    /// Moving on to the player turn hangs on this callback; if the taunt never plays, this state
-    /// never advances.
+    /// Moving on to the player turn hangs on this callback; if the enemy has no taunt, it is called
+    /// at the end of the presentation instead.
     /// </summary>
     private void OnTauntAnimEnd()
     {
