@@ -150,6 +150,7 @@ public class ResourceAmountIndicatorBehaviour : MonoBehaviour, IPoolable
     {
         // Both sources are unsubscribed because which one was used depends on the scene at
         // initialization.
+        PlayerProfileData.Instance.OnNewGameDataAssigned -= PlayerProfileDataOnNewGameDataAssigned;
         PlayerProfileHelper.PlayerMetaProgressionData.OnResourceChanged -= CampaignDataOnResourceChanged;
         if(CampaignHelper.CampaignData != null)
         {
