@@ -103,7 +103,7 @@ namespace Rewired.Integration.UnityUI {
             if(firstSelectedGameobject != null)
 			{
                 var selectableObject = firstSelectedGameobject.GetComponent<Selectable>();
-                if (selectableObject.interactable)
+                if (selectableObject != null && selectableObject.interactable)
                 {
                     // With checkActivity false, an inactive object can still be selected.
                     if (firstSelectedGameobject.activeInHierarchy || !checkActivity)
