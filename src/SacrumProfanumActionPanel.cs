@@ -473,14 +473,17 @@ public class SacrumProfanumActionPanel : SingletonMonoBehaviour<SacrumProfanumAc
 		}
 		list.Add(_listItems[index]);
 		cost--;
-		while (cost > 0)
+		int misses = 0;
+		while (cost > 0 && misses < _listItems.Count)
 		{
 			var (sacrumProfanumLI, index2) = GetRightNeighbor(index);
+			misses++;
 			bool flag = sacrumProfanumLI.SelectAbility.AbilityManaType == CoreGame.Data.Ability.AbilityManaType.Red;
 			if ((flag && abilityManaType == CoreGame.Data.Ability.AbilityManaType.Red) || (!flag && abilityManaType == CoreGame.Data.Ability.AbilityManaType.Blue))
 			{
 				list.Add(sacrumProfanumLI);
 				cost--;
+				misses = 0;
 			}
 			index = index2;
 		}
