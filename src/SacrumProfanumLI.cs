@@ -352,12 +352,11 @@ public class SacrumProfanumLI : MonoBehaviour, IPointerEnterHandler, IPointerExi
 
         bool finished = false;
         float t = 0;
-        // This loop does not yield, so it runs inside a single frame. The text change happens only
-        // if that frame's deltaTime falls between 0.3 and 0.5.
+        // This loop yields once per frame. The text changes once at least 0.3 seconds have passed.
         while (!finished)
         {
             t += Time.deltaTime;
-            if (t > 0.3 && t < 0.5)
+            if (t > 0.3)
             {
                 finished = true;
                 string description = newAbility.GetBaseInfoShortVersion(_battleData.CurrentEnemy, newAbility.PossibleTarget);
@@ -371,6 +370,7 @@ public class SacrumProfanumLI : MonoBehaviour, IPointerEnterHandler, IPointerExi
                     _blueEffectsText.text = description;
                 }
             }
+            yield return null;
         }
 
         yield return new WaitForSeconds(0.4f);
@@ -489,7 +489,7 @@ public class SacrumProfanumLI : MonoBehaviour, IPointerEnterHandler, IPointerExi
 
     /// <summary>
     /// A broken body part dissolves the slab once, before the abilities are rebuilt. The slab
-    /// reappears only when the facing ability and _blueSideOn disagree. _isBodyPartSlabAnimPlayed
+    /// reappears when the facing ability matches _blueSideOn. _isBodyPartSlabAnimPlayed
     /// then blocks any repeat.
     /// </summary>
     private IEnumerator SetupCoroutine(BodyPart bodyPart)
@@ -529,7 +529,7 @@ public class SacrumProfanumLI : MonoBehaviour, IPointerEnterHandler, IPointerExi
 
         RotateStele(_blueSideOn);
 
-        if ((SelectAbility == _redAbility && _blueSideOn || SelectAbility == _blueAbility && !_blueSideOn) && _bodyPart != null && _bodyPart.IsBroken() && !_isBodyPartSlabAnimPlayed)
+        if ((SelectAbility == _redAbility && !_blueSideOn || SelectAbility == _blueAbility && _blueSideOn) && _bodyPart != null && _bodyPart.IsBroken() && !_isBodyPartSlabAnimPlayed)
         {
             yield return ShowSlabCoroutine();
             _isBodyPartSlabAnimPlayed = true;
