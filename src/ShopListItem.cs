@@ -36,11 +36,14 @@ public class ShopListItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 		_owner = owner;
 		
 		_cardListItem.Setup(ability, owner);
-		// Subscriptions are added on every Setup. OnDisable removes only the click handler, so
-		// repeated Setup calls stack the other handlers.
+		// Subscriptions are removed before being added on every Setup, so a reused item holds each
+		// handler once. OnDisable removes only the click handler.
 		_cardListItem.UiEventsPropagator.OnPointerClicked += OnPointerClicked;
+		_cardListItem.UiEventsPropagator.OnSelected -= OnSelected;
 		_cardListItem.UiEventsPropagator.OnSelected += OnSelected;
+		_cardListItem.UiEventsPropagator.OnDeselected -= OnDeselected;
 		_cardListItem.UiEventsPropagator.OnDeselected += OnDeselected;
+		_cardListItem.UiEventsPropagator.OnSubmitted -= OnPointerClicked;
 		_cardListItem.UiEventsPropagator.OnSubmitted += OnPointerClicked;
 
 		_costText.text = ability.CurrencyCost.ToString();
