@@ -58,6 +58,8 @@ public class SkillTooltip : MonoBehaviour
 
     private List<string> _cardsToAdd = new List<string>();
 
+    private HashSet<string> _switchedAbilityIds = new HashSet<string>();
+
     /// <summary>
     /// The pools are created once and reused. Later calls only top up the item pool and empty the
     /// map.
@@ -140,6 +142,7 @@ public class SkillTooltip : MonoBehaviour
             _tooltipsMap = new Dictionary<string, SkillTooltipListItem>();
         }
         _tooltipsMap.Clear();
+        _switchedAbilityIds.Clear();
         CreateAbilityTooltips(ability, container, caster, cardTooltipContainer, targetType);
 
         // The height is summed over the active items only. Entries without a RectTransform add
@@ -360,12 +363,18 @@ public class SkillTooltip : MonoBehaviour
             else if (effect is SwitchToXEffect)
             {
                 // For a switch effect, the target ability's tooltips are also built. They are
-                // parented to this component, and the current enemy is passed as caster, whatever
-                // the caller's caster was.
+                // parented to this component, and the current enemy is passed as caster, or the
+                // caller's caster when no enemy is set. Each target ability is built once per Show.
                 var switchEffect = effect as SwitchToXEffect;
                 RefillTooltip(InstantEffectType.SwitchToX, textTooltipConntainer, effect, ability, caster, cardTooltipContainer, targetType);
                 var switchedAbility = AbilityDatabase.GetAbilityById(switchEffect.AbilityId);
-                CreateAbilityTooltips(switchedAbility, transform, GameData.Current.BattleData.CurrentEnemy, cardTooltipContainer, targetType);
+                if (switchedAbility != null && _switchedAbilityIds.Add(switchedAbility.Id))
+                {
+                    var switchCaster = GameData.Current?.BattleData?.CurrentEnemy != null
+                        ? (Character)GameData.Current.BattleData.CurrentEnemy
+                        : caster;
+                    CreateAbilityTooltips(switchedAbility, transform, switchCaster, cardTooltipContainer, targetType);
+                }
             }
             else if (effect is EradicateSoulshardsEffect)
             {
