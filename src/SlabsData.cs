@@ -16,10 +16,10 @@ public class SlabsData
     /// </summary>
     public int GetAbilityCHarges(int slabIndex, AbilityManaType abilityManaType)
     {
-        // Unfilled slots are null here, and reading them throws before any later match is reached.
+        // Unfilled slots are null here and are skipped.
         foreach (SlabChargesData data in Slabs)
         {
-            if (data.SlabIndex == slabIndex)
+            if (data != null && data.SlabIndex == slabIndex)
             {
                 return abilityManaType == AbilityManaType.Red ? data.RedAbilityCharges : data.BlueAbilityCharges;
             }
