@@ -107,9 +107,14 @@ public class SoulshardTurnState : GameState
             .Where(x => x.Id == _soulshardTurnData.DoubleCardId)
             .FirstOrDefault();
 
-        // With no matching card in the pool, it stops here: the mask stays active and SelectedCard
-        // keeps its value.
-        if (targetCard == null) yield break;
+        // With no matching card in the pool, it stops here after clearing SelectedCard and
+        // deactivating the mask.
+        if (targetCard == null)
+        {
+            _battleData.SelectedCard = null;
+            _interactionMask.SetActive(false);
+            yield break;
+        }
         
         // Only the first card with that Id is moved; any others with the same Id stay in the pool.
         _battleData.HeroesDiscardPile.Add(targetCard);
