@@ -134,6 +134,11 @@ namespace Tools.Analytics
             // count moves past 99 and the warning goes out at most once per run.
             if (_totalEventsCount == 99)
             {
+                if (ReferenceEquals(parameters, _customEventParameters))
+                {
+                    parameters = new Dictionary<string, object>(parameters);
+                }
+
                 _totalEventsCount++;
                 SendEventsOverflowWarningEvent();
                 _totalEventsCount--;
