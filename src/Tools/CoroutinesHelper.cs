@@ -59,20 +59,22 @@ namespace Tools
         private static IEnumerator SheduledEndOfFrameActionsCoroutine()
         {
             yield return new WaitForEndOfFrame();
-            _sheduledEndOfFrameActions?.Invoke();
-            
+            var actions = _sheduledEndOfFrameActions;
             _sheduledEndOfFrameActions = null;
             _sheduledEndOfFrameActionsCoroutine = null;
+            
+            actions?.Invoke();
         }
         
         private static IEnumerator SheduledNextFrameActionsCoroutine()
         {
             // Returns null so the coroutine resumes on the next frame.
             yield return null;
-            _sheduledNextFrameActions?.Invoke();
-
+            var actions = _sheduledNextFrameActions;
             _sheduledNextFrameActions = null;
             _sheduledNextFrameActionsCoroutine = null;
+
+            actions?.Invoke();
         }
     }
     
