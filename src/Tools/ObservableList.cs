@@ -86,7 +86,12 @@ namespace Tools
 
         public int IndexOf(T item) => List.IndexOf(item);
 
-        public void Insert(int index, T item) => List.Insert(index, item);
+        public void Insert(int index, T item)
+        {
+            List.Insert(index, item);
+            RaiseItemAddedEvent(item);
+            RaiseCollectionChangedEvent();
+        }
         
         public List<T> GetRange(int index, int count) => List.GetRange(index, count);
 
