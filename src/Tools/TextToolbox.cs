@@ -32,7 +32,7 @@ namespace Tools
 
         /// <summary>
         /// Minutes are not capped at 59: 3725.5 seconds gives "62:05.5". Milliseconds are left out
-        /// when zero, and trailing zeros are dropped by "###".
+        /// when zero, and trailing zeros are dropped.
         /// </summary>
         public static string FormatTimeToMinutesString(float seconds, bool addMiliseconds)
         {
@@ -43,7 +43,7 @@ namespace Tools
             str.Append(Math.Floor(t.TotalMinutes).ToString("#0"));
             str.Append(t.Seconds.ToString(":00"));
             if(addMiliseconds && t.Milliseconds>0)
-                str.Append(t.Milliseconds.ToString("'.'###"));
+                str.Append("." + t.Milliseconds.ToString("000").TrimEnd('0'));
 
             return str.ToString();
         }
