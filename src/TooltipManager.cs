@@ -38,6 +38,9 @@ public class TooltipManager : SingletonMonoBehaviour<TooltipManager>
 	{
 		// Projects with the camera cached in Awake, then back onto the container's plane to give a
 		// world point the show call can place directly.
+		if (!IsInstantiated)
+			return; // If don't have instance, just return
+		
 		Vector2 pos = RectTransformUtility.WorldToScreenPoint(_instance._camera,position);
 		RectTransformUtility.ScreenPointToWorldPointInRectangle(_instance._container, pos, _instance._camera, out Vector3 worldPoint);
 		
