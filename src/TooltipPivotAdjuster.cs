@@ -61,8 +61,9 @@ public class TooltipPivotAdjuster : MonoBehaviour
         
         Vector3 anchoredPosition = this.transform.position;
 
-        // Compares a viewport coordinate with the canvas width in canvas units.
-        if (bottomRight.x > canvasWidth)
+        // Compares the right edge the default left pivot would give, in viewport coordinates, with
+        // the right edge of the viewport, so a flipped tooltip stays flipped.
+        if (bottomRight.x + _rect.pivot.x * (bottomRight.x - bottomLeft.x) > 1f)
         {
             pivot.x = 1;
         }
