@@ -20,7 +20,7 @@ public class TutorialInfoBox : MonoBehaviour
     
     public event Action InfoBoxClosed;
 
-    private void Awake()
+    private void OnEnable()
     {
         _closeBtn.onClick.AddListener(Hide);
     }
@@ -96,8 +96,8 @@ public class TutorialInfoBox : MonoBehaviour
     }
 
     /// <summary>
-    /// All click listeners are removed here but only added in Awake, so after the object is
-    /// disabled and re-enabled the close button no longer calls Hide.
+    /// All click listeners are removed here, and Hide is added again in OnEnable, so after the
+    /// object is disabled and re-enabled the close button still calls Hide.
     /// </summary>
     private void OnDisable()
     {
