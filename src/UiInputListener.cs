@@ -191,11 +191,11 @@ public class UiInputListener : MonoBehaviour
             CursorLockMode lockState = CursorLockMode.None;
 
             // Full-screen modes confine the cursor to the window.
-            Cursor.visible = _activeDevice.type != ControllerType.Joystick;
+            Cursor.visible = _activeDevice?.type != ControllerType.Joystick;
             if (Screen.fullScreenMode == FullScreenMode.ExclusiveFullScreen || Screen.fullScreenMode == FullScreenMode.FullScreenWindow)
                 lockState = CursorLockMode.Confined;
 
-            if (_activeDevice.type != ControllerType.Joystick || _activeContext == null)
+            if (_activeDevice?.type != ControllerType.Joystick || _activeContext == null)
             {
                 Cursor.lockState = lockState;
                 if(EventSystem.current != null)
