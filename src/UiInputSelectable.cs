@@ -16,6 +16,7 @@ public class UiInputSelectable : MonoBehaviour
     [SerializeField] private UiInputSelectable _selectableOnDown = null;
 
     private Player _player;
+    private bool _isForwardingSelection;
 
     public Selectable Selectable
     {
@@ -99,11 +100,19 @@ public class UiInputSelectable : MonoBehaviour
             uiSelectable = _selectableOnUp;
         }
 
-        if (uiSelectable != null)
+        if (uiSelectable != null && !uiSelectable._isForwardingSelection)
         {
-            // Recurses along the neighbour chain. If a chain of unselectable neighbours loops back
-            // on itself, this never ends.
-            uiSelectable.TrySelectObject(skipInputs);
+            // Recurses along the neighbour chain. A neighbour already passing the selection on in
+            // this chain is skipped, so a loop of unselectable neighbours ends.
+            _isForwardingSelection = true;
+            try
+            {
+                uiSelectable.TrySelectObject(skipInputs);
+            }
+            finally
+            {
+                _isForwardingSelection = false;
+            }
         }
     }
 
