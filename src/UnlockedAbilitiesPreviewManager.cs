@@ -54,7 +54,8 @@ public class UnlockedAbilitiesPreviewManager : MonoBehaviour
 
     private void Awake()
     {
-        Init();
+        if (_halfCardDatas == null)
+            Init();
     }
 
     private void Init()
