@@ -138,6 +138,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BeatingTheLastOfTheFiveBossesGivesTheAllBossesAchievement()
+        {
+            StartFromMap(CampaignMapNodeType.BossFight);
+            var parameters = GameSettings.AchievementsParameters;
+            var ids = (parameters.BelzebubEnemyId, parameters.MolochEnemyId, parameters.AsmodeusEnemyId, parameters.LuciferEnemyId);
+            (parameters.BelzebubEnemyId, parameters.MolochEnemyId, parameters.AsmodeusEnemyId, parameters.LuciferEnemyId) = ("Belzebub", "Moloch", "Asmodeus", "Lucifer");
+            try
+            {
+                Achievements.AchievementsHelper.ClearAllAchievements();
+                foreach (var boss in new[] { "Belzebub", "Moloch", "Asmodeus", "Lucifer" })
+                {
+                    PlayerProfileHelper.AddDefeatedEnemy(boss);
+                }
+
+                Battle.CurrentEnemy.CurrentHp = 5;
+                PlayCard(0, 0);
+                RunUntil<EndBattleState>();
+
+                Steamworks.SteamUserStats.GetAchievement(Achievements.AchievementType.ACH_BOSS_ALL.ToString(), out bool all);
+                Assert.True(all);
+            }
+            finally
+            {
+                (parameters.BelzebubEnemyId, parameters.MolochEnemyId, parameters.AsmodeusEnemyId, parameters.LuciferEnemyId) = ids;
+            }
+        }
+
+        [Fact]
         public void AFightLostEndsTheRunAtTheMainBase()
         {
             StartFromMap(CampaignMapNodeType.RegularFight);
