@@ -125,6 +125,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASubmitOnACardOfTheShopOpenedAgainBuysItOnce()
+        {
+            // Each opening sets the pooled cards up again; one submit is still one purchase.
+            GameData.Current.CampaignData.AddSoulshards(5);
+            _shop.Show();
+            _shop.Show();
+
+            Card("Tests.Blade").CardListItem.UiEventsPropagator.OnSubmit(null);
+
+            Assert.Equal(new[] { "Tests.Blade" }, _hero.UnlockedAbilities);
+            Assert.Equal(7, GameData.Current.CampaignData.Soulshards);
+        }
+
+        [Fact]
         public void TheFloorKeepsItsOfferUntilTheHeroDescends()
         {
             _shop.Show();
