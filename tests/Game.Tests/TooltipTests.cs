@@ -24,5 +24,18 @@ namespace Game.Tests
             trigger.OnPointerExit(null);
             Assert.False(TestScene.Field<RectTransform>(tooltip, "_container").gameObject.activeSelf);
         }
+
+        [Fact]
+        public void AWorldSpaceTooltipHoveredBeforeTheTooltipManagerExistsShowsNothing()
+        {
+            EngineLoop.Reset();
+            var trigger = TestScene.Make<SimpleWorldSpaceTooltipTrigger>(new GameObject("Canvas").AddComponent<RectTransform>());
+            trigger.TitleKey = "UI/UI_Credits";
+
+            trigger.OnPointerEnter(null);
+            trigger.OnPointerExit(null);
+
+            Assert.False(TooltipManager.IsInstantiated);
+        }
     }
 }
