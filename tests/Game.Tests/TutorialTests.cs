@@ -115,6 +115,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATutorialBoxHiddenAndShownAgainStillClosesOnItsButton()
+        {
+            var tutorial = StartTutorialFight().TutorialData;
+            var boxContainer = new GameObject();
+            var closeButton = new GameObject().AddComponent<Button>();
+            var box = BattleSceneStandIn.Add<TutorialInfoBox>(("_container", boxContainer), ("_closeBtn", closeButton),
+                ("_mainText", new GameObject().AddComponent<TextMeshProUGUI>()), ("_addText", new GameObject().AddComponent<TextMeshProUGUI>()));
+            var manager = BattleSceneStandIn.Add<BattleTutorialManager>(typeof(BattleTutorialManager)
+                .GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                .Where(f => f.FieldType == typeof(GameObject)).Select(f => (f.Name, (object)new GameObject(f.Name)))
+                .Append(("_tutorialInfoBox", (object)box)).ToArray());
+
+            box.gameObject.SetActive(false);
+            box.gameObject.SetActive(true);
+            manager.TriggerPart1Tut1();
+            closeButton.OnPointerClick(new PointerEventData(EventSystem.current));
+
+            Assert.Equal(2, tutorial.CurrentTutorialStage);
+        }
+
+        [Fact]
         public void TheTutorialsHeroIsHeardByTheAchievementsMonitor()
         {
             Achievements.AchievementsHelper.ClearAllAchievements();
