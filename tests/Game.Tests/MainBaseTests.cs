@@ -280,6 +280,25 @@ namespace Game.Tests
             Assert.Equal(35, runHero.CurrentHp);
         }
 
+        [Fact]
+        public void TheConstructionMenusToggleSlidesTheMenuOffScreenAndBackIn()
+        {
+            var scene = new SceneWiring();
+            scene.Beside<UiEventsPropagator>(typeof(Button));
+            var menu = scene.Build<ConstructionMenuManager>(("_targetMenuOffScreenPositionX", 500f), ("_visibilityToggleTime", 0.2f));
+            scene.Build<BuildingNodeBehaviour>(TestScene.Field<GameObject>(menu, "_buildingsNodesContainer").transform, ("BuildingDataHolder", BuildingsHelper.GetBuildingDataHolder("Market")));
+            scene.Wake();
+            EngineLoop.Step();
+            var shown = TestScene.Field<GameObject>(menu, "_mainContainer").transform;
+            var toggle = TestScene.Field<Button>(menu, "_menuToggleButton");
+
+            // The menu starts on screen: the first click slides it out, the next one brings it back.
+            toggle.OnPointerClick(new PointerEventData(EventSystem.current));
+            Assert.True(EngineLoop.RunUntil(() => shown.localPosition.x == 500f, 60));
+            toggle.OnPointerClick(new PointerEventData(EventSystem.current));
+            Assert.True(EngineLoop.RunUntil(() => shown.localPosition.x == -450f, 60));
+        }
+
         private static ResourceAmountIndicatorBehaviour Indicator()
         {
             var go = new GameObject("Indicator");
