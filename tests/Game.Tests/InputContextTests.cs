@@ -95,6 +95,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheScreenBlockedForAPadTakesTheMouseAgainWhenItMoves()
+        {
+            var pad = new Joystick("Xbox One Controller");
+            ReInput.controllers.SetLastActiveController(pad);
+            try
+            {
+                new GameObject("MapInputManager").AddComponent<MapInputManager>();
+                // A scene's blocker, over its screen while the pad is in use.
+                var blocker = new GameObject("MouseRaycastBlocker").AddComponent<MouseRaycastBlocker>();
+                blocker.Holder = new GameObject("Holder");
+                EngineLoop.Step();
+                Assert.True(blocker.Holder.activeSelf);
+                Assert.True(EngineLoop.RunUntil(() => Time.realtimeSinceStartup > 1f, 600));
+
+                // A locked cursor stays put; the mouse reports only its movement.
+                ReInput.controllers.SetLastActiveController(ReInput.controllers.Mouse);
+                Input.SetAxis("Mouse X", 2f);
+                Assert.True(EngineLoop.RunUntil(() => !blocker.Holder.activeSelf, 10));
+                Assert.True(Cursor.visible);
+            }
+            finally
+            {
+                ReInput.controllers.SetLastActiveController(ReInput.controllers.Keyboard);
+            }
+        }
+
+        [Fact]
         public void TheIconOfAnActionsBindingFollowsTheLastUsedController()
         {
             // The game's settings hold the icons; the input plug-in's maps bind Accept to the
