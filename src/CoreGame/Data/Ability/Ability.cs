@@ -61,6 +61,11 @@ namespace CoreGame.Data.Ability
         /// text only because the two builders are separate.
         /// </summary>
         static StringBuilder stringBuilder2 = new StringBuilder();
+        /// <summary>
+        /// Ids of the abilities whose effects a switch description is writing out, so two abilities
+        /// that switch to each other are written out once each instead of without end.
+        /// </summary>
+        static HashSet<string> switchedAbilityIds = new HashSet<string>();
 
         /// <summary>
         /// Builds the long description. Effects without a rule come first. Each conditional effect
@@ -874,8 +879,9 @@ namespace CoreGame.Data.Ability
                 var data = GameData.Current?.BattleData;
                 var effectStringBuilder = new StringBuilder();
                 var enemy = data?.CurrentEnemy ?? caster;
+                bool firstVisit = switchedAbilityIds.Add(ab.Id);
                     
-                for (int i = 0; i < ab.Effects.Count; i++)
+                for (int i = 0; firstVisit && i < ab.Effects.Count; i++)
                 {
                     var f = ab.Effects[i];
                     var description = GetEffectInfoShortVersion(ab, f, enemy, ability.PossibleTarget);
@@ -886,6 +892,7 @@ namespace CoreGame.Data.Ability
                     else
                         effectStringBuilder.Append(", " + description);
                 }
+                if (firstVisit) switchedAbilityIds.Remove(ab.Id);
 
                 string effectDescription = effectStringBuilder.ToString();
                 builder.AppendFormat(s1, effectDescription);
@@ -1950,8 +1957,9 @@ namespace CoreGame.Data.Ability
                 var data = GameData.Current?.BattleData;
                 var effectStringBuilder = new StringBuilder();
                 var enemy = data?.CurrentEnemy ?? caster;
+                bool firstVisit = switchedAbilityIds.Add(ab.Id);
                    
-                 for (int i = 0; i < ab.Effects.Count; i++)
+                 for (int i = 0; firstVisit && i < ab.Effects.Count; i++)
                 {
                     var f = ab.Effects[i];
                     var description = GetEffectInfoShortVersion(ab, f, enemy, ability.PossibleTarget);
@@ -1961,6 +1969,7 @@ namespace CoreGame.Data.Ability
                     else
                         effectStringBuilder.Append(", " + description);
                 }
+                if (firstVisit) switchedAbilityIds.Remove(ab.Id);
                 
                 string effectDescription = effectStringBuilder.ToString();
                 builder.AppendFormat(s1, effectDescription);
