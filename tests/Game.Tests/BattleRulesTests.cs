@@ -212,6 +212,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADealtDamageRuleAsksForHpDamageOnlyWhenItSaysSoAndForSomeDamageOtherwise()
+        {
+            // Nothing dealt yet: "if the hero has dealt damage" keeps the hero's armor card back.
+            var anyDamage = new RuleData { RuleType = CoreGame.Constans.RuleAttribute.CharacterHasDealtAnyDamage, Target = RuleTargetType.Caster };
+            var before = AbilityHelper.CreateAbilityResult(Register("Tests.IfDealt", 1f,
+                new ArmorEffect { Target = AbilityEffectTarget.Caster, Value = 5, EffectRule = anyDamage }), _enemy, false);
+
+            Assert.Empty(before.CharactersAbilityResult);
+
+            // A strike of 5 that armor 6 takes whole deals no HP damage, so an HP-only rule fails.
+            var hpOnly = new RuleData { RuleType = CoreGame.Constans.RuleAttribute.CharacterHasDealtAnyDamage, Target = RuleTargetType.Caster, HPOnly = true };
+            var result = AbilityHelper.CreateAbilityResult(Register("Tests.IfHpHit", 1f, Strike(0.5f, 1),
+                new ArmorEffect { Target = AbilityEffectTarget.Caster, Value = 5, EffectRule = hpOnly }), _enemy, false);
+
+            var entry = Assert.Single(result.CharactersAbilityResult);
+            Assert.Same(_enemy, entry.Target);
+            Assert.Equal(5, entry.UsedArmor());
+            Assert.Equal(0, entry.DamageTaken);
+        }
+
+        [Fact]
         public void NobodyToTargetOrADeadTargetLeavesEverythingAlone()
         {
             var none = new AbilityResult { Caster = _hero };
