@@ -61,6 +61,11 @@ namespace CoreGame.Data.Ability
         /// text only because the two builders are separate.
         /// </summary>
         static StringBuilder stringBuilder2 = new StringBuilder();
+        /// <summary>
+        /// Ids of the abilities whose effects a switch description is writing out, so two abilities
+        /// that switch to each other are written out once each instead of without end.
+        /// </summary>
+        static HashSet<string> switchedAbilityIds = new HashSet<string>();
 
         /// <summary>
         /// Builds the long description. Effects without a rule come first. Each conditional effect
@@ -519,8 +524,8 @@ namespace CoreGame.Data.Ability
                 EnemyStatusEffectDamage statusEffect = effect as EnemyStatusEffectDamage;
 
                 string xLabel = "";
-                // BattleData is not null-checked here, unlike the SelfStatusEffectDamage block.
-                if(GameData.Current != null && GameData.Current.BattleData.CurrentEnemy != null)
+                // Checks for a current enemy through the full null chain, like the SelfStatusEffectDamage block.
+                if(GameData.Current != null && GameData.Current.BattleData != null && GameData.Current.BattleData.CurrentEnemy != null)
                 {
                     xLabel =  EffectHelper.GetStatusEffectDamage
                     (caster,statusEffect.AttackModifier, ability.Id,statusEffect.DamagePlayedBuff,statusEffect.StatusEffect).ToString();
@@ -869,13 +874,14 @@ namespace CoreGame.Data.Ability
                 var castedEffect = (SwitchToXEffect)effect;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.SwitchToX);
                 // The switched-to ability is described from the current enemy's point of view,
-                // using this ability's target type.
+                // or the caster's when no enemy is set, using this ability's target type.
                 var ab = AbilityDatabase.GetAbilityById(castedEffect.AbilityId);
-                var data = GameData.Current.BattleData;
+                var data = GameData.Current?.BattleData;
                 var effectStringBuilder = new StringBuilder();
-                var enemy = GameData.Current.BattleData.CurrentEnemy;
+                var enemy = data?.CurrentEnemy ?? caster;
+                bool firstVisit = switchedAbilityIds.Add(ab.Id);
                     
-                for (int i = 0; i < ab.Effects.Count; i++)
+                for (int i = 0; firstVisit && i < ab.Effects.Count; i++)
                 {
                     var f = ab.Effects[i];
                     var description = GetEffectInfoShortVersion(ab, f, enemy, ability.PossibleTarget);
@@ -886,6 +892,7 @@ namespace CoreGame.Data.Ability
                     else
                         effectStringBuilder.Append(", " + description);
                 }
+                if (firstVisit) switchedAbilityIds.Remove(ab.Id);
 
                 string effectDescription = effectStringBuilder.ToString();
                 builder.AppendFormat(s1, effectDescription);
@@ -1232,7 +1239,7 @@ namespace CoreGame.Data.Ability
         /// <summary>
         /// Compact form used on cards. Number and icon come first, verbs are mostly left out, and
         /// piles appear as sprites. Some types are checked twice, such as EvokeDamneds and
-        /// EradicateSoulshards, and each check appends again. The result has double newlines
+        /// EradicateSoulshards, and the second check rewrites the first one's text. The result has double newlines
         /// collapsed.
         /// </summary>
         public static string GetEffectInfoShortVersion(Ability ability, Effect effect, Character caster,
@@ -1683,8 +1690,13 @@ namespace CoreGame.Data.Ability
             {
                 var createXSpecificCard = effect as CreateXSpecificCard;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.CreateXSpecificCards);
-                // The Blue-variant lookup is not null-checked here, unlike the long form.
-                string s5 = LocalizationManager.GetTranslation(AbilityDatabase.GetAbilityById(DoubleCardHelper.GetAbility(createXSpecificCard.CardId, AbilityManaType.Blue)).Name);
+                // The Blue-variant lookup is null-checked here, as in the long form.
+                string doubleAbilityId = DoubleCardHelper.GetAbility(createXSpecificCard.CardId, AbilityManaType.Blue);
+                if (doubleAbilityId == null)
+                {
+                    return "Nie madouble karty o id " + createXSpecificCard.CardId;
+                }
+                string s5 = LocalizationManager.GetTranslation(AbilityDatabase.GetAbilityById(doubleAbilityId).Name);
                 string s6 = "";
                 string s7 = "";
                 // Sprites 0, 1 and 5 are the icons this form shows for draw, discard and hand.
@@ -1908,7 +1920,7 @@ namespace CoreGame.Data.Ability
                 EnemyStatusEffectDamage statusEffect = effect as EnemyStatusEffectDamage;
 
                 string xLabel = "";
-                if(GameData.Current != null && GameData.Current.BattleData.CurrentEnemy != null)
+                if(GameData.Current != null && GameData.Current.BattleData != null && GameData.Current.BattleData.CurrentEnemy != null)
                 {
                     xLabel =  EffectHelper.GetStatusEffectDamage
                     (caster,statusEffect.AttackModifier, ability.Id,statusEffect.DamagePlayedBuff,statusEffect.StatusEffect).ToString();
@@ -1942,11 +1954,12 @@ namespace CoreGame.Data.Ability
                 var castedEffect = (SwitchToXEffect)effect;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.SwitchToX);
                 var ab = AbilityDatabase.GetAbilityById(castedEffect.AbilityId);
-                var data = GameData.Current.BattleData;
+                var data = GameData.Current?.BattleData;
                 var effectStringBuilder = new StringBuilder();
-                var enemy = GameData.Current.BattleData.CurrentEnemy;
+                var enemy = data?.CurrentEnemy ?? caster;
+                bool firstVisit = switchedAbilityIds.Add(ab.Id);
                    
-                 for (int i = 0; i < ab.Effects.Count; i++)
+                 for (int i = 0; firstVisit && i < ab.Effects.Count; i++)
                 {
                     var f = ab.Effects[i];
                     var description = GetEffectInfoShortVersion(ab, f, enemy, ability.PossibleTarget);
@@ -1956,6 +1969,7 @@ namespace CoreGame.Data.Ability
                     else
                         effectStringBuilder.Append(", " + description);
                 }
+                if (firstVisit) switchedAbilityIds.Remove(ab.Id);
                 
                 string effectDescription = effectStringBuilder.ToString();
                 builder.AppendFormat(s1, effectDescription);
@@ -1970,14 +1984,18 @@ namespace CoreGame.Data.Ability
                 
                 var holder = SoulsDatabase.GetDamnedDataHolderById(c.Id);
 
-                // A missing damned id is not guarded here, unlike the long form.
-                string nameKey = LocalizationManager.GetTranslation(holder.NameKey);
+                // An unknown damned id adds no text, as in the long form.
+                if(holder != null)
+                {
+                    string nameKey = LocalizationManager.GetTranslation(holder.NameKey);
 
-                stringBuilder.AppendFormat(delayInfo, c.Count, nameKey );
+                    stringBuilder.AppendFormat(delayInfo, c.Count, nameKey );
+                }
             }
 
             if (effect is EvokeDamnedsEffect)
             {
+                stringBuilder.Clear();
                 var dmg = (EvokeDamnedsEffect)effect;
                 
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.EvokeDamned);
@@ -1986,6 +2004,7 @@ namespace CoreGame.Data.Ability
 
              if (effect is EradicateSoulshardsEffect)
             {
+                stringBuilder.Clear();
                 var ef = (EradicateSoulshardsEffect)effect;
                 string s1 = GameSettings.UiSettings.DescriptionDatabase.GetInstantEffectName(InstantEffectType.EradicateSoulshards);
                 
