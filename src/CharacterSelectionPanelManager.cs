@@ -98,11 +98,11 @@ public class CharacterSelectionPanelManager : MonoBehaviour
     private void CharacterSelectionPanelRosterManagerOnHeroSelected(HeroDataHolder selectedHeroDataHolder)
     {
         _selectedHeroData = selectedHeroDataHolder.Hero;
-        var isLocked      = CharactersHelper.IsHeroLocked(_selectedHeroData);
+        var isUnlocked    = CharactersHelper.IsHeroUnlocked(_selectedHeroData);
         PlayerProfileHelper.PlayerMetaProgressionData.MainBaseData.PreviouslySelectedHeroId = _selectedHeroData.Id;
         _startingCardsDisplayManager.ShowCharactersCards(_selectedHeroData);
         _characterDescriptionText.text = _selectedHeroData.DescriptionKey.Translate();
-        _continueButton.interactable = isLocked;
+        _continueButton.interactable = isUnlocked;
         SetupHeroPreview(_selectedHeroData);
         SetupBG(_selectedHeroData);
     }

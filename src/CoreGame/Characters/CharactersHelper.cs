@@ -9,14 +9,13 @@ namespace CoreGame.Characters
     public class CharactersHelper
     {
         /// <summary>
-        /// Returns true when the hero appears in a constructed building's unlock list, whatever the
-        /// method name suggests.
+        /// Returns true when the hero appears in a constructed building's unlock list.
         /// </summary>
-        public static bool IsHeroLocked(Hero heroData)
+        public static bool IsHeroUnlocked(Hero heroData)
         {
-            foreach (var lockedHeroData in GetUnlockedHeroeDataHolders().Select(heroDataHolder => heroDataHolder.Hero))
+            foreach (var unlockedHeroData in GetUnlockedHeroeDataHolders().Select(heroDataHolder => heroDataHolder.Hero))
             {
-                if (lockedHeroData.Id.Equals(heroData.Id))
+                if (unlockedHeroData.Id.Equals(heroData.Id))
                 {
                     return true;
                 }
