@@ -23,10 +23,10 @@ public class StrenghtWidget : MonoBehaviour,
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        string tooltipHeader = GetTooltipHeader();
         string tooltipDescription = GetTooltipDescription();
+        string tooltipTitle = GetTooltipTitle();
 
-        GlobalTooltip.Instance.Show(tooltipDescription, tooltipHeader, transform.position);
+        GlobalTooltip.Instance.Show(tooltipTitle, tooltipDescription, transform.position);
     }
 
     public void OnPointerExit(PointerEventData eventData)
@@ -34,7 +34,7 @@ public class StrenghtWidget : MonoBehaviour,
         GlobalTooltip.Instance.Hide();
     }
 
-    private string GetTooltipHeader()
+    private string GetTooltipDescription()
     {
         StringBuilder tooltipContent = new StringBuilder();
         
@@ -66,11 +66,7 @@ public class StrenghtWidget : MonoBehaviour,
         return tooltipContent.ToString();
     }
 
-    /// <summary>
-    /// Despite its name this returns the title string, passed to Show as the header argument slot
-    /// of the description.
-    /// </summary>
-    private string GetTooltipDescription()
+    private string GetTooltipTitle()
     {
         return ScriptLocalization.UI.UI_Statistic_Strength;
     }
