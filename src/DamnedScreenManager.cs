@@ -328,7 +328,7 @@ public class DamnedScreenManager : MonoBehaviour {
 		ControlsNavigationHelper.SetupExplicitNavigationForSelectables(selectables);
 
 		// A previously selected slot takes precedence over the first slot when focus is restored.
-		var firstToSelect = selectables.Count > 0 ? selectables[0] : (Selectable) null;
+		var firstToSelect = selectables.Count > 0 ? selectables[0] : null;
 
 		if(_currentDamnedSlotSelected != null)
 		{

@@ -36,7 +36,7 @@ public class DpadButtonBox : Selectable
             case MoveDirection.Right:
                 // With a button assigned, the move is consumed: it clicks when interactable,
                 // otherwise does nothing, and never navigates away.
-                if ((UnityEngine.Object) this.RightButton != (UnityEngine.Object) null)
+                if (this.RightButton != null)
                 {
                     if (!this.RightButton.interactable)
                         break;
@@ -50,7 +50,7 @@ public class DpadButtonBox : Selectable
                 Navigate(eventData, this.FindSelectableOnRight());
                 break;
             case MoveDirection.Up:
-                if ((UnityEngine.Object) this.UpButton != (UnityEngine.Object) null)
+                if (this.UpButton != null)
                 {
                     if (!this.UpButton.interactable)
                         break;
@@ -60,7 +60,7 @@ public class DpadButtonBox : Selectable
                 Navigate(eventData, this.FindSelectableOnUp());
                 break;
             case MoveDirection.Left:
-                if ((UnityEngine.Object) this.LeftButton != (UnityEngine.Object) null)
+                if (this.LeftButton != null)
                 {
                     if (!this.LeftButton.interactable)
                         break;
@@ -72,7 +72,7 @@ public class DpadButtonBox : Selectable
                 Navigate(eventData, this.FindSelectableOnLeft());
                 break;
             case MoveDirection.Down:
-                if ((UnityEngine.Object) this.DownButton != (UnityEngine.Object) null)
+                if (this.DownButton != null)
                 {
                     if (!this.DownButton.interactable)
                         break;

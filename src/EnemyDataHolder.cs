@@ -91,7 +91,7 @@ public class EnemyDataHolder : ScriptableObject
 
         var dataHolder = obj as EnemyDataHolder;
 
-        return dataHolder != (EnemyDataHolder)null && Equals(dataHolder);
+        return dataHolder != null && Equals(dataHolder);
     }
 
     public bool Equals(EnemyDataHolder dataHolder)

@@ -51,10 +51,8 @@ public class EnemySkillInfo : MonoBehaviour
         foreach (var target in targets)
         {
             var targetListItem = _targetsObjectPool.GetPooledObject();
-            var targetLi = target as Character;
-            // A null entry in targets throws here. The cast is a no-op since the list already
-            // holds Characters.
-            targetListItem.SetIcon(targetLi.AvatarId);
+            // A null entry in targets throws here.
+            targetListItem.SetIcon(target.AvatarId);
             targetListItem.transform.SetParent(_targetsContainer, false);
         }
     }

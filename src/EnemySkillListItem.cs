@@ -71,8 +71,7 @@ public class EnemySkillListItem : MonoBehaviour
         foreach (var target in targets)
         {
             var targetListItem = _targetsObjectPool.GetPooledObject();
-            var targetLi = target as Character;
-            targetListItem.SetIcon(targetLi.AvatarId);
+            targetListItem.SetIcon(target.AvatarId);
             targetListItem.transform.SetParent(_targetsContainer, false);
             // Pooled items are activated here explicitly, so reused rows show up even if the pool
             // returns them inactive.

@@ -50,7 +50,7 @@ public class GameStateMachine : GameState
             currentState.Deactivate();
         }
 
-        GameStateWithData<U> newState = (GameStateWithData<U>)GetOrCreateState<T>();
+        GameStateWithData<U> newState = GetOrCreateState<T>();
         // Data is set before Activate, so OnActivate can read stateData.
         newState.SetData(data);
         currentState = newState;

@@ -53,7 +53,7 @@ public class HeroDataHolder : ScriptableObject
         var dataHolder = obj as HeroDataHolder;
 
         // Casting null to the type routes through the overloaded != operator.
-        return dataHolder != (HeroDataHolder)null && Equals(dataHolder);
+        return dataHolder != null && Equals(dataHolder);
     }
 
     public bool Equals(HeroDataHolder dataHolder)

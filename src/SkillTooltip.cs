@@ -371,7 +371,7 @@ public class SkillTooltip : MonoBehaviour
                 if (switchedAbility != null && _switchedAbilityIds.Add(switchedAbility.Id))
                 {
                     var switchCaster = GameData.Current?.BattleData?.CurrentEnemy != null
-                        ? (Character)GameData.Current.BattleData.CurrentEnemy
+                        ? GameData.Current.BattleData.CurrentEnemy
                         : caster;
                     CreateAbilityTooltips(switchedAbility, transform, switchCaster, cardTooltipContainer, targetType);
                 }
@@ -1522,7 +1522,7 @@ public class SkillTooltip : MonoBehaviour
         var description2 = _descriptionInfo.GetInstantEffectDescription(InstantEffectType.Damage);
         // The modifier is shown as a percentage, so 0.75 becomes 75.
         var effectDamageModifierInPercents = effectDmgModifier * 100; 
-        var stgDescr = _stringBuilder.AppendFormat(description2, (object) effectDamageModifierInPercents, strenght).ToString();
+        var stgDescr = _stringBuilder.AppendFormat(description2, effectDamageModifierInPercents, strenght).ToString();
         _stringBuilder.Clear();
 
         string boostDescr = "";

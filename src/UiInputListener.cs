@@ -214,7 +214,7 @@ public class UiInputListener : MonoBehaviour
                 {
                     // LastSelected is used only while FirstToSelect is also set; otherwise the
                     // selection falls back to FirstToSelect, which may be null.
-                    var selectedGameObject = (UnityEngine.Object) _activeContext.LastSelected != null && (UnityEngine.Object) _activeContext.FirstToSelect != null
+                    var selectedGameObject = _activeContext.LastSelected != null && _activeContext.FirstToSelect != null
                                                  ? _activeContext.LastSelected
                                                  : _activeContext.FirstToSelect;
                     if (EventSystem.current != null)

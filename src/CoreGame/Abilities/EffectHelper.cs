@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.CoreGame.Data.Ability.Effects;
+using Assets.Scripts.CoreGame.Enumerations;
 using CoreGame.Characters;
 using CoreGame.Data.Ability;
 using CoreGame.Data.Ability.Effects;
@@ -529,10 +530,10 @@ namespace CoreGame.Abilities
                     AddStatus(entry, target, e.Type, Floor(StatusValue(target, e.Type) * (multiplier - 1)), 1, turn);
                     break;
                 case AmplifyCardEffect e:
-                    ChangeStatusKind(entry, target, (int)e.Modificator == 0, e.Value);
+                    ChangeStatusKind(entry, target, e.Modificator == Modificators.Buffs, e.Value);
                     break;
                 case PurgeCardEffect e:
-                    ChangeStatusKind(entry, target, (int)e.Modificator == 0, -e.Value);
+                    ChangeStatusKind(entry, target, e.Modificator == Modificators.Buffs, -e.Value);
                     break;
                 case GraceCardEffect _:
                     var debuff = GetDebuffWithHighestValue(target);
