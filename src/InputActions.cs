@@ -25,62 +25,62 @@ public static class InputActions
         /// The int arguments are Rewired action ids read from player 0. Keys may be null, meaning
         /// the action is read from Rewired alone.
         /// </summary>
-        public static readonly InputActions.InputAction PauseGamepad = new InputActions.InputAction("PauseGamepad", (KeyCode[]) null, 23, new int[0]);
-        public static readonly InputActions.InputAction Pause = new InputActions.InputAction("Pause", (KeyCode[]) new KeyCode[1]
+        public static readonly InputActions.InputAction PauseGamepad = new InputActions.InputAction("PauseGamepad", null, RewiredConsts.Action.Start, new int[0]);
+        public static readonly InputActions.InputAction Pause = new InputActions.InputAction("Pause", new KeyCode[1]
         {
                 KeyCode.Escape
-        }, 23, new int[0]);
+        }, RewiredConsts.Action.Start, new int[0]);
         /// <summary>
         /// Cancel shares the ActionName "Pause" and the Escape key with Pause, so Escape triggers
-        /// both when both are registered; only the Rewired id (6 vs 23) differs.
+        /// both when both are registered; only the Rewired id (Escape vs Start) differs.
         /// </summary>
-        public static readonly InputActions.InputAction Cancel = new InputActions.InputAction("Pause", (KeyCode[]) new KeyCode[1]
+        public static readonly InputActions.InputAction Cancel = new InputActions.InputAction("Pause", new KeyCode[1]
         {
                 KeyCode.Escape
-        }, 6, new int[0]);
-        public static readonly InputActions.InputAction Submit = new InputActions.InputAction("Submit", (KeyCode[]) new KeyCode[1]
+        }, RewiredConsts.Action.Escape, new int[0]);
+        public static readonly InputActions.InputAction Submit = new InputActions.InputAction("Submit", new KeyCode[1]
         {
                 KeyCode.Return
-        }, 2, new int[0]);
-        public static readonly InputActions.InputAction UIGoToCharacterSelectAction = new InputActions.InputAction("UI/GoToCharacterSelect", (KeyCode[]) null, 11, new int[0]);
-        public static readonly InputActions.InputAction UISelectCharacter = new InputActions.InputAction("UI/SelectCharacter", (KeyCode[]) null, 11, new int[0]);
-        public static readonly InputActions.InputAction UIConfirmSinSelection = new InputActions.InputAction("UI/ConfirmSinSelection", (KeyCode[]) null, 11, new int[0]);
-        public static readonly InputActions.InputAction UIDescend = new InputActions.InputAction("UI/Descend", (KeyCode[]) null, 11, new int[0]);
-        public static readonly InputActions.InputAction UIOpenDeck = new InputActions.InputAction("UI/OpenDeck", (KeyCode[]) null, 5, new int[0]);
+        }, RewiredConsts.Action.Accept, new int[0]);
+        public static readonly InputActions.InputAction UIGoToCharacterSelectAction = new InputActions.InputAction("UI/GoToCharacterSelect", null, RewiredConsts.Action.PadX, new int[0]);
+        public static readonly InputActions.InputAction UISelectCharacter = new InputActions.InputAction("UI/SelectCharacter", null, RewiredConsts.Action.PadX, new int[0]);
+        public static readonly InputActions.InputAction UIConfirmSinSelection = new InputActions.InputAction("UI/ConfirmSinSelection", null, RewiredConsts.Action.PadX, new int[0]);
+        public static readonly InputActions.InputAction UIDescend = new InputActions.InputAction("UI/Descend", null, RewiredConsts.Action.PadX, new int[0]);
+        public static readonly InputActions.InputAction UIOpenDeck = new InputActions.InputAction("UI/OpenDeck", null, RewiredConsts.Action.Options, new int[0]);
         /// <summary>
         /// UINextTab and UIPreviousTab carry ActionName "UI/Descend" but are stored under
         /// "UI/NextTab" and "UI/PreviousTab"; ToString shows the name, lookups use the id.
         /// </summary>
-        public static readonly InputActions.InputAction UINextTab = new InputActions.InputAction("UI/Descend", (KeyCode[]) null, 15, new int[0]);
-        public static readonly InputActions.InputAction UIPreviousTab = new InputActions.InputAction("UI/Descend", (KeyCode[]) null, 14, new int[0]);
-        public static readonly InputActions.InputAction BattleRedraw = new InputActions.InputAction("Battle/Redraw", (KeyCode[]) null, 11, new int[0]);
-        public static readonly InputActions.InputAction BattleOpenDraw = new InputActions.InputAction("Battle/OpenDraw", (KeyCode[]) null, 16, new int[0]);
-        public static readonly InputActions.InputAction BattleOpenDiscard = new InputActions.InputAction("Battle/OpenDiscard", (KeyCode[]) null, 17, new int[0]);
-        public static readonly InputActions.InputAction BattleSneakPeak = new InputActions.InputAction("Battle/SneakPeak", (KeyCode[]) null, 5, new int[0]);
-        public static readonly InputActions.InputAction UIReturnToNadir = new InputActions.InputAction("UI/ReturnToNadir", (KeyCode[]) null, 12, new int[0]);
-        public static readonly InputActions.InputAction CraftingViewCraft = new InputActions.InputAction("CraftingView/Craft", (KeyCode[]) null, 11, new int[0]);
+        public static readonly InputActions.InputAction UINextTab = new InputActions.InputAction("UI/Descend", null, RewiredConsts.Action.RightBumper, new int[0]);
+        public static readonly InputActions.InputAction UIPreviousTab = new InputActions.InputAction("UI/Descend", null, RewiredConsts.Action.LeftBumper, new int[0]);
+        public static readonly InputActions.InputAction BattleRedraw = new InputActions.InputAction("Battle/Redraw", null, RewiredConsts.Action.PadX, new int[0]);
+        public static readonly InputActions.InputAction BattleOpenDraw = new InputActions.InputAction("Battle/OpenDraw", null, RewiredConsts.Action.LeftStickButton, new int[0]);
+        public static readonly InputActions.InputAction BattleOpenDiscard = new InputActions.InputAction("Battle/OpenDiscard", null, RewiredConsts.Action.RightStickButton, new int[0]);
+        public static readonly InputActions.InputAction BattleSneakPeak = new InputActions.InputAction("Battle/SneakPeak", null, RewiredConsts.Action.Options, new int[0]);
+        public static readonly InputActions.InputAction UIReturnToNadir = new InputActions.InputAction("UI/ReturnToNadir", null, RewiredConsts.Action.PadY, new int[0]);
+        public static readonly InputActions.InputAction CraftingViewCraft = new InputActions.InputAction("CraftingView/Craft", null, RewiredConsts.Action.PadX, new int[0]);
         
         /// <summary>
         /// Axis-style actions, read through GetAxisValue.
         /// </summary>
-        public static readonly InputActions.InputAction RotateCamera = new InputActions.InputAction("RotateCamera", (KeyCode[]) null, 3, new int[0]);
-        public static readonly InputActions.InputAction MoveFloors = new InputActions.InputAction("MoveFloors", (KeyCode[]) null, 4, new int[0]);
+        public static readonly InputActions.InputAction RotateCamera = new InputActions.InputAction("RotateCamera", null, RewiredConsts.Action.Move_Horizontal_Right_Joystick, new int[0]);
+        public static readonly InputActions.InputAction MoveFloors = new InputActions.InputAction("MoveFloors", null, RewiredConsts.Action.Move_Vertical_Right_Joystick, new int[0]);
 
-        public static readonly InputActions.InputAction SelectMapElement = new InputActions.InputAction("SelectMapElementLeft", (KeyCode[]) null, 0, new int[0]);
-        public static readonly InputActions.InputAction SubmitMapElement = new InputActions.InputAction("SubmitElement", (KeyCode[]) null, 2, new int[0]);
+        public static readonly InputActions.InputAction SelectMapElement = new InputActions.InputAction("SelectMapElementLeft", null, RewiredConsts.Action.Move_Horizontal, new int[0]);
+        public static readonly InputActions.InputAction SubmitMapElement = new InputActions.InputAction("SubmitElement", null, RewiredConsts.Action.Accept, new int[0]);
 
-        public static readonly InputActions.InputAction AnvilConfirmChoice = new InputActions.InputAction("Anvil/ConfirmChoice", (KeyCode[]) null, 11, new int[0]);
-        public static readonly InputActions.InputAction AnvilSkipChoice = new InputActions.InputAction("Anvil/SkipChoice", (KeyCode[]) null, 13, new int[0]);
-        public static readonly InputActions.InputAction AnvilHoldAction = new InputActions.InputAction("Anvil/HoldAction", (KeyCode[]) null, 11, new int[0]);
-        public static readonly InputActions.InputAction AnvilIncrease = new InputActions.InputAction("Anvil/Increase", (KeyCode[]) null, 15, new int[0]);
-        public static readonly InputActions.InputAction AnvilDecrease = new InputActions.InputAction("Anvil/Decrease", (KeyCode[]) null, 14, new int[0]);
+        public static readonly InputActions.InputAction AnvilConfirmChoice = new InputActions.InputAction("Anvil/ConfirmChoice", null, RewiredConsts.Action.PadX, new int[0]);
+        public static readonly InputActions.InputAction AnvilSkipChoice = new InputActions.InputAction("Anvil/SkipChoice", null, RewiredConsts.Action.PadB, new int[0]);
+        public static readonly InputActions.InputAction AnvilHoldAction = new InputActions.InputAction("Anvil/HoldAction", null, RewiredConsts.Action.PadX, new int[0]);
+        public static readonly InputActions.InputAction AnvilIncrease = new InputActions.InputAction("Anvil/Increase", null, RewiredConsts.Action.RightBumper, new int[0]);
+        public static readonly InputActions.InputAction AnvilDecrease = new InputActions.InputAction("Anvil/Decrease", null, RewiredConsts.Action.LeftBumper, new int[0]);
 
-        public static readonly InputActions.InputAction GameOverCollectCardsHold = new InputActions.InputAction("GameOverCollectCardsHold", (KeyCode[]) null, 11, new int[0]);
-        public static readonly InputActions.InputAction GameOverSkipCardsHold = new InputActions.InputAction("GameOverSkipCardsHold", (KeyCode[]) null, 13, new int[0]);
+        public static readonly InputActions.InputAction GameOverCollectCardsHold = new InputActions.InputAction("GameOverCollectCardsHold", null, RewiredConsts.Action.PadX, new int[0]);
+        public static readonly InputActions.InputAction GameOverSkipCardsHold = new InputActions.InputAction("GameOverSkipCardsHold", null, RewiredConsts.Action.PadB, new int[0]);
         
-        public static readonly InputActions.InputAction CharacterSelectDeckPreview = new InputActions.InputAction("CharacterSelectDeckPreview", (KeyCode[]) null, 5, new int[0]);
+        public static readonly InputActions.InputAction CharacterSelectDeckPreview = new InputActions.InputAction("CharacterSelectDeckPreview", null, RewiredConsts.Action.Options, new int[0]);
         
-        public static readonly InputActions.InputAction MulliganConfirm = new InputActions.InputAction("MulliganConfirm", (KeyCode[]) null, 11, new int[0]);
+        public static readonly InputActions.InputAction MulliganConfirm = new InputActions.InputAction("MulliganConfirm", null, RewiredConsts.Action.PadX, new int[0]);
         
         /// <summary>
         /// Static field initializers run before this constructor, so every action referenced here
@@ -128,7 +128,7 @@ public static class InputActions
         
         public static string[] GetActionIds()
         {
-                return Enumerable.ToArray<string>((IEnumerable<string>) InputActions._actions.Keys);
+                return Enumerable.ToArray<string>(InputActions._actions.Keys);
         }
         
         /// <summary>
