@@ -370,9 +370,7 @@ public class SkillTooltip : MonoBehaviour
                 var switchedAbility = AbilityDatabase.GetAbilityById(switchEffect.AbilityId);
                 if (switchedAbility != null && _switchedAbilityIds.Add(switchedAbility.Id))
                 {
-                    var switchCaster = GameData.Current?.BattleData?.CurrentEnemy != null
-                        ? GameData.Current.BattleData.CurrentEnemy
-                        : caster;
+                    var switchCaster = GameData.Current?.BattleData?.CurrentEnemy ?? caster;
                     CreateAbilityTooltips(switchedAbility, transform, switchCaster, cardTooltipContainer, targetType);
                 }
             }
