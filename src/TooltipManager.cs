@@ -36,11 +36,11 @@ public class TooltipManager : SingletonMonoBehaviour<TooltipManager>
 
 	public static void ShowTooltipAtWorldSpace(string title, string content, Vector3 position)
 	{
-		// Projects with the camera cached in Awake, then back onto the container's plane to give a
-		// world point the show call can place directly.
 		if (!IsInstantiated)
 			return; // If don't have instance, just return
 		
+		// Projects with the camera cached in Awake, then back onto the container's plane to give a
+		// world point the show call can place directly.
 		Vector2 pos = RectTransformUtility.WorldToScreenPoint(_instance._camera,position);
 		RectTransformUtility.ScreenPointToWorldPointInRectangle(_instance._container, pos, _instance._camera, out Vector3 worldPoint);
 		
