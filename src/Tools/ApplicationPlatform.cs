@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Extensions;
@@ -162,7 +163,8 @@ namespace Tools
             AddSurrogates(ref surrogateSelector);
 
             BinaryFormatter binaryFormatter = new BinaryFormatter {
-                SurrogateSelector = surrogateSelector
+                SurrogateSelector = surrogateSelector,
+                Binder = new SaveFileTypesBinder()
             };
             return binaryFormatter;
         }
@@ -192,6 +194,38 @@ namespace Tools
 
             AnimationCurveSurrogate animationCurveSurrogate = new AnimationCurveSurrogate();
             surrogateSelector.AddSurrogate(typeof(AnimationCurve), new StreamingContext(StreamingContextStates.All), animationCurveSurrogate);
+        }
+
+        /// <summary>
+        /// A file may name only the types the game writes into it: the game's and the engine's own,
+        /// and of the others plain values and generic collections of such types. Any other type
+        /// fails the load as a file of another version does.
+        /// </summary>
+        private sealed class SaveFileTypesBinder : SerializationBinder
+        {
+            private static readonly Assembly[] OwnAssemblies = { typeof(ApplicationPlatform).Assembly, typeof(Vector2).Assembly };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsSaveFileType(type)) {
+                    throw new SerializationException("Type not allowed in a save file: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsSaveFileType(Type type)
+            {
+                if (type.IsArray) {
+                    return IsSaveFileType(type.GetElementType());
+                }
+                bool own = Array.IndexOf(OwnAssemblies, type.Assembly) >= 0;
+                if (type.IsGenericType) {
+                    return (own || type.Namespace == "System.Collections.Generic") && Array.TrueForAll(type.GetGenericArguments(), IsSaveFileType);
+                }
+                return own || type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+                    || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid);
+            }
         }
     }
 }
