@@ -80,15 +80,16 @@ public class CircleMapManager : SingletonMonoBehaviour<CircleMapManager>
 
         _descendButton.onClick.AddListener(OnDescendClicked);
 
-        // Must run before CreateMapWithNodes, which reads CampaignMapData; if none exists, a
-        // single-sin map is generated into the current campaign.
-        AssertCampaingMapData();
         DatabasesInitializer.InitializeImmediate();
 
         if (GameData.Current?.CampaignData == null)
         {
             CampaignHelper.ResetCampaingData();
         }
+
+        // Must run after the campaign exists and before CreateMapWithNodes, which reads
+        // CampaignMapData; if none exists, a single-sin map is generated into the current campaign.
+        AssertCampaingMapData();
 
         //Visually Map Nodes
         CircleMapNodesByNodeData.Clear();

@@ -86,6 +86,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMapOpenedWithNoRunStartsOneOnASingleSinMap()
+        {
+            var map = OpenMap();
+
+            Assert.Equal(new[] { SinType.Gluttony }, CampaignHelper.CampaignData.CampaignMapData.SinTypes);
+            Assert.NotEmpty(map.GetAttainableNodes());
+        }
+
+        [Fact]
         public void GeneratedMapsKeepTheSettingsRules()
         {
             // Shipped settings: 3..5 slots a floor; elites 1..2, not on the first floor, a floor
