@@ -126,6 +126,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACardThatDrawsPutsTheDrawnCardInTheHandOnce()
+        {
+            StartBossFight();
+            Deal();
+            var draw = new Ability { Id = "Tests.Draw", PossibleTarget = TargetType.Caster, SuccessChance = 1f, AbilityManaType = AbilityManaType.Blue };
+            draw.Effects.Add(new AddSkillsEffect { SkillsCount = 1 });
+            AbilityDatabase.AddNewAbility(draw);
+            var last = Assert.Single(_battle.HeroesDrawPile);
+
+            AbilityHelper.PerformAbility(draw.Id, _battle.Hero);
+
+            Assert.Equal(6, _battle.HeroesAbilityPool.Count);
+            Assert.Single(_battle.HeroesAbilityPool, card => card == last);
+        }
+
+        [Fact]
         public void TheDeckCyclesThroughTheDiscardPileAndAMulliganTakesOneCopy()
         {
             StartBossFight();

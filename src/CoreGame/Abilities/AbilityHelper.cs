@@ -151,14 +151,14 @@ namespace CoreGame.Abilities
                 }
 
 
-                // cardsDrawnToPool is never filled here, so only cardsDrawnToHand adds to the
-                // result lists before they are copied into the piles.
+                // cardsDrawnToPool is never filled here. The extra draws are already in the hand
+                // pool, so they join the result's hand list only after it is copied into the pool.
                 data.DrawnSkills.AddRange(cardsDrawnToPool);
-                data.DrawnSkillsToHand.AddRange(cardsDrawnToHand);
 
                 BattleData.HeroesDrawPile.AddRange(data.DrawnSkills);
                 BattleData.HeroesDiscardPile.AddRange(data.DrawnSkillsToDiscard);
                 BattleData.HeroesAbilityPool.AddRange(data.DrawnSkillsToHand);
+                data.DrawnSkillsToHand.AddRange(cardsDrawnToHand);
 
                 if (data.DiscardedCards.Count > 0)
                 {
