@@ -88,15 +88,15 @@ public class HeroStatusPanel : MonoBehaviour
 
     public void UpdateStats()
     {
-        // The value is set before maxValue, so a value above the old max is clamped by the slider
-        // until the new max applies.
-        _hpSlider.value = _character.CurrentHp;
+        // maxValue is set before the value, so the slider does not clamp a value above the old
+        // max.
         _hpSlider.maxValue = _character.ModifiedMaxHp;
+        _hpSlider.value = _character.CurrentHp;
         _hpText.text = string.Format("{0}/{1}", _character.CurrentHp, _character.ModifiedMaxHp);
-        _armorSlider.value = _character.CurrentArmor;
         // Max equals the current armour, so any nonzero armour shows as a full bar; zero armour
         // gives a 0..0 range.
         _armorSlider.maxValue = _character.CurrentArmor;
+        _armorSlider.value = _character.CurrentArmor;
         _armorText.text = string.Format("{0}", _character.CurrentArmor);
 
         if (_hpLayoutElement != null)

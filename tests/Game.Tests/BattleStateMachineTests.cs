@@ -72,6 +72,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheHerosBarsShowArmourJustGainedAndHealthAboveTheOldMaximum()
+        {
+            StartFromMap(CampaignMapNodeType.RegularFight);
+            // The panels are named crosswise: the hero's is EnemyStatusPalnel.
+            var panel = SacrumProfanumActionPanel.Instance.EnemyStatusPalnel;
+            Battle.Hero.CurrentArmor = 7;
+            Battle.Hero.MaxHp += 10;
+
+            // The console refreshes the bars once.
+            new ConsoleController().ForwardCommand("b_hp 60");
+
+            Assert.Equal((7f, 60f), (TestScene.Field<Slider>(panel, "_armorSlider").value, TestScene.Field<Slider>(panel, "_hpSlider").value));
+        }
+
+        [Fact]
         public void ACardNoSlabCanPayIsRefusedThenPlayedWholeForASoulshard()
         {
             string speech = null;
