@@ -39,7 +39,7 @@ public abstract class SingletonMonoBehaviour<T> : MonoBehaviour where T : Compon
             }
             return instance;
         }
-        private set
+        protected set
         {
             _instance = value;
             NewInstanceAssigned?.Invoke(_instance);

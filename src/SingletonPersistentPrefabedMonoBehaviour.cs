@@ -9,8 +9,23 @@ using UnityEngine;
 public class SingletonPersistentPrefabedMonoBehaviour<T> : SingletonPersistentMonoBehaviour<T> where T : Component
 {
     /// <summary>
-    /// "new" hides the base method, so a call made through the base Instance getter still resolves
-    /// to the base GetInstance.
+    /// Hides the base Instance, whose getter reaches only the base GetInstance: a missing instance
+    /// is made here from the prefab.
+    /// </summary>
+    public static new T Instance
+    {
+        get
+        {
+            if (_instance is null && !_applicationQuitting)
+            {
+                SingletonMonoBehaviour<T>.Instance = GetInstance();
+            }
+            return SingletonMonoBehaviour<T>.Instance;
+        }
+    }
+
+    /// <summary>
+    /// "new" hides the base method; the Instance above calls this one.
     /// </summary>
     protected static new T GetInstance()
     {
