@@ -79,12 +79,13 @@ public static class AIHelper
             FillAIActionsToCast();
         }
         
+        // The colour is read before the abilities are replaced, while PickedAbility still matches
+        // the old red ability.
+        bool isPickedRed = _abilityQueue[index].IsPickedRed;
         _abilityQueue[index].BlueAbility = AbilityDatabase.GetAbilityById(blueAbilityId);
         _abilityQueue[index].RedAbility = AbilityDatabase.GetAbilityById(redAbilityId);
 
-        // IsPickedRed is read after both abilities are replaced. A slot that pointed at the old
-        // red ability now counts as blue, because the reference no longer matches.
-        if (_abilityQueue[index].IsPickedRed)
+        if (isPickedRed)
         {
             _abilityQueue[index].PickedAbility = _abilityQueue[index].RedAbility;
         }
@@ -138,8 +139,8 @@ public static class AIHelper
         }
 
         // The walk starts at the slot right after index, as PotentialSwapedEnemyAbility previews
-        // it. Loops endlessly when fewer matching slots remain than the remaining cost.
-        while (abilityCost > 0)
+        // it, and goes once round the other slots: a cost above the matching slots flips them all.
+        for (int step = 1; abilityCost > 0 && step < BattleData.AIQueue.Count; step++)
         {
             var (element, newIndex) = GetRightNeighbor(index);
             if (element.IsPickedRed && abilityManaType == AbilityManaType.Red ||
@@ -198,7 +199,7 @@ public static class AIHelper
             return ret;
         }
 
-        while (abilityCost > 0)
+        for (int step = 1; abilityCost > 0 && step < BattleData.AIQueue.Count; step++)
         {
             
             var (element, newIndex) = GetRightNeighbor(index);

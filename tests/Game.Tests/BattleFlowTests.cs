@@ -65,6 +65,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASlabCostingMoreThanTheSlabsOfItsColourFlipsThemAllAndTheTurnGoesOn()
+        {
+            StartBossFight();
+            var sweep = new Ability { Id = "Tests.Sweep", PossibleTarget = TargetType.Enemy, AbilityManaType = AbilityManaType.Red, Cost = 2 };
+            AbilityDatabase.AddNewAbility(sweep);
+            _battle.CurrentEnemy.AIAbilityQueue = new[] { true, false, false }
+                .Select(red => new AIAbilitySet { RedAbility = sweep.Id, BlueAbility = "EnemyGuard", IsFirstAbilityRed = red })
+                .ToArray();
+            _battle.RefreshEnemyQueue();
+
+            Assert.Equal(new[] { 0 }, AIHelper.PotentialSwapedEnemyAbility(sweep, 0));
+            Assert.True(System.Threading.Tasks.Task.Run(() => AIHelper.SwapEnemyManaAbility(sweep, 0)).Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal((0, 3), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
+        }
+
+        [Fact]
+        public void ABrokenBodyPartGivesItsSlabNewAbilitiesOfTheSameColour()
+        {
+            StartBossFight();
+            var smash = new Ability { Id = "Tests.Smash", PossibleTarget = TargetType.Enemy, AbilityManaType = AbilityManaType.Red };
+            AbilityDatabase.AddNewAbility(smash);
+            var horn = new CoreGame.BodyParts.BodyPart { MaxHp = 5, CurrentHp = 5, SteelNumber = 1, RedAbilityId = smash.Id, BlueAbilityId = "EnemyGuard" };
+            Assert.True(_battle.AIQueue[0].IsPickedRed);
+
+            horn.ApplyHpChange(-5);
+
+            Assert.Same(smash, _battle.AIQueue[0].PickedAbility);
+        }
+
+        [Fact]
         public void ACriticalStrikeCritsAndItsBlowIsShownInTheCloseUpBeforeTheFightEnds()
         {
             StartBossFight();
