@@ -79,9 +79,10 @@ public class DeckPreviewManager : MonoBehaviour
 
         _differentiateBetweenEquippedAndUnequipped = differentiateBetweenEquippedAndUnequipped;
 
-        // Builds the list right away with the current filter state instead of waiting for a filter
-        // change.
+        // Builds the list right away with the current filter state, then again on each filter
+        // change while shown.
         CardsFiltersManagerOnCardsFiltersUpdated(_cardsFiltersManager.CardsFilterData);
+        _cardsFiltersManager.OnCardsFiltersUpdated += CardsFiltersManagerOnCardsFiltersUpdated;
 
         RegisterInput();
     }
@@ -146,6 +147,7 @@ public class DeckPreviewManager : MonoBehaviour
     public void Hide()
     {
         _mainContainer.SetActive(false);
+        _cardsFiltersManager.OnCardsFiltersUpdated -= CardsFiltersManagerOnCardsFiltersUpdated;
         UiInputListener.UnregisterContext(_inputContext);
     }
 

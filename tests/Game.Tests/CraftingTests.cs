@@ -12,6 +12,7 @@ namespace Game.Tests
     /// <summary>
     /// The deck change screen's crafting view: the hero's unlocked abilities are listed by colour,
     /// one of each is put in the creation slots and the create button makes a double card of them.
+    /// The deck preview lists the hero's cards as its cost filters choose.
     /// </summary>
     public class CraftingTests
     {
@@ -45,6 +46,28 @@ namespace Game.Tests
             var created = DoubleCardDatabase.GetDoubleCard(Assert.Single(hero.DoubeCards));
             Assert.Equal(("Strike", "Guard"), (created.RedAbilityId, created.BlueAbilityId));
             Assert.Empty(hero.UnlockedAbilities);
+        }
+
+        [Fact]
+        public void ACostFilterChosenWhileTheDeckPreviewIsShownNarrowsItsCards()
+        {
+            BattleSceneStandIn.Boot();
+            TestScene.StartCampaign(CharacterDatabase.GetNewHeroData("SecondHero"), 0);
+            var scene = new SceneWiring();
+            scene.Beside<CardLI>(typeof(UiEventsPropagator));
+            scene.Beside<HalfCardLi>(typeof(UnityEngine.UI.Button), typeof(UiEventsPropagator));
+            var preview = scene.Build<DeckPreviewManager>();
+            var filters = TestScene.Field<DoubleCardFiltersManager>(preview, "_cardsFiltersManager");
+            scene.Wake();
+            EngineLoop.Step();
+            string[] Shown() => TestScene.Field<List<CardLI>>(preview, "_currentCardListItems").Select(card => card.DoubleCard.Id).Distinct().ToArray();
+
+            // As CharacterScreensManager shows the deck.
+            preview.Show("Deck", GameData.Current.CampaignData.Hero.DoubeCards.Select(DoubleCardDatabase.GetDoubleCard).ToList(), true);
+            Assert.Equal(new[] { "HeavyStrikeHeavyGuard", "StrikeGuard" }, Shown());
+            TestScene.Field<UiEventsPropagator>(TestScene.Field<ObjectsFilterOptionBehaviour>(filters, "FilterCost3"), "_uiEventsPropagator").OnSubmit(null);
+
+            Assert.Equal(new[] { "HeavyStrikeHeavyGuard" }, Shown());
         }
     }
 }
