@@ -43,6 +43,11 @@ public class EnemyAbilitiesQueuePanel : SingletonMonoBehaviour<EnemyAbilitiesQue
     protected override void Awake()
     {
         base.Awake();
+        _listItemObjectPool = new ObjectPool<EnemySkillListItem>(_listItemPref, _container);
+        _iconsPool = new ObjectPool<EnemyAbilityQueueLi>(_iconPref, _container);
+        _spacersPool = new ObjectPool<Image>(_spacerPref, _container);
+        // A copy of its own, so setting "_fade" never changes the shared material asset.
+        _dissolveMatInstance = Instantiate(_dissolveMat);
     }
 
     #endregion
@@ -82,8 +87,6 @@ public class EnemyAbilitiesQueuePanel : SingletonMonoBehaviour<EnemyAbilitiesQue
             foreach (var image in images)
                 image.material = _dissolveMatInstance;
 
-        // _dissolveMatInstance is never created here, unlike in Card, so SetFloat on a null
-        // material will throw unless it is assigned elsewhere.
         while (t < 1)
         {
             _fade = Mathf.Lerp(1.5f, 0f, t);
@@ -99,7 +102,6 @@ public class EnemyAbilitiesQueuePanel : SingletonMonoBehaviour<EnemyAbilitiesQue
 
         li.SetActive(false);
 
-        // All three pools must exist by this point, but nothing shown creates them.
         _listItemObjectPool.DisableAll();
         _iconsPool.DisableAll();
         _spacersPool.DisableAll();

@@ -172,6 +172,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEnemyQueueItemDissolvesAndIsHidden()
+        {
+            EngineLoop.Reset();
+            var panel = TestScene.Make<EnemyAbilitiesQueuePanel>(null, ("_dissolveMat", new Material((Shader)null)), ("_dissolveSpeed", 4f));
+            panel.gameObject.SetActive(true);
+            var item = new GameObject("QueueItem", typeof(Image));
+
+            panel.StartCoroutine(panel.HideAbilityLI(item));
+
+            Assert.True(EngineLoop.RunUntil(() => !item.activeSelf, 60));
+        }
+
+        [Fact]
         public void TheDeckCyclesThroughTheDiscardPileAndAMulliganTakesOneCopy()
         {
             StartBossFight();
