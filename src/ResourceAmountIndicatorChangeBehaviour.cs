@@ -34,6 +34,8 @@ public class ResourceAmountIndicatorChangeBehaviour : PoolableMonoBehaviour
         // Trigger names must match the Animator's parameters, otherwise no animation plays and
         // completion never comes.
         _animator.SetTrigger(positive ? _animationTriggerPositive : _animationTriggerNegative);
+        // Playing from the trigger on, so a change queued in the same frame waits for this one.
+        IsResourceChangeAnimationPlaying = true;
     }
 
     public void AnimationStarted()

@@ -299,6 +299,33 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => shown.localPosition.x == -450f, 60));
         }
 
+        [Fact]
+        public void TwoChangesOfAResourceInOneFramePopUpOneAfterTheOther()
+        {
+            // The top bar's skulls indicator with its change pop-up, which the animation's events
+            // start and finish.
+            var bar = TestScene.Make<ResourcesAmountIndicatorsChangeManager>();
+            var indicator = Indicator();
+            indicator.InitializeWithLocalResource(ResourceType.Skulls, 0);
+            indicator.transform.SetParent(bar.transform, false);
+            var popup = indicator.gameObject.AddComponent<ResourceAmountIndicatorChangeBehaviour>();
+            var change = new GameObject("Change").AddComponent<TextMeshProUGUI>();
+            TestScene.Set(popup, "_resourceImage", indicator.GetComponent<Image>());
+            TestScene.Set(popup, "_resourceChangeText", change);
+            TestScene.Set(popup, "_animator", indicator.gameObject.AddComponent<Animator>());
+            bar.gameObject.SetActive(true);
+            EngineLoop.Step();
+
+            Meta.ChangeResourceAmount(ResourceType.Skulls, 2);
+            Meta.ChangeResourceAmount(ResourceType.Skulls, 3);
+            EngineLoop.Step();
+            Assert.Contains("+2", change.text);
+
+            popup.AnimationCompleted();
+            EngineLoop.Step();
+            Assert.Contains("+3", change.text);
+        }
+
         private static ResourceAmountIndicatorBehaviour Indicator()
         {
             var go = new GameObject("Indicator");
