@@ -282,9 +282,8 @@ namespace CoreGame.Data.Ability
                 }
                 else
                 {
-                    // GameData.Current and BattleData are dereferenced without checks here, so
-                    // this path needs a loaded battle state.
-                    if(GameData.Current.BattleData.CurrentEnemy == null && caster is Hero)
+                    // Outside a battle there may be no game data or battle data, and so no enemy.
+                    if(GameData.Current?.BattleData?.CurrentEnemy == null && caster is Hero)
                     {
                         s2 = LocalizationManager.GetTranslation("Keyword/Keyword_enemy");
                     }
@@ -1815,7 +1814,7 @@ namespace CoreGame.Data.Ability
                 }
                 else
                 {
-                    if(GameData.Current.BattleData.CurrentEnemy == null && caster is Hero)
+                    if(GameData.Current?.BattleData?.CurrentEnemy == null && caster is Hero)
                     {
                         s2 = LocalizationManager.GetTranslation("Keyword/Keyword_enemy");
                     }
