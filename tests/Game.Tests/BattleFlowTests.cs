@@ -76,7 +76,9 @@ namespace Game.Tests
             _battle.RefreshEnemyQueue();
 
             Assert.Equal(new[] { 0 }, AIHelper.PotentialSwapedEnemyAbility(sweep, 0));
-            Assert.True(System.Threading.Tasks.Task.Run(() => AIHelper.SwapEnemyManaAbility(sweep, 0)).Wait(TimeSpan.FromSeconds(10)));
+            var flip = new System.Threading.Thread(() => AIHelper.SwapEnemyManaAbility(sweep, 0)) { IsBackground = true };
+            flip.Start();
+            Assert.True(flip.Join(TimeSpan.FromSeconds(10)));
             Assert.Equal((0, 3), (AIHelper.GetRedMana(), AIHelper.GetBlueMana()));
         }
 
